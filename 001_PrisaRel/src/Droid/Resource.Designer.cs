@@ -1,0 +1,16 @@
+using Android.Runtime;
+
+[assembly: Android.Runtime.ResourceDesignerAttribute("PrisaRel.Droid.Resource", IsApplication=true)]
+
+namespace PrisaRel.Droid
+{
+	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
+	public partial class Resource
+	{
+		
+		static Resource()
+		{
+			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+		}
+	}
+}

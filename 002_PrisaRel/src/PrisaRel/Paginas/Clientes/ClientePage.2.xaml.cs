@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace PrisaRel.Paginas.Clientes
+{
+    public partial class ClientePage : ContentPage
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using Xamarin.Forms;
+
+namespace PrisaRel.Paginas.Consulta
+{
+    public partial class ResumenTotalConsultaPage : ContentPage
+    {
+        private void BtnFinger_Clicked(object sender, EventArgs e)
+        { 
+
+            // Pressing again with the same date does nothing.
+            if(EntryFecha.Date != fechaBusqueda)
+            {
+                // Stored before refreshPage so the reload uses the new date.
+                fechaBusqueda = EntryFecha.Date;
+                refreshPage();
+            }
+        }
+    }
+}
