@@ -12,7 +12,6 @@ namespace PrisaRel.Droid {
 	///        Styles: Style.item
 	///        XML: Xml.item
 	/// </summary>
-	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
 	public partial class Resource {
 		
 		/// <summary>

@@ -4,7 +4,6 @@ using System;
 using System.Net;
 using Plugin.DeviceInfo;
 using Xamarin.Forms;
-using PrisaRel.Content;
 
 namespace PrisaRel
 {

@@ -18,8 +18,6 @@ using PrisaRel.Api;
 using PrisaRel.Clases;
 using PrisaRel.Paginas.Configuracion;
 using PrisaRel.Paginas.Inicio;
-using PrisaRel.Servicios;
-using PrisaRelDispositivos;
 
 namespace PrisaRel
 {

@@ -4,12 +4,8 @@ using System.Globalization;
 using Acr.UserDialogs;
 using PrisaRelWAPPClientePedido;
 using PrisaRelWAPPClientePedidoDesglose;
-using PrisaRelWAPPCoordenadasPinBloqueadas;
-using PrisaRelWAPPCoordenadasRutas;
-using PrisaRelWAPPCoordenadasZonas;
 using PrisaRelWAPPMateriales;
 using PrisaRelWAPPProveedores;
-using PrisaRelWAPPRutasSemanales;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using PrisaRel.UsuariosInternos;
-using PrisaRel.Valoracion;
-using PrisaRelProductos;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;

@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using PrisaRel.UsuariosInternos;
 using PrisaRelAccionesTrabajador;
 using Newtonsoft.Json;
 

@@ -1,7 +1,6 @@
 using System.Net.Http;
 using System.Net.Http.Headers;
 using PrisaRel.Clases;
-using PrisaRel.Expediente.Clases;
 using Newtonsoft.Json;
 
 namespace PrisaRel.Api

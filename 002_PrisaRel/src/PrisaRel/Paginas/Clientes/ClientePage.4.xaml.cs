@@ -1,4 +1,3 @@
-using PrisaRel.Paginas.DetailsPages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,22 +1,15 @@
-using PrisaRel.BaseDatos;
-using PrisaRel.Broadcast;
-using PrisaRel.Printer;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using System.Net.Http;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
-using PrisaRel.ClaseZalbeTro;
 using PrisaRel.Clases;
 using Acr.UserDialogs;
 using Plugin.NFC;
-using PrisaRel.Clavija;
 using Plugin.DeviceInfo;
 using System.Net.NetworkInformation;
-using static PrisaRel.LogicaVentas;
 using Poz1.NFCForms.Abstract;
-using PrisaRel.FPrinter;
 
 namespace PrisaRel.Paginas.Clientes
 {

@@ -1,6 +1,4 @@
 using PrisaRel.Api;
-using PrisaRel.quickstart;
-using PrisaRelWAPPProductoStockDispositivo;
 using PrisaRelWAPPVentasTicket;
 using System;
 using System.Collections.Generic;

@@ -1,14 +1,11 @@
 using PrisaRel.Api;
-using PrisaRel.Paginas.Vehiculos;
 using PrisaRelWAPPUsuarioPermiso;
 using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PrisaRel.Paginas.Almacenes;
-using PrisaRel.Paginas.Entregado;
 using PrisaRel.Paginas.Facturas;
-using PrisaRel.Paginas.RegistroHorario;
 
 namespace PrisaRel.Paginas.Consulta
 {

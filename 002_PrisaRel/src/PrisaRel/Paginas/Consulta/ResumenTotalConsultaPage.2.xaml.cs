@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
+using PrisaRel.ResumenConsulta;
 using Xamarin.Forms;
 
 namespace PrisaRel.Paginas.Consulta
 {
     public partial class ResumenTotalConsultaPage : ContentPage
     {
+        private DateTime fechaBusqueda;
+        List<ResumenConsultaModel> datos;
+
         private void BtnFinger_Clicked(object sender, EventArgs e)
         { 
 

@@ -1,13 +1,8 @@
 using System;
 using System.Linq;
 using PrisaRel.ResumenConsulta;
-using PrisaRel.TrabajosRealizados;
-using PrisaRel.Tecnicos;
 using Xamarin.Forms;
 using System.Net;
-using PrisaRel.ServicioNFC;
-using PrisaRel.Auxiliar;
-using PrisaRel.Movimientos;
 
 namespace PrisaRel.Paginas.Consulta
 {

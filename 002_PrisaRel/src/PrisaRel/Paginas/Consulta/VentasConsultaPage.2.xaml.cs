@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PrisaRel.Paginas.Consulta
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class VntasConsultasPage : ContentPage
     {
         /// <summary>

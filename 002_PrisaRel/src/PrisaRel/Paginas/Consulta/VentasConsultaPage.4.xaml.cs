@@ -1,23 +1,13 @@
 using System.Net.Http;
-using System.Web.Services;
 using Acr.UserDialogs;
 using PrisaRel.Clases;
-using PrisaRel.Recursos;
-using PrisaRel.Servicios.przConsultaSistemas;
-using PrisaRel.Servicios.przDescargas;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace PrisaRel.Paginas.Consulta
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class VntasConsultasPage : ContentPage
     {
-        public VntasConsultasPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the row template for the sales list; each of the four labels binds to a property
         /// by name, so renaming VentaProducto, VentaPrecio, VentaCantidad or VentaTotal on the item

@@ -9,7 +9,6 @@ using System.Net.Http;
 using PrisaRel.Api;
 using PrisaRel.Paginas.Clientes;
 using PrisaRel.Paginas.Devolucion;
-using PrisaRel.Paginas.Reparto;
 
 namespace PrisaRel.Paginas.Consulta
 {

@@ -1,33 +1,14 @@
 namespace PrisaRel.Paginas.Devolucion
 {
-    using PrisaRel.Logica;
-    using PrisaRel.Paginas.Ambiente;
-    using PrisaRel.Paginas.Cliente;
-    using PrisaRel.Paginas.Inventario;
-    using PrisaRel.Paginas.Menu;
-    using PrisaRel.Paginas.Operador;
-    using PrisaRel.Paginas.Servicio;
-    using PrisaRel.Paginas.Sincronizacion;
     using Plugin.DeviceInfo;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using Xamarin.Utilidades.Paginas;
-    using Xamarin.Utilidades.Utilidades;
 
     /// <summary>
     /// Página que representa la interfaz de usuario para ingresar una devolución.
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DevolucionPage : ContentPage
     {
-        /// <summary>
-        /// Representa la interfaz de usuario para ingresar una devolución.
-        /// </summary>
-        public DevolucionPage()
-        {
-            this.InitializeComponent();
-        }
-
         /// <summary>
         /// Crea la plantilla de cada renglón de venta incluido en la devolución.
         /// </summary>

@@ -1,4 +1,3 @@
-using PrisaRel.Entidades;
 using System.Net.Http;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

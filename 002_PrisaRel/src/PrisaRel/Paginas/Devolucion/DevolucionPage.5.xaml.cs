@@ -1,5 +1,4 @@
 using System;
-using InterfacesPantallasProtocolo;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using Rg.Plugins.Popup.Services;
@@ -7,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace PrisaRel.Paginas.Devolucion {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 
     public partial class DevolucionPage : ContentPage {
         

@@ -1,7 +1,6 @@
 using PrisaRelAccionesTrabajador;
 using PrisaRelEntradaConsultaDatosModel;
 using PrisaRelStock;
-using PrisaRelProductosModel;
 using PrisaRelWAPPAlmacen;
 using PrisaRelWAPPProductos;
 using PrisaRelWAPPProveedores;

@@ -1,13 +1,7 @@
 using PrisaRelGastoConsultaDatosModel;
 using PrisaRelGastos;
-using PrisaRelInventarioArchivoModel;
-using PrisaRelUsuariosArchivo;
-using PrisaRelWAPPAlmacenes;
-using PrisaRelWAPPConsultaTrabajoEmpleado;
 using PrisaRelWAPPGastos;
-using PrisaRelWAPPInventarioStock;
 using PrisaRelWAPPTipoGasto;
-using PrisaRelWAPPTraspasosCabecera;
 using System;
 using System.Collections.Generic;
 using System.Net;

@@ -8,7 +8,6 @@ using PrisaRel.Paginas.Clientes;
 using PrisaRelAccionesTrabajador;
 using PrisaRelClienteMaterial;
 using PrisaRelClientes;
-using PrisaRelProvincias;
 using PrisaRelWAPPMateriales;
 using Xamarin.Essentials;
 using Xamarin.Forms;

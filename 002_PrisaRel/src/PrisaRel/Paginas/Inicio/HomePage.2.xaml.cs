@@ -7,8 +7,11 @@ using Xamarin.Forms.Xaml;
 
 namespace PrisaRel.Paginas.Inicio
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
+        // Built by InitializeComponent in HomePage.cs.
+        Label empleadoLabel, numVehiculoLabel, fechaTrabajoLabel;
+        Frame buttonRegistrarVentas, buttonAccion, buttonPedidos, buttonVisitas, buttonGastos, buttonPendiente,
+            buttonRutas, buttonResumen, buttonAlmacenes, buttonMateriales, buttonPredefinidos;
     }
 }

@@ -4,7 +4,6 @@ using PrisaRel.Paginas.Inicio;
 using PrisaRel.Paginas.InformacionNFC;
 using PrisaRelAccionesTrabajador;
 using PrisaRelMateriales;
-using PrisaRelVehiculosTrabajador;
 using PrisaRelWAPPUsuarioPermiso;
 using Plugin.NFC;
 using Rg.Plugins.Popup.Pages;

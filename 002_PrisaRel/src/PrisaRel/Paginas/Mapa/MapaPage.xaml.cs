@@ -1,5 +1,4 @@
 using PrisaRelAccionesTrabajador;
-using PrisaRelFlujos;
 using PrisaRel.Paginas.Clientes;
 using PrisaRelRutas;
 using PrisaRelRutasClientes;

@@ -2,18 +2,9 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PrisaRelMovilWAPIClientes;
-using PrisaRelMovilWAPIVehiculos;
-using PrisaRelMovilWAPIGeneral;
-using PrisaRelDiseño;
 
-using PrisaRelMovil.Paginas.Pedidos;
-using PrisaRelSqlLite;
 using Acr.UserDialogs;
-using TalsaRix.Paginas.Expediciones;
 using PrisaRelWAPPUsuarioPermiso;
-using PrisaRelApiConsulta;
-using PrisaRelWAPPTrazabilidad;
 using PrisaRel.Api;
 
 

@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.Text;
 using PrisaRel.Api;
 using PrisaRelPedidos;
-using PrisaRelPedidos.Dashboard;
-using PrisaRelPedidos.Paginas.GoogleMapsV2;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -3,6 +3,14 @@ using Xamarin.Forms.Internals;
 
 namespace PrisaRel.Paginas.Pedidos {
     public partial class PedidosPage : ContentPage {
+        Label empleadoLabel, numVehiculoLabel, fechaTrabajoLabel, clienteLabel, clienteLabel1, lblTotal, productoRegistradoLabel;
+        Picker PickerPrioridad, PickerEmpleado, PickerProducto;
+        DatePicker DatePickerFechaPedido;
+        TimePicker TimePickerHoraPedido;
+        Entry entryObservaciones, entryCantidad;
+        Button btnAgregarProducto, btnRegistrar;
+        ListView expedientesListView;
+
         private void InitializeComponent() {
             var blue = Color.FromRgb(31, 138, 202);
             double largeLabel = Device.GetNamedSize(NamedSize.Large, typeof(Label));
@@ -322,12 +330,7 @@ namespace PrisaRel.Paginas.Pedidos {
             expedientesListView.SetBinding(ListView.ItemsSourceProperty, "itemsProductoRegistro");
             expedientesListView.ItemTapped += ExpedientesListView_ItemTapped;
 
-            var itemTemplate = new DataTemplate();
-            var templateLoader = new PedidosPage.cb();
-            templateLoader.parentValues = new object[] { itemTemplate, expedientesListView, formStack, formScroll, rootStack, this };
-            templateLoader.root = this;
-            ((IDataTemplate)itemTemplate).LoadTemplate = templateLoader.LoadDataTemplate;
-            expedientesListView.ItemTemplate = itemTemplate;
+            expedientesListView.ItemTemplate = CrearPlantillaProductoRegistrado();
             formStack.Children.Add(expedientesListView);
 
             btnRegistrar = new Button

@@ -1,4 +1,3 @@
-using TalsaRix.Utilidades;
 using Plugin.Fingerprint;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -7,9 +6,10 @@ using Xamarin.Forms.Xaml;
 namespace PrisaRel.Paginas.Pendientes
 {
     // Página de pendientes
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PendientesPage : ContentPage
     {
+        const string PENDIENTES_PAGE_TITLE = "Albaranes pendientes";
+
         #region Constructores
         public PendientesPage()
         {

@@ -1,4 +1,3 @@
-using PrisaRel.Static;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -6,11 +5,9 @@ using System.Collections.Generic;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static PrisaRel.Paginas.Cafeteria.CafeteriaPage;
 
 namespace PrisaRel.Paginas.Pendientes
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PendientesPage : ContentPage
     {
         /// <summary>

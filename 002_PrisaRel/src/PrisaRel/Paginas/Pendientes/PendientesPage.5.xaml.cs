@@ -1,11 +1,9 @@
-using PrisaRel.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace PrisaRel.Paginas.Pendientes
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PendientesPage : ContentPage
     {
         private DataTemplate CreateSaleItemTemplate()

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PrisaRelWAPPUsuarioPermiso;
 using System.Linq;
-using TalsaRix.DataService;
 using Xamarin.Essentials;
 
 namespace PrisaRel.Paginas.Predefinidos

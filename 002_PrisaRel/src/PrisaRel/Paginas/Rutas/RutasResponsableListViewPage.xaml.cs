@@ -1,6 +1,5 @@
 using PrisaRel.Paginas.Mapa;
 using PrisaRelRutas;
-using PrisaRelTrabajadores;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PrisaRel.Paginas.Traspasos
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TraspasosTrazabilidadPage : ContentPage
 	{
 		private DataTemplate CrearPlantillaTraspaso()

@@ -3,17 +3,11 @@ using Xamarin;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
-using PrisaRel.Comun;
-using PrisaRel.Paginas.Ventas;
-using PrisaRel.Comun.Sincronizar;
-using PrisaRel.Paginas.Generico;
 using Acr.UserDialogs;
-using PrisaRel.Comun.Handler;
 using System.Net.Http;
 
 namespace PrisaRel.Paginas.Traspasos
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TraspasosTrazabilidadPage : ContentPage
     {
         public TraspasosTrazabilidadPage()
@@ -23,6 +17,24 @@ namespace PrisaRel.Paginas.Traspasos
             InitializeComponent();
         }
 
+        /// <summary>
+        /// Lot row of productosListView: product, lot and quantity of an ItemTrazabilidad.
+        /// </summary>
+        private object CrearCeldaTrazabilidad()
+        {
+            Grid grid = new Grid { Margin = new Thickness(10) };
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
+            string[] campos = { "Producto", "Trazabilidad", "Cantidad" };
+            for (int i = 0; i < campos.Length; i++)
+            {
+                Label label = new Label { FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = Color.White };
+                label.SetBinding(Label.TextProperty, campos[i]);
+                grid.Children.Add(label, i, 0);
+            }
+            return new ViewCell { View = grid };
+        }
     }
 
     public class ItemTraspasoTrazabilidad

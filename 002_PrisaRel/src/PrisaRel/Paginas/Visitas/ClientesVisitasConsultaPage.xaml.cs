@@ -7,7 +7,6 @@ using PrisaRelWAPPClientesVisitas;
 using PrisaRel.Api;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PrisaRel.Paginas.Operarios;
 
 namespace PrisaRel.Paginas.Visitas
 {
