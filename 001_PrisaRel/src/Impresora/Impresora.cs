@@ -5,9 +5,10 @@ using Android.Bluetooth;
 using Android.Widget;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(PrisaRel.Impresora.Impresora))]
 namespace PrisaRel.Impresora
 {
-    class Impresora : IImpresora
+    public class Impresora : IImpresora
     {
         /// <summary>
         /// Overload without a QR image. It connects to the bonded printer whose name equals Print,
