@@ -1,0 +1,81 @@
+// Stand-in for the Plugin.BLE package (not served here): the phone's Bluetooth.
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Plugin.BLE.Abstractions;
+using Plugin.BLE.Abstractions.Contracts;
+using Plugin.BLE.Abstractions.EventArgs;
+
+namespace Plugin.BLE
+{
+    public static class CrossBluetoothLE
+    {
+        /// <summary>Names of the devices the phone finds when it scans.</summary>
+        public static List<string> Devices { get; } = new List<string>();
+
+        /// <summary>Whether Bluetooth is switched on (State On/Off).</summary>
+        public static bool IsOn { get; set; } = true;
+
+        public static IBluetoothLE Current { get; } = new BluetoothLE();
+    }
+
+    internal class BluetoothLE : IBluetoothLE
+    {
+        public BluetoothState State => CrossBluetoothLE.IsOn ? BluetoothState.On : BluetoothState.Off;
+        public IAdapter Adapter { get; } = new Adapter();
+    }
+
+    internal class Device : IDevice
+    {
+        public Device(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public override string ToString()
+        {
+            return Name;
+        }
+    }
+
+    /// <summary>
+    /// A scan finds, at once, each device the phone lists (none while Bluetooth is off) and
+    /// raises DeviceDiscovered for it; then the scan is over.
+    /// </summary>
+    internal class Adapter : IAdapter
+    {
+        private readonly List<IDevice> discovered = new List<IDevice>();
+        private bool scanning;
+
+        public int ScanTimeout { get; set; } = 10000;
+        public ScanMode ScanMode { get; set; } = ScanMode.Balanced;
+        public IReadOnlyList<IDevice> DiscoveredDevices => discovered.ToArray();
+
+        public event System.EventHandler<DeviceEventArgs> DeviceDiscovered;
+
+        public Task StartScanningForDevicesAsync()
+        {
+            discovered.Clear();
+            if (!CrossBluetoothLE.IsOn)
+                return Task.CompletedTask;
+            scanning = true;
+            foreach (var name in CrossBluetoothLE.Devices.ToArray())
+            {
+                if (!scanning)
+                    break;
+                var device = new Device(name);
+                discovered.Add(device);
+                DeviceDiscovered?.Invoke(this, new DeviceEventArgs { Device = device });
+            }
+            scanning = false;
+            return Task.CompletedTask;
+        }
+
+        public Task StopScanningForDevicesAsync()
+        {
+            scanning = false;
+            return Task.CompletedTask;
+        }
+    }
+}
