@@ -243,6 +243,7 @@ namespace PrisaRel.Phone
         public string Ejecutar(string comando)
         {
             _nuevosErrores.Clear();
+            int navegador = Xamarin.Essentials.Browser.Opened.Count, mapa = Xamarin.Essentials.Map.Opened.Count;
             string mensaje;
             bool mostrar = true;
             // Android delivers the user's input on the UI thread, so handlers start under its context.
@@ -258,6 +259,9 @@ namespace PrisaRel.Phone
             Bombear();
             var sb = new StringBuilder();
             if (!string.IsNullOrEmpty(mensaje)) sb.AppendLine(mensaje);
+            // What the phone opened in another app (browser, map navigation).
+            foreach (var u in Xamarin.Essentials.Browser.Opened.Skip(navegador)) sb.AppendLine("BROWSER: " + u);
+            foreach (var m in Xamarin.Essentials.Map.Opened.Skip(mapa)) sb.AppendLine("MAP: " + m);
             foreach (var e in _nuevosErrores) sb.AppendLine(e);
             if (mostrar) sb.Append(Pantalla());
             return sb.ToString();

@@ -58,12 +58,12 @@ namespace PrisaRel.Tests
         }
 
         /// <summary>Starts the app again on the same device, as a new process would (no session in memory).</summary>
-        protected void Nuevo(string notificacion = null)
+        protected void Nuevo(string notificacion = null, string action = null)
         {
             telefono?.Dispose();
             LoginPage.usuario = new PrisaRelUsuario.UsuarioModel();
             telefono = new Telefono(datos, servidor.Url + "/directorio");
-            telefono.Arrancar(notificacion);
+            telefono.Arrancar(notificacion, action);
         }
 
         protected string Hacer(params string[] comandos)

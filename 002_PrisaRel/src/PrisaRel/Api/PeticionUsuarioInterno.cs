@@ -4,6 +4,7 @@ using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using PrisaRel.Clases;
 using PrisaRelUsuarioInternoPachModel;
+using Xamarin.Forms;
 
 namespace PrisaRel.Api
 {
@@ -16,6 +17,10 @@ namespace PrisaRel.Api
         {
             try
             {
+                // The start from a notification comes before any LoginPage has set the server, and
+                // Conexion.Url keeps the root it is first built with.
+                if (string.IsNullOrEmpty(Conexion.ApiUrl) && Application.Current.Properties.ContainsKey("server"))
+                    Conexion.actualizarConexion(Application.Current.Properties["server"].ToString());
                 HttpClient client = new HttpClient();
                 var content = new StringContent(AppRegistroNotificaciones.ToJson(registro), System.Text.Encoding.UTF8, "application/json");
 
