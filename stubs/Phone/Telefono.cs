@@ -67,7 +67,7 @@ namespace PrisaRel.Phone
             BluetoothAdapter.Paired = Emparejados.ToList();
             BluetoothAdapter.Enabled = true;
             Plugin.BLE.CrossBluetoothLE.Devices.Clear();
-            Plugin.BLE.CrossBluetoothLE.Devices.AddRange(Emparejados);
+            Plugin.BLE.CrossBluetoothLE.Devices.AddRange(Emparejados.Select(n => new Plugin.BLE.NativeBluetoothDevice(n, BluetoothAdapter.AddressOf(n))));
             Plugin.BLE.CrossBluetoothLE.IsOn = true;
             var idFile = Path.Combine(DataDir, "device-id");
             if (!File.Exists(idFile)) File.WriteAllText(idFile, Guid.NewGuid().ToString("N").Substring(0, 16));

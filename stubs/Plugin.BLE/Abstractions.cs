@@ -31,6 +31,8 @@ namespace Plugin.BLE.Abstractions.Contracts
     public interface IDevice
     {
         string Name { get; }
+        /// <summary>The platform's device (on Android a BluetoothDevice, here a NativeBluetoothDevice).</summary>
+        object NativeDevice { get; }
     }
 
     public interface IAdapter

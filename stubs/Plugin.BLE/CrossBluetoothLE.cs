@@ -9,8 +9,8 @@ namespace Plugin.BLE
 {
     public static class CrossBluetoothLE
     {
-        /// <summary>Names of the devices the phone finds when it scans.</summary>
-        public static List<string> Devices { get; } = new List<string>();
+        /// <summary>The devices the phone finds when it scans.</summary>
+        public static List<NativeBluetoothDevice> Devices { get; } = new List<NativeBluetoothDevice>();
 
         /// <summary>Whether Bluetooth is switched on (State On/Off).</summary>
         public static bool IsOn { get; set; } = true;
@@ -24,14 +24,29 @@ namespace Plugin.BLE
         public IAdapter Adapter { get; } = new Adapter();
     }
 
-    internal class Device : IDevice
+    /// <summary>What a scan finds, as Android's BluetoothDevice shows it (name and address).</summary>
+    public class NativeBluetoothDevice
     {
-        public Device(string name)
+        public NativeBluetoothDevice(string name, string address)
         {
             Name = name;
+            Address = address;
         }
 
         public string Name { get; }
+        public string Address { get; }
+    }
+
+    internal class Device : IDevice
+    {
+        public Device(NativeBluetoothDevice native)
+        {
+            NativeDevice = native;
+            Name = native.Name;
+        }
+
+        public string Name { get; }
+        public object NativeDevice { get; }
 
         public override string ToString()
         {
@@ -60,11 +75,11 @@ namespace Plugin.BLE
             if (!CrossBluetoothLE.IsOn)
                 return Task.CompletedTask;
             scanning = true;
-            foreach (var name in CrossBluetoothLE.Devices.ToArray())
+            foreach (var native in CrossBluetoothLE.Devices.ToArray())
             {
                 if (!scanning)
                     break;
-                var device = new Device(name);
+                var device = new Device(native);
                 discovered.Add(device);
                 DeviceDiscovered?.Invoke(this, new DeviceEventArgs { Device = device });
             }
