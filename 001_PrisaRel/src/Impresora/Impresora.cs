@@ -69,7 +69,7 @@ namespace PrisaRel.Impresora
                         // The logo is sent only when the "LogoImpresora" property is not "SI" and
                         // a logo was passed. If the key is missing, the lookup throws inside this
                         // try and the result is sendERROR.
-                        if (Application.Current.Properties["LogoImpresora"] != "SI" && logo != null)
+                        if (!object.Equals(Application.Current.Properties["LogoImpresora"], "SI") && logo != null)
                         {
                             foreach (byte[] data in new[] { logo })
                             {
@@ -194,7 +194,7 @@ namespace PrisaRel.Impresora
                         int maxPacket = 64;
                         // A missing "LogoImpresora" key throws inside this try and is reported as
                         // sendERROR.
-                        if (Application.Current.Properties["LogoImpresora"] != "SI" && logo != null)
+                        if (!object.Equals(Application.Current.Properties["LogoImpresora"], "SI") && logo != null)
                         {                          
                             foreach (byte[] data in new[] { logo})
                             {
