@@ -63,6 +63,7 @@ namespace Server
             MapearDirectorio(app);
             MapearLogin(app);
             MapearNotificaciones(app);
+            MapearClientes(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>

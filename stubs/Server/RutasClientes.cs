@@ -1,0 +1,32 @@
+// Stand-in for the app's REST server (stubs/Server): clients, E10 GET wappclientes/buscar?name= (ref/endpoints.md
+// "Clients and visits"). The clients are Datos.Clientes (Datos.Ventas.cs).
+using System;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace Server
+{
+    public static partial class Servidor
+    {
+        private static void MapearClientes(WebApplication app)
+        {
+            // E10: the clients whose name holds the text (the app sends it without spaces; compared without spaces
+            // and case; empty = all) → ClientesModel[]; 404 when none.
+            app.MapGet(PrefijoApi + "/wappclientes/buscar", (HttpContext ctx) =>
+            {
+                if (!Autenticar(ctx, out _, out var error)) return error;
+                var datos = DatosDe(ctx);
+                string texto = SinEspacios(Consulta(ctx.Request, "name"));
+                lock (datos.Bloqueo)
+                {
+                    var clientes = datos.Clientes.Where(c => SinEspacios(c.Nombre).Contains(texto, StringComparison.OrdinalIgnoreCase))
+                        .Select(datos.ParaApp).ToList();
+                    return clientes.Count == 0 ? NoEncontrado() : Json(clientes);
+                }
+            });
+        }
+
+        private static string SinEspacios(string texto) => (texto ?? "").Replace(" ", "");
+    }
+}
