@@ -235,7 +235,7 @@ namespace PrisaRel.Phone
         // ------------------------------------------------------------------ commands
 
         public const string Ayuda =
-            "commands: type NAME TEXT | tap TEXT-or-NAME | pick NAME ITEM | date NAME dd/MM/yyyy | toggle NAME | row LIST N | " +
+            "commands: type NAME TEXT | tap TEXT-or-NAME [#N] | pick NAME ITEM | date NAME dd/MM/yyyy | toggle NAME | row LIST N | " +
             "answer BUTTON | back | menu | done NAME | gps LAT LON | nfc TEXT | finger ok|fail | printed | bluetooth on|off | " +
             "wait SECONDS | open | screen | quit";
 
@@ -467,6 +467,10 @@ namespace PrisaRel.Phone
         string Tocar(string target)
         {
             if (string.IsNullOrEmpty(target)) throw new ComandoException("tap TEXT-or-NAME");
+            // "tap TEXT #N": the Nth button so called, in screen order (e.g. one printer button per row)
+            int marca = target.LastIndexOf(" #", StringComparison.Ordinal);
+            if (marca > 0 && int.TryParse(target.Substring(marca + 2), out int enesimo))
+                return TocarEnesimo(target.Substring(0, marca).Trim(), enesimo);
             var nodes = Elementos();
             foreach (var zona in new[] { "popup", "page" })
             {
@@ -505,6 +509,15 @@ namespace PrisaRel.Phone
             if (nodes.Any(n => Igual(n.Elemento.StyleId, target) || (n.Elemento is Label l && Igual(Arbol.TextoDe(l), target))))
                 throw new ComandoException("\"" + target + "\" cannot be tapped");
             throw new ComandoException("nothing called \"" + target + "\" on the screen");
+        }
+
+        string TocarEnesimo(string target, int enesimo)
+        {
+            var botones = Elementos().Where(n => n.Elemento is Button b && (Igual(b.Text, target) || Igual(b.StyleId, target)
+                || (string.IsNullOrEmpty(b.Text) && Igual(Arbol.Archivo(b.ImageSource), target)))).ToList();
+            if (enesimo < 1 || enesimo > botones.Count)
+                throw new ComandoException(botones.Count + " buttons called \"" + target + "\" on the screen");
+            return Pulsar(botones[enesimo - 1]);
         }
 
         string Pulsar(Nodo node, Element tappable = null)
