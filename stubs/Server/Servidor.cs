@@ -64,6 +64,8 @@ namespace Server
             MapearLogin(app);
             MapearNotificaciones(app);
             MapearUsuarios(app);
+            MapearClientes(app);
+            MapearPredefinidos(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
