@@ -64,6 +64,7 @@ namespace Server
             MapearLogin(app);
             MapearNotificaciones(app);
             MapearUsuarios(app);
+            MapearClientes(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
