@@ -142,6 +142,12 @@ namespace PrisaRel.Phone
                 case Image img:
                     if (tap) Add(list, e, "Image" + Nombre(e) + ": " + Archivo(img.Source) + tapMark + off, level, enabled, inRow, zona);
                     return;
+                case Xamarin.Forms.Maps.Map map:
+                    Add(list, e, "Map" + Nombre(e) + ": " + map.Pins.Count + (map.Pins.Count == 1 ? " pin" : " pins"), level, enabled, inRow, zona);
+                    foreach (var pin in map.Pins)
+                        Add(list, e, "Pin: " + pin.Label + " (" + pin.Position.Latitude.ToString(CultureInfo.InvariantCulture) + ", "
+                            + pin.Position.Longitude.ToString(CultureInfo.InvariantCulture) + ")", level + 1, enabled, inRow, zona);
+                    return;
                 case ListView lv:
                     WalkListView(lv, level, enabled, inRow, zona, list);
                     return;

@@ -235,7 +235,7 @@ namespace PrisaRel.Phone
         // ------------------------------------------------------------------ commands
 
         public const string Ayuda =
-            "commands: type NAME TEXT | tap TEXT-or-NAME | pick NAME ITEM | date NAME dd/MM/yyyy | toggle NAME | row LIST N | " +
+            "commands: type NAME TEXT | tap TEXT-or-NAME | pick NAME ITEM | date NAME dd/MM/yyyy | toggle [NAME] | row LIST N | " +
             "answer BUTTON | back | menu | done NAME | gps LAT LON | nfc TEXT | finger ok|fail | printed | bluetooth on|off | " +
             "wait SECONDS | open | screen | quit";
 
@@ -547,7 +547,10 @@ namespace PrisaRel.Phone
 
         string Cambiar(string name)
         {
-            var node = BuscarNodo<Switch>(name) ?? BuscarNodo<CheckBox>(name) ?? throw new ComandoException("no switch \"" + name + "\" on the screen");
+            var switches = Elementos().Where(n => n.Elemento is Switch).ToList();
+            // "toggle" alone: the only switch on the screen (it may have no name).
+            var node = BuscarNodo<Switch>(name) ?? BuscarNodo<CheckBox>(name) ?? (name == "" && switches.Count == 1 ? switches[0] : null)
+                       ?? throw new ComandoException("no switch \"" + name + "\" on the screen");
             Usable(node, name);
             if (node.Elemento is Switch sw) sw.IsToggled = !sw.IsToggled;
             else if (node.Elemento is CheckBox cb) cb.IsChecked = !cb.IsChecked;
