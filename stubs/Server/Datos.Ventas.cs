@@ -109,8 +109,9 @@ namespace Server
         /// VAT (the client's, else the product's), BaseImponible without VAT, TotalRecargo = the equivalence surcharge
         /// per unit when the client pays it, Precio = what a unit costs him (PrecioSinRecargo + TotalRecargo).
         /// </summary>
-        public ClienteProducto PrecioDe(Cliente cliente, Producto producto, ClienteProducto fila = null)
+        public ClienteProducto PrecioDe(Cliente cliente, Producto producto)
         {
+            var fila = ClientesProductos.FirstOrDefault(f => f.IdCliente == cliente.Id && f.IdProducto == producto.Id);
             decimal conIva = fila?.Precio ?? producto.Precio;
             decimal iva = TiposIva.FirstOrDefault(t => t.Id == producto.IdTipoIva)?.Porcentaje ?? 0;
             decimal recargo = cliente.RecargoEquivalencia ? (decimal)producto.RecargoEquivalencia : 0;
@@ -129,10 +130,8 @@ namespace Server
         /// <summary>What a client may buy (his active ClientesProductos rows), at his prices, in the products' Orden.</summary>
         public List<ClienteProducto> ProductosDeCliente(Cliente cliente) =>
             ClientesProductos.Where(f => f.IdCliente == cliente.Id && f.Activo)
-                .Select(f => (fila: f, producto: ProductoPorId(f.IdProducto)))
-                .Where(x => x.producto != null && x.producto.Activo)
-                .Select(x => PrecioDe(cliente, x.producto, x.fila))
-                .OrderBy(p => p.Orden ?? int.MaxValue).ToList();
+                .Select(f => ProductoPorId(f.IdProducto)).Where(p => p != null && p.Activo)
+                .Select(p => PrecioDe(cliente, p)).OrderBy(p => p.Orden ?? int.MaxValue).ToList();
 
         /// <summary>A sale line of <paramref name="cantidad"/> units at a client's price, amounts as the app computes them (ClientePage.insertaStockMasivo).</summary>
         public static Stock LineaDeVenta(ClienteProducto precio, int cantidad) => new Stock

@@ -64,6 +64,8 @@ namespace Server
             MapearLogin(app);
             MapearNotificaciones(app);
             MapearClientes(app);
+            MapearStocks(app);
+            MapearPredefinidos(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
