@@ -67,6 +67,8 @@ namespace Server
             MapearClientes(app);
             MapearPredefinidos(app);
             MapearVisitas(app);
+            MapearStocks(app);
+            MapearPedidosPredefinidos(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
