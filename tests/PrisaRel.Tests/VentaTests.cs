@@ -109,7 +109,9 @@ namespace PrisaRel.Tests
             AbrirCliente("norte");
             Assert.Contains("El albaran no esta completo", Hacer("tap btnFSimplificada"));
 
+            Xamarin.Essentials.SecureStorage.SetAsync("Impresora", "Impresora-BT").Wait();
             Hacer("answer Ok", "row productosListView Hielo", "tap btnFSimplificada", "answer Si");
+            Assert.Contains("Gasolinera Norte", telefono.Impreso("Impresora-BT"));
 
             var factura = servidor.Datos.Facturas.Single();
             Assert.Equal((5, 1.65m, 0.15m, "F2"), (factura.IdCliente, factura.TotalLinea.Value, factura.TotalIva.Value, factura.TipoFactura));
