@@ -69,6 +69,8 @@ namespace PrisaRel.Phone
             Plugin.BLE.CrossBluetoothLE.Devices.Clear();
             Plugin.BLE.CrossBluetoothLE.Devices.AddRange(Emparejados);
             Plugin.BLE.CrossBluetoothLE.IsOn = true;
+            Plugin.NFC.CrossNFC.IsSupported = true;
+            Plugin.NFC.CrossNFC.Current = new Plugin.NFC.NFCImplementation();
             var idFile = Path.Combine(DataDir, "device-id");
             if (!File.Exists(idFile)) File.WriteAllText(idFile, Guid.NewGuid().ToString("N").Substring(0, 16));
             DeviceId = File.ReadAllText(idFile).Trim();
@@ -235,7 +237,7 @@ namespace PrisaRel.Phone
         // ------------------------------------------------------------------ commands
 
         public const string Ayuda =
-            "commands: type NAME TEXT | tap TEXT-or-NAME | pick NAME ITEM | date NAME dd/MM/yyyy | toggle NAME | row LIST N | " +
+            "commands: type NAME TEXT | tap TEXT-or-NAME | pick NAME ITEM | date NAME dd/MM/yyyy | toggle [NAME] | row LIST N | " +
             "answer BUTTON | back | menu | done NAME | gps LAT LON | nfc TEXT | finger ok|fail | printed | bluetooth on|off | " +
             "wait SECONDS | open | screen | quit";
 
@@ -547,7 +549,9 @@ namespace PrisaRel.Phone
 
         string Cambiar(string name)
         {
-            var node = BuscarNodo<Switch>(name) ?? BuscarNodo<CheckBox>(name) ?? throw new ComandoException("no switch \"" + name + "\" on the screen");
+            var node = BuscarNodo<Switch>(name) ?? BuscarNodo<CheckBox>(name)
+                       ?? (name == "" ? Elementos().Where(n => n.Elemento is Switch).SingleOrDefault() : null) // a switch without a name, when it is the only one
+                       ?? throw new ComandoException("no switch \"" + name + "\" on the screen");
             Usable(node, name);
             if (node.Elemento is Switch sw) sw.IsToggled = !sw.IsToggled;
             else if (node.Elemento is CheckBox cb) cb.IsChecked = !cb.IsChecked;

@@ -59,9 +59,11 @@ namespace Plugin.NFC
 
     public static class CrossNFC
     {
-        public static bool IsSupported => true;
+        /// <summary>The phone has an NFC reader at all (the phone sets it).</summary>
+        public static bool IsSupported { get; set; } = true;
 
-        public static INFC Current { get; } = new NFCImplementation();
+        /// <summary>The phone's reader; the phone puts a fresh one in at each start of the app.</summary>
+        public static INFC Current { get; set; } = new NFCImplementation();
     }
 
     public static class NFCUtils

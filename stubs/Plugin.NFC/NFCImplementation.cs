@@ -8,7 +8,8 @@ namespace Plugin.NFC
     /// <summary>
     /// The phone's NFC reader. The phone touches a tag with Touch(text): a tag is known by its
     /// text (its Identifier is the UTF-8 bytes of the text) and keeps in memory the records last
-    /// written to it; a tag never written holds one text record with the text itself.
+    /// written to it; a tag never written holds one text record with the text itself, or nothing
+    /// when the text is empty (a blank tag).
     /// </summary>
     public class NFCImplementation : INFC
     {
@@ -19,8 +20,11 @@ namespace Plugin.NFC
         private bool publishing;
         private bool formatting;
 
-        public bool IsAvailable => true;
-        public bool IsWritingTagSupported => true;
+        /// <summary>The reader can be used (the phone sets it).</summary>
+        public bool IsAvailable { get; set; } = true;
+
+        /// <summary>The reader can write tags (the phone sets it).</summary>
+        public bool IsWritingTagSupported { get; set; } = true;
 
         /// <summary>NFC switched on in the phone's settings; changing it raises OnNfcStatusChanged.</summary>
         public bool IsEnabled
@@ -44,17 +48,18 @@ namespace Plugin.NFC
         /// <summary>
         /// The phone touches the tag that holds this text. While publishing the app gets
         /// OnTagDiscovered to write it; otherwise, while listening, OnMessageReceived with what it
-        /// holds. Nothing happens when NFC is off or the app neither listens nor publishes.
+        /// holds. Nothing happens when the phone has no usable reader, NFC is off or the app neither
+        /// listens nor publishes.
         /// </summary>
         public void Touch(string tagText)
         {
             if (tagText == null)
                 throw new ArgumentNullException(nameof(tagText));
-            if (!enabled)
+            if (!enabled || !IsAvailable || !CrossNFC.IsSupported)
                 return;
             if (!tags.TryGetValue(tagText, out var records))
             {
-                records = new[] { TextRecord(tagText) };
+                records = tagText.Length == 0 ? new NFCNdefRecord[0] : new[] { TextRecord(tagText) };
                 tags[tagText] = records;
             }
             var tag = new TagInfo(Encoding.UTF8.GetBytes(tagText), (NFCNdefRecord[])records.Clone());
