@@ -77,6 +77,7 @@ namespace PrisaRel.Paginas.Inicio
             InitializeComponent();
             Acr.UserDialogs.UserDialogs.Instance.HideLoading();
 
+            homePage?.UnsubscribeEvents(); // the home page this one replaces stops handling tags
             homePage = this;
 
             empleadoLabel.Text = LoginPage.usuario.Nombre;
