@@ -67,7 +67,7 @@ namespace PrisaRel.Phone
             BluetoothAdapter.Paired = Emparejados.ToList();
             BluetoothAdapter.Enabled = true;
             Plugin.BLE.CrossBluetoothLE.Devices.Clear();
-            Plugin.BLE.CrossBluetoothLE.Devices.AddRange(Emparejados);
+            Plugin.BLE.CrossBluetoothLE.Devices.AddRange(Emparejados.Select(n => new Plugin.BLE.NativeBluetoothDevice(n, BluetoothAdapter.AddressOf(n))));
             Plugin.BLE.CrossBluetoothLE.IsOn = true;
             Plugin.NFC.CrossNFC.IsSupported = true;
             Plugin.NFC.CrossNFC.Current = new Plugin.NFC.NFCImplementation();
@@ -237,7 +237,7 @@ namespace PrisaRel.Phone
         // ------------------------------------------------------------------ commands
 
         public const string Ayuda =
-            "commands: type NAME TEXT | tap TEXT-or-NAME | pick NAME ITEM | date NAME dd/MM/yyyy | toggle [NAME] | row LIST N | " +
+            "commands: type NAME TEXT | tap TEXT-or-NAME [#N] | pick NAME ITEM | date NAME dd/MM/yyyy | toggle [NAME] | row LIST N | " +
             "answer BUTTON | back | menu | done NAME | gps LAT LON | nfc TEXT | finger ok|fail | printed | bluetooth on|off | " +
             "wait SECONDS | open | screen | quit";
 
@@ -469,6 +469,10 @@ namespace PrisaRel.Phone
         string Tocar(string target)
         {
             if (string.IsNullOrEmpty(target)) throw new ComandoException("tap TEXT-or-NAME");
+            // "tap TEXT #N": the Nth button so called, in screen order (e.g. one printer button per row)
+            int marca = target.LastIndexOf(" #", StringComparison.Ordinal);
+            if (marca > 0 && int.TryParse(target.Substring(marca + 2), out int enesimo))
+                return TocarEnesimo(target.Substring(0, marca).Trim(), enesimo);
             var nodes = Elementos();
             foreach (var zona in new[] { "popup", "page" })
             {
@@ -507,6 +511,15 @@ namespace PrisaRel.Phone
             if (nodes.Any(n => Igual(n.Elemento.StyleId, target) || (n.Elemento is Label l && Igual(Arbol.TextoDe(l), target))))
                 throw new ComandoException("\"" + target + "\" cannot be tapped");
             throw new ComandoException("nothing called \"" + target + "\" on the screen");
+        }
+
+        string TocarEnesimo(string target, int enesimo)
+        {
+            var botones = Elementos().Where(n => n.Elemento is Button b && (Igual(b.Text, target) || Igual(b.StyleId, target)
+                || (string.IsNullOrEmpty(b.Text) && Igual(Arbol.Archivo(b.ImageSource), target)))).ToList();
+            if (enesimo < 1 || enesimo > botones.Count)
+                throw new ComandoException(botones.Count + " buttons called \"" + target + "\" on the screen");
+            return Pulsar(botones[enesimo - 1]);
         }
 
         string Pulsar(Nodo node, Element tappable = null)
@@ -549,8 +562,9 @@ namespace PrisaRel.Phone
 
         string Cambiar(string name)
         {
-            var node = BuscarNodo<Switch>(name) ?? BuscarNodo<CheckBox>(name)
-                       ?? (name == "" ? Elementos().Where(n => n.Elemento is Switch).SingleOrDefault() : null) // a switch without a name, when it is the only one
+            var switches = Elementos().Where(n => n.Elemento is Switch).ToList();
+            // "toggle" alone: the only switch on the screen (it may have no name).
+            var node = BuscarNodo<Switch>(name) ?? BuscarNodo<CheckBox>(name) ?? (name == "" && switches.Count == 1 ? switches[0] : null)
                        ?? throw new ComandoException("no switch \"" + name + "\" on the screen");
             Usable(node, name);
             if (node.Elemento is Switch sw) sw.IsToggled = !sw.IsToggled;

@@ -65,6 +65,8 @@ namespace Server
             MapearNotificaciones(app);
             MapearUsuarios(app);
             MapearClientes(app);
+            MapearPredefinidos(app);
+            MapearVisitas(app);
             MapearMateriales(app);
         }
 
