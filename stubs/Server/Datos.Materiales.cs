@@ -1,7 +1,7 @@
 // Stand-in for the app's REST server (stubs/Server): materials placed at clients (freezers, bottle coolers...),
 // seeded from datos.json — material types and states, the materials with their NFC ids, the client assignments
-// (ClientesMateriales) and the visits recorded when a material's tag is read — and the rules the material
-// routes use (RutasMateriales.cs). Suppliers and clients are the core data's (Datos.Ventas.cs).
+// (ClientesMateriales) — and the rules the material routes use (RutasMateriales.cs). Suppliers and clients are
+// the core data's (Datos.Ventas.cs); a tag read at a client is a visit in Datos.Visitas (Datos.Visitas.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,9 +18,6 @@ namespace Server
 
         /// <summary>Which client holds which material: a row without FechaRetiro is the material's current place.</summary>
         public List<ClienteMaterial> ClientesMateriales { get; set; } = new List<ClienteMaterial>();
-
-        /// <summary>Visits recorded when a worker reads the tag of a material placed at a client (GET WAPPMateriales).</summary>
-        public List<VisitaMaterial> VisitasMateriales { get; set; } = new List<VisitaMaterial>();
 
         /// <summary>The open assignment (not withdrawn) of a material, or null when the material is free.</summary>
         public ClienteMaterial AsignacionDe(int idMaterial) =>
@@ -110,18 +107,5 @@ namespace Server
         public int IdEmpleadoEntrega { get; set; }
         public int? IdEmpleadoRetira { get; set; }
         public bool ContratoDeposito { get; set; }
-    }
-
-    /// <summary>A visit recorded by reading a material's tag at a client. Server only.</summary>
-    public class VisitaMaterial
-    {
-        public int Id { get; set; }
-        public int IdCliente { get; set; }
-        public int IdEmpleado { get; set; }
-        public int IdMaterial { get; set; }
-        public DateTime Fecha { get; set; }
-        /// <summary>As the app sends them (device culture, e.g. "40,4168").</summary>
-        public string Latitud { get; set; }
-        public string Longitud { get; set; }
     }
 }

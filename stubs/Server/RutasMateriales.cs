@@ -68,8 +68,8 @@ namespace Server
             });
 
             // E64 GET WAPPMateriales?idNFC&idempleado&latitud&longitud → the material whose tag holds idNFC (the last
-            // registered with it); when it is placed at a client, the reading is a visit and is recorded. 404 when no
-            // material has that tag.
+            // registered with it); when it is placed at a client, the reading is a visit to him (Datos.Visitas, isNFC).
+            // 404 when no material has that tag.
             app.MapGet(PrefijoApi + "/WAPPMateriales", (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out var usuario, out var error)) return error;
@@ -81,11 +81,12 @@ namespace Server
                     if (material == null) return NoEncontrado();
                     var asignacion = datos.AsignacionDe(material.Id);
                     if (asignacion != null)
-                        datos.VisitasMateriales.Add(new VisitaMaterial
+                        datos.Visitas.Add(new Visita
                         {
-                            Id = datos.VisitasMateriales.Count + 1, IdCliente = asignacion.IdCliente, IdMaterial = material.Id,
+                            Id = datos.Visitas.Select(v => v.Id).DefaultIfEmpty(0).Max() + 1, IdCliente = asignacion.IdCliente, isNFC = true,
                             IdEmpleado = int.TryParse(Consulta(ctx.Request, "idempleado"), out int idEmpleado) ? idEmpleado : usuario.IdTrabajador,
-                            Fecha = DateTime.Now, Latitud = Consulta(ctx.Request, "latitud"), Longitud = Consulta(ctx.Request, "longitud"),
+                            FechaVisita = DateTimeOffset.Now, Latitud = Datos.Coordenada(Consulta(ctx.Request, "latitud"))?.ToString(CultureInfo.InvariantCulture),
+                            Longitud = Datos.Coordenada(Consulta(ctx.Request, "longitud"))?.ToString(CultureInfo.InvariantCulture),
                         });
                     return Json(datos.MaterialParaApp(material));
                 }

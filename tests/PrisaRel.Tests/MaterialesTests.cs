@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using Plugin.NFC;
 using Server;
@@ -69,9 +68,10 @@ namespace PrisaRel.Tests
             Assert.Null(servidor.Datos.AsignacionDe(material.Id));
 
             // The registration rebuilt the menu: a tag read now is handled by the new home page only.
-            var enCliente = Material("20250604120000-101-1", 1);
+            Material("20250604120000-101-1", 1);
+            int visitas = servidor.Datos.Visitas.Count;
             Hacer("answer OK", "gps 40.4168 -3.7038", "nfc 20250604120000-101-1");
-            Assert.Single(servidor.Datos.VisitasMateriales, v => v.IdMaterial == enCliente.Id);
+            Assert.Equal(visitas + 1, servidor.Datos.Visitas.Count);
         }
 
         [Fact]
@@ -103,12 +103,12 @@ namespace PrisaRel.Tests
         {
             var material = Material("20250601120000-101-1", 3);
             Entrar("vendedor");
+            int visitas = servidor.Datos.Visitas.Count;
 
             // A text record starts with its language code; the app reads from the first digit.
             Assert.Contains("Se ha registrado la visita correctamente", Hacer("gps 40.4168 -3.7038", "nfc es20250601120000-101-1"));
-            var visita = servidor.Datos.VisitasMateriales.Single(v => v.IdMaterial == material.Id);
-            Assert.Equal((3, 101), (visita.IdCliente, visita.IdEmpleado));
-            Assert.Equal(40.4168, double.Parse(visita.Latitud.Replace(',', '.'), CultureInfo.InvariantCulture));
+            var visita = servidor.Datos.Visitas.Last();
+            Assert.Equal((visitas + 1, 3, 101, true, "40.4168"), (servidor.Datos.Visitas.Count, visita.IdCliente, visita.IdEmpleado, visita.isNFC, visita.Latitud));
             string pantalla = Hacer("answer Ok");
             Assert.Contains("Label lblDatosCliente: Ultramarinos Rosa", pantalla);
             Assert.Contains("Button btnRegistrarVenta", pantalla);
@@ -127,6 +127,7 @@ namespace PrisaRel.Tests
         {
             var material = Material("20250602120000-101-1", null);
             Entrar("vendedor");
+            int visitas = servidor.Datos.Visitas.Count;
 
             string pantalla = Hacer("gps 40.4168 -3.7038", "nfc 20250602120000-101-1");
             Assert.DoesNotContain("visita", pantalla);
@@ -137,7 +138,7 @@ namespace PrisaRel.Tests
             Assert.Contains("Material asignado correctamente", pantalla);
             var fila = servidor.Datos.AsignacionDe(material.Id);
             Assert.Equal((2, 101, (int?)2), (fila.IdCliente, fila.IdEmpleadoEntrega, material.IdClienteActual));
-            Assert.DoesNotContain(servidor.Datos.VisitasMateriales, v => v.IdMaterial == material.Id);
+            Assert.Equal(visitas, servidor.Datos.Visitas.Count);
         }
 
         [Fact]
