@@ -69,6 +69,8 @@ namespace PrisaRel.Phone
             Plugin.BLE.CrossBluetoothLE.Devices.Clear();
             Plugin.BLE.CrossBluetoothLE.Devices.AddRange(Emparejados.Select(n => new Plugin.BLE.NativeBluetoothDevice(n, BluetoothAdapter.AddressOf(n))));
             Plugin.BLE.CrossBluetoothLE.IsOn = true;
+            Plugin.NFC.CrossNFC.IsSupported = true;
+            Plugin.NFC.CrossNFC.Current = new Plugin.NFC.NFCImplementation();
             var idFile = Path.Combine(DataDir, "device-id");
             if (!File.Exists(idFile)) File.WriteAllText(idFile, Guid.NewGuid().ToString("N").Substring(0, 16));
             DeviceId = File.ReadAllText(idFile).Trim();

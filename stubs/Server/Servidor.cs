@@ -69,6 +69,7 @@ namespace Server
             MapearVisitas(app);
             MapearStocks(app);
             MapearPedidosPredefinidos(app);
+            MapearMateriales(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
