@@ -64,6 +64,7 @@ namespace Server
             MapearLogin(app);
             MapearNotificaciones(app);
             MapearUsuarios(app);
+            MapearGastos(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>

@@ -1,0 +1,77 @@
+// Stand-in for the app's REST server (stubs/Server): expenses, E40 GET / E41 POST / E42 DELETE Gastos
+// (ref/endpoints.md, "Expenses"). The data is Datos.TiposGasto and Datos.Gastos.
+using System;
+using System.Globalization;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace Server
+{
+    public static partial class Servidor
+    {
+        private static void MapearGastos(WebApplication app)
+        {
+            // E40: GET Gastos?IdEmpleado=&fecha=MM-dd-yyyy → {gastos, tipos}: that employee's expenses of that day
+            // (with the type, employee and vehicle names) and every expense type; 404 for a missing key or a bad date.
+            app.MapGet(PrefijoApi + "/Gastos", (HttpContext ctx) =>
+            {
+                if (!Autenticar(ctx, out _, out var error)) return error;
+                var datos = DatosDe(ctx);
+                if (!int.TryParse(Consulta(ctx.Request, "IdEmpleado"), out int idEmpleado) ||
+                    !DateTime.TryParseExact(Consulta(ctx.Request, "fecha"), "MM-dd-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dia))
+                    return NoEncontrado();
+                lock (datos.Bloqueo)
+                {
+                    var empleado = datos.Usuarios.FirstOrDefault(u => u.IdTrabajador == idEmpleado);
+                    var gastos = datos.Gastos.Where(g => g.IdEmpleado == idEmpleado && g.Fecha.Date == dia.Date).Select(g => new
+                    {
+                        Gasto = datos.TiposGasto.FirstOrDefault(t => t.Id == g.IdTipoGasto)?.Nombre,
+                        empleado?.Nombre,
+                        empleado?.Apellidos,
+                        g.Id,
+                        g.IdTipoGasto,
+                        g.Precio,
+                        Fecha = new DateTimeOffset(DateTime.SpecifyKind(g.Fecha.Date, DateTimeKind.Local)),
+                        g.IdEmpleado,
+                        g.Observaciones,
+                        g.IdVehiculo,
+                        g.Kilometros,
+                        g.FechaAlta,
+                        Vehiculo = datos.Almacenes.FirstOrDefault(a => a.Id == g.IdVehiculo)?.Nombre,
+                    }).ToList();
+                    return Json(new { gastos, tipos = datos.TiposGasto });
+                }
+            });
+
+            // E41: POST Gastos GastosModel → stored with a new Id; 200. 409 with a message for an unknown type,
+            // 404 for an unknown vehicle (IdVehiculo that is no warehouse).
+            app.MapPost(PrefijoApi + "/Gastos", async (HttpContext ctx) =>
+            {
+                if (!Autenticar(ctx, out _, out var error)) return error;
+                var datos = DatosDe(ctx);
+                var gasto = await LeerCuerpo<Gasto>(ctx.Request);
+                lock (datos.Bloqueo)
+                {
+                    if (gasto == null || !datos.TiposGasto.Any(t => t.Id == gasto.IdTipoGasto))
+                        return Texto("Tipo de gasto no válido", 409);
+                    if (gasto.IdVehiculo != null && !datos.Almacenes.Any(a => a.Id == gasto.IdVehiculo))
+                        return NoEncontrado();
+                    gasto.Id = datos.Gastos.Select(g => g.Id).DefaultIfEmpty(0).Max() + 1;
+                    datos.Gastos.Add(gasto);
+                    return Json(gasto);
+                }
+            });
+
+            // E42: DELETE Gastos?id= → removes that expense; 200, 404 when there is none with that id.
+            app.MapDelete(PrefijoApi + "/Gastos", (HttpContext ctx) =>
+            {
+                if (!Autenticar(ctx, out _, out var error)) return error;
+                var datos = DatosDe(ctx);
+                int.TryParse(Consulta(ctx.Request, "id"), out int id);
+                lock (datos.Bloqueo)
+                    return datos.Gastos.RemoveAll(g => g.Id == id) == 0 ? NoEncontrado() : Json(id);
+            });
+        }
+    }
+}
