@@ -35,6 +35,7 @@ namespace PrisaRel.Paginas.Pendientes
         public PendientesPage ( int _idCliente )
 		{
 			InitializeComponent ();
+            carouselConductores.ItemTemplate = new DataTemplate(CrearPlantillaPendiente);
             idCliente = _idCliente;
             empleadoLabel.Text = LoginPage.usuario.Nombre;
             fechaTrabajoLabel.Text = LoginPage.usuario.FechaTrabajo.ToString("dd-MM-yyyy");
