@@ -64,6 +64,7 @@ namespace Server
             MapearLogin(app);
             MapearNotificaciones(app);
             MapearUsuarios(app);
+            MapearClientes(app);
             MapearGastos(app);
         }
 
