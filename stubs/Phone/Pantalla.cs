@@ -219,11 +219,17 @@ namespace PrisaRel.Phone
             }
         }
 
-        /// <summary>The view of an item of a CarouselView/CollectionView, made from its ItemTemplate once and kept.</summary>
+        /// <summary>The view of an item of a CarouselView/CollectionView, made from its ItemTemplate once and kept
+        /// until ItemsSource is set again (Android binds the items anew then).</summary>
         public static View VistaDe(ItemsView iv, object item)
         {
             if (item == null) return null;
-            var views = ItemViews.GetOrCreateValue(iv);
+            var views = ItemViews.GetValue(iv, v =>
+            {
+                var d = new Dictionary<object, View>();
+                v.PropertyChanged += (s, e) => { if (e.PropertyName == ItemsView.ItemsSourceProperty.PropertyName) d.Clear(); };
+                return d;
+            });
             if (views.TryGetValue(item, out var view)) return view;
             var template = iv.ItemTemplate;
             if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, iv);
