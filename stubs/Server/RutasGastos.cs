@@ -18,13 +18,13 @@ namespace Server
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;
                 var datos = DatosDe(ctx);
-                if (!int.TryParse(Consulta(ctx.Request, "IdEmpleado"), out int idEmpleado) ||
-                    !DateTime.TryParseExact(Consulta(ctx.Request, "fecha"), "MM-dd-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dia))
+                var dia = FechaConsulta(ctx.Request, "fecha");
+                if (!int.TryParse(Consulta(ctx.Request, "IdEmpleado"), out int idEmpleado) || dia == null)
                     return NoEncontrado();
                 lock (datos.Bloqueo)
                 {
                     var empleado = datos.Usuarios.FirstOrDefault(u => u.IdTrabajador == idEmpleado);
-                    var gastos = datos.Gastos.Where(g => g.IdEmpleado == idEmpleado && g.Fecha.Date == dia.Date).Select(g => new
+                    var gastos = datos.Gastos.Where(g => g.IdEmpleado == idEmpleado && g.Fecha.Date == dia).Select(g => new
                     {
                         Gasto = datos.TiposGasto.FirstOrDefault(t => t.Id == g.IdTipoGasto)?.Nombre,
                         empleado?.Nombre,
@@ -32,7 +32,7 @@ namespace Server
                         g.Id,
                         g.IdTipoGasto,
                         g.Precio,
-                        Fecha = new DateTimeOffset(DateTime.SpecifyKind(g.Fecha.Date, DateTimeKind.Local)),
+                        Fecha = Dia(g.Fecha),
                         g.IdEmpleado,
                         g.Observaciones,
                         g.IdVehiculo,
@@ -73,5 +73,12 @@ namespace Server
                     return datos.Gastos.RemoveAll(g => g.Id == id) == 0 ? NoEncontrado() : Json(id);
             });
         }
+
+        /// <summary>A query date as the app sends it (MM-dd-yyyy), or null.</summary>
+        private static DateTime? FechaConsulta(HttpRequest req, string clave) =>
+            DateTime.TryParseExact(Consulta(req, clave), "MM-dd-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dia) ? dia : null;
+
+        /// <summary>Local midnight of that day with the server's offset, as the app reads a day (see FechaTrabajoConverter).</summary>
+        private static DateTimeOffset Dia(DateTime dia) => new DateTimeOffset(DateTime.SpecifyKind(dia.Date, DateTimeKind.Local));
     }
 }
