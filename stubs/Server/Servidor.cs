@@ -67,6 +67,7 @@ namespace Server
             MapearClientes(app);
             MapearGastos(app);
             MapearPendientes(app);
+            MapearFacturas(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
