@@ -70,6 +70,9 @@ namespace Server
             MapearStocks(app);
             MapearPedidosPredefinidos(app);
             MapearMateriales(app);
+            MapearGastos(app);
+            MapearPendientes(app);
+            MapearFacturas(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
