@@ -1,16 +1,23 @@
 using System;
+using System.Net.Http;
 using Xamarin.Forms;
 
 namespace PrisaRel.Paginas.Consulta
 {
     /// <summary>
-    /// Daily summary per client of the logged-in worker. Written by the summaries issue.
+    /// Daily summary of the logged-in worker: the page of the total summary (same header, date search and
+    /// totals), filled with this worker's summary only (E71).
     /// </summary>
-    public class ResumenConsultaPage : ContentPage
+    public class ResumenConsultaPage : ResumenTotalConsultaPage
     {
         public ResumenConsultaPage()
         {
-            throw new NotImplementedException();
+            Title = "ZalbeTro - Resumen diario.";
+        }
+
+        protected override HttpResponseMessage peticionResumen(DateTime fecha)
+        {
+            return Api.PeticionResumen.getListaResumenClientes(fecha, LoginPage.usuario.Token);
         }
     }
 }

@@ -10,6 +10,14 @@ namespace PrisaRel.Paginas.Consulta
         private DateTime fechaBusqueda;
         List<ResumenConsultaModel> datos;
 
+        /// <summary>
+        /// The summaries of every worker (E70); ResumenConsultaPage asks only for the logged-in worker's.
+        /// </summary>
+        protected virtual System.Net.Http.HttpResponseMessage peticionResumen(DateTime fecha)
+        {
+            return Api.PeticionResumen.getListaResumenTodas(fecha, LoginPage.usuario.Token);
+        }
+
         private void BtnFinger_Clicked(object sender, EventArgs e)
         { 
 

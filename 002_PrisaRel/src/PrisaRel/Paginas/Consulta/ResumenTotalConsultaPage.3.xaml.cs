@@ -32,6 +32,9 @@ namespace PrisaRel.Paginas.Consulta {
 
 		public ResumenTotalConsultaPage () {
 			InitializeComponent ();
+            empleadoLabel.Text = LoginPage.usuario.Nombre;
+            fechaTrabajoLabel.Text = LoginPage.usuario.FechaTrabajo.ToString("dd-MM-yyyy");
+            numVehiculoLabel.Text = LoginPage.usuario.Almacen;
             // Set here because EntryFecha only exists once InitializeComponent has built it.
             EntryFecha.StyleId = "EntFecconResumen";
             Title = "ZalbeTro - Resumen Total.";

@@ -36,7 +36,7 @@ namespace PrisaRel.Paginas.Consulta
             // The summary is requested for the date in fechaBusqueda with the logged-in user's
             // token. The call returns a finished response, so the UI waits until the server
             // answers.
-            var respuesta = Api.PeticionResumen.getListaResumenTodas(fechaBusqueda, LoginPage.usuario.Token);
+            var respuesta = peticionResumen(fechaBusqueda);
             // Only a 200 response fills the page. Any other status falls through to the branch
             // that zeroes the grand totals.
             if (respuesta.StatusCode == System.Net.HttpStatusCode.OK)
