@@ -235,7 +235,7 @@ namespace PrisaRel.Phone
         // ------------------------------------------------------------------ commands
 
         public const string Ayuda =
-            "commands: type NAME TEXT | tap TEXT-or-NAME | pick NAME ITEM | date NAME dd/MM/yyyy | toggle NAME | row LIST N | " +
+            "commands: type NAME TEXT | tap TEXT-or-NAME | pick NAME ITEM | date [NAME] dd/MM/yyyy | toggle NAME | row LIST N | " +
             "answer BUTTON | back | menu | done NAME | gps LAT LON | nfc TEXT | finger ok|fail | printed | bluetooth on|off | " +
             "wait SECONDS | open | screen | quit";
 
@@ -537,6 +537,9 @@ namespace PrisaRel.Phone
 
         string Fecha(string name, string text)
         {
+            // "date dd/MM/yyyy": the only date picker on the screen (one a page builds in code has no name).
+            var pickers = Elementos().Where(n => n.Elemento is DatePicker).ToList();
+            if (text == "" && pickers.Count == 1) (name, text) = (pickers[0].Elemento.StyleId, name);
             var node = BuscarNodo<DatePicker>(name) ?? throw new ComandoException("no date picker \"" + name + "\" on the screen");
             Usable(node, name);
             if (!DateTime.TryParseExact(text.Trim(), new[] { "dd/MM/yyyy", "d/M/yyyy" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
