@@ -562,7 +562,9 @@ namespace PrisaRel.Phone
             var (name, which) = Partir(rest);
             var lists = Elementos().Where(n => n.Elemento is ListView || n.Elemento is ItemsView).ToList();
             Nodo node;
-            if (which == "" && lists.Count == 1) { which = name; node = lists[0]; }
+            // "row N": the only list that is not inside another list's row (a carousel's cards may hold lists).
+            var sueltas = lists.Where(n => !n.EnFila).ToList();
+            if (which == "" && sueltas.Count == 1) { which = name; node = sueltas[0]; }
             else node = lists.FirstOrDefault(n => n.Elemento.StyleId == name) ?? lists.FirstOrDefault(n => Igual(n.Elemento.StyleId, name));
             if (node == null) throw new ComandoException("no list \"" + name + "\" on the screen (row LIST N)");
             Usable(node, "the list");
