@@ -237,7 +237,7 @@ namespace PrisaRel.Phone
         // ------------------------------------------------------------------ commands
 
         public const string Ayuda =
-            "commands: type NAME TEXT | tap TEXT-or-NAME [#N] | pick NAME ITEM | date NAME dd/MM/yyyy | toggle [NAME] | row LIST N | " +
+            "commands: type NAME TEXT | tap TEXT-or-NAME [#N] | pick NAME ITEM | date [NAME] dd/MM/yyyy | toggle [NAME] | row [LIST] N | " +
             "answer BUTTON | back | menu | done NAME | gps LAT LON | nfc TEXT | finger ok|fail | printed | bluetooth on|off | " +
             "wait SECONDS | open | screen | quit";
 
@@ -552,6 +552,9 @@ namespace PrisaRel.Phone
 
         string Fecha(string name, string text)
         {
+            // "date dd/MM/yyyy": the only date picker on the screen (one a page builds in code has no name).
+            var pickers = Elementos().Where(n => n.Elemento is DatePicker).ToList();
+            if (text == "" && pickers.Count == 1) (name, text) = (pickers[0].Elemento.StyleId, name);
             var node = BuscarNodo<DatePicker>(name) ?? throw new ComandoException("no date picker \"" + name + "\" on the screen");
             Usable(node, name);
             if (!DateTime.TryParseExact(text.Trim(), new[] { "dd/MM/yyyy", "d/M/yyyy" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
@@ -577,7 +580,9 @@ namespace PrisaRel.Phone
             var (name, which) = Partir(rest);
             var lists = Elementos().Where(n => n.Elemento is ListView || n.Elemento is ItemsView).ToList();
             Nodo node;
-            if (which == "" && lists.Count == 1) { which = name; node = lists[0]; }
+            // "row N": the only list that is not inside another list's row (a carousel's cards may hold lists).
+            var sueltas = lists.Where(n => !n.EnFila).ToList();
+            if (which == "" && sueltas.Count == 1) { which = name; node = sueltas[0]; }
             else node = lists.FirstOrDefault(n => n.Elemento.StyleId == name) ?? lists.FirstOrDefault(n => Igual(n.Elemento.StyleId, name));
             if (node == null) throw new ComandoException("no list \"" + name + "\" on the screen (row LIST N)");
             Usable(node, "the list");

@@ -73,6 +73,7 @@ namespace Server
             MapearGastos(app);
             MapearPendientes(app);
             MapearFacturas(app);
+            MapearConsultas(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
