@@ -25,8 +25,7 @@ namespace PrisaRel.Tests
             lock (datos.Bloqueo)
             {
                 var cliente = datos.ClientePorId(idCliente);
-                var fila = datos.ClientesProductos.FirstOrDefault(f => f.IdCliente == idCliente && f.IdProducto == idProducto);
-                var linea = Datos.LineaDeVenta(datos.PrecioDe(cliente, datos.ProductoPorId(idProducto), fila), cantidad);
+                var linea = Datos.LineaDeVenta(datos.PrecioDe(cliente, datos.ProductoPorId(idProducto)), cantidad);
                 var usuario = datos.Usuarios.First(u => u.IdTrabajador == idTrabajador);
                 linea.IdTrabajadorDescarga = idTrabajador;
                 linea.IdEstadoAlbaran = estado;
