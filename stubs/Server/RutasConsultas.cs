@@ -98,7 +98,7 @@ namespace Server
         /// (IdEstadoAlbaran 1, collected when registered), vouchers (2) or pending (any other, or collected on a later
         /// day); lines of any day collected later and by him (IdEmpleadoCobro = IdTrabajador) on that day (FechaCobro)
         /// count as pending collected. Each total is kept apart for returns. Commission = units sold × the product's
-        /// Comision. No expenses (totalGastos) nor collected invoices are stored by this server.
+        /// Comision. Expenses: his expenses of that day. No collected invoices are stored by this server.
         /// </summary>
         private static ResumenTrabajador Resumen(Datos datos, Usuario u, DateTime dia)
         {
@@ -123,6 +123,7 @@ namespace Server
                 totalPendientesCobradosDevolucion = suma(cobradasEseDia, true, s => true),
                 totalVentas = suma(delDia, false, s => true),
                 totalComision = delDia.Where(s => s.IdAccion != 6).Sum(s => s.Cantidad * (decimal)(datos.ProductoPorId(s.IdProducto)?.Comision ?? 0)),
+                totalGastos = datos.Gastos.Where(g => g.IdEmpleado == u.IdTrabajador && g.Fecha.Date == dia).Sum(g => (decimal)g.Precio),
             };
         }
     }
