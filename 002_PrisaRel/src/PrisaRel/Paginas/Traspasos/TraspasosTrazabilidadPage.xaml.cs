@@ -337,7 +337,7 @@ namespace PrisaRel.Paginas.Traspasos
         /// </summary>
         private async void ProductosListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var familiaSeleccionada = e.Item as ItemProductoTrazabilidad;
+            var familiaSeleccionada = e.Item as ItemTrazabilidad;
 
             if (familiaSeleccionada != null)
             {
@@ -461,6 +461,7 @@ namespace PrisaRel.Paginas.Traspasos
                     stock.IdEstadoAlbaran = 1;
                     stock.IdTrabajadorDescarga = LoginPage.usuario.IdTrabajador;
                     stock.IdProducto = familiaSeleccionada.Id;
+                    stock.Trazabilidad = familiaSeleccionada.Trazabilidad;
                     // The location is optional: if GetLocationAsync returns null, Latitud and
                     // Longitud stay unset and the transfer is still sent.
                     Xamarin.Essentials.Location locAux = null;
