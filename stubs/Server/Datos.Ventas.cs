@@ -54,7 +54,8 @@ namespace Server
         /// <summary>Units of a product in a warehouse (of one lot when <paramref name="trazabilidad"/> is given): what came in less what went out.</summary>
         public int Existencias(int idAlmacen, int idProducto, string trazabilidad = null)
         {
-            var filas = Stocks.Where(s => s.IdProducto == idProducto && (trazabilidad == null || s.Trazabilidad == trazabilidad)).ToList();
+            if (trazabilidad != null) return Lotes(idAlmacen, idProducto).GetValueOrDefault(trazabilidad); // units gone out without a lot count against the oldest lots
+            var filas = Stocks.Where(s => s.IdProducto == idProducto).ToList();
             return filas.Where(s => s.IdAlmacen == idAlmacen).Sum(s => s.Cantidad) - filas.Where(s => s.IdAlmacenOrigen == idAlmacen).Sum(s => s.Cantidad);
         }
 

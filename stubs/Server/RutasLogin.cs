@@ -111,16 +111,7 @@ namespace Server
             foreach (string clave in Usuario.ClavesSoloServidor) jUsuario.Remove(clave);
             jUsuario["Token"] = token;
 
-            var almacenes = new JArray(datos.Almacenes.Select(a => new JObject
-            {
-                ["Id"] = a.Id,
-                ["Nombre"] = a.Nombre,
-                ["Activo"] = a.Activo,
-                ["IdTipoAmacen"] = a.IdTipoAmacen,
-                ["Tipo"] = a.Tipo,
-                ["IdTrabajador"] = usuario.IdTrabajador,
-                ["ActivoEmpleado"] = true,
-            }));
+            var almacenes = AlmacenesDe(datos, usuario);
             var permisos = new JArray(usuario.Permisos.Select((idPermiso, i) => new JObject
             {
                 ["Id"] = usuario.Id * 1000 + i + 1,
@@ -137,6 +128,19 @@ namespace Server
                 ["permisos"] = permisos,
             };
         }
+
+        /// <summary>Every warehouse, as WAPPAlmacenModel for this worker (his, active for him).</summary>
+        public static JArray AlmacenesDe(Datos datos, Usuario usuario) =>
+            new JArray(datos.Almacenes.Select(a => new JObject
+            {
+                ["Id"] = a.Id,
+                ["Nombre"] = a.Nombre,
+                ["Activo"] = a.Activo,
+                ["IdTipoAmacen"] = a.IdTipoAmacen,
+                ["Tipo"] = a.Tipo,
+                ["IdTrabajador"] = usuario.IdTrabajador,
+                ["ActivoEmpleado"] = true,
+            }));
 
         /// <summary>Issues a new token for the user, valid Datos.HorasToken hours, and lists it in Datos.Sesiones.</summary>
         public static string EmitirToken(Datos datos, Usuario usuario)

@@ -65,6 +65,7 @@ namespace Server
             MapearNotificaciones(app);
             MapearUsuarios(app);
             MapearClientes(app);
+            MapearAcciones(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>

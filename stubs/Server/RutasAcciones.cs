@@ -1,0 +1,137 @@
+// Stand-in for the app's REST server (stubs/Server): worker actions (E16), goods receipts and transfers on the stock
+// movements (ref/endpoints.md "Worker actions" and "Stocks"): E21 POST Stocks, E22 DELETE Stocks?id=, E27 the lots of
+// a product in a warehouse, E30 Stocks/GetEntrada, E31 the transfers of a day. GET Stocks is told apart by its query
+// keys: idalmacen+idproducto → E27; fecha + idEmpleado (or idTrabajador) without tipo → E31.
+using System;
+using System.Globalization;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace Server
+{
+    public static partial class Servidor
+    {
+        private static void MapearAcciones(WebApplication app)
+        {
+            // E16: the active actions of the worker ?id= → AccionesTrabajadorModel[]; 404 when he has none.
+            app.MapGet(PrefijoApi + "/wappaccionestrabajador", (HttpContext ctx) =>
+            {
+                if (!Autenticar(ctx, out _, out var error)) return error;
+                var datos = DatosDe(ctx);
+                int.TryParse(Consulta(ctx.Request, "id"), out int idTrabajador);
+                lock (datos.Bloqueo)
+                {
+                    var acciones = datos.Acciones.Where(a => a.IdTrabajador == idTrabajador && a.Activo && a.ActivoAccionTrabajador).ToList();
+                    return acciones.Count == 0 ? NoEncontrado() : Json(acciones);
+                }
+            });
+
+            // E30: what a receipt is made of → {almacenes (the token's user's), productos (active), proveedores}; 404 when
+            // there is no warehouse.
+            app.MapGet(PrefijoApi + "/Stocks/GetEntrada", (HttpContext ctx) =>
+            {
+                if (!Autenticar(ctx, out var usuario, out var error)) return error;
+                var datos = DatosDe(ctx);
+                lock (datos.Bloqueo)
+                {
+                    if (datos.Almacenes.Count == 0) return NoEncontrado();
+                    return Json(new { almacenes = AlmacenesDe(datos, usuario), productos = datos.Productos.Where(p => p.Activo), proveedores = datos.Proveedores });
+                }
+            });
+
+            // E21: stores a movement (StockModel) when it may be made (Datos.ComprobarMovimiento) → 200 with no body;
+            // 404 no stock at the origin, 409 with the reason, 402 credit exceeded.
+            app.MapPost(PrefijoApi + "/Stocks", async (HttpContext ctx) =>
+            {
+                if (!Autenticar(ctx, out _, out var error)) return error;
+                var datos = DatosDe(ctx);
+                var fila = await LeerCuerpo<Stock>(ctx.Request);
+                if (fila == null) return Texto("Movimiento no válido", 409);
+                lock (datos.Bloqueo)
+                {
+                    int estado = datos.ComprobarMovimiento(fila);
+                    if (estado == 200) datos.Registrar(fila);
+                    return Texto(estado == 409 ? "El albarán está facturado" : "", estado);
+                }
+            });
+
+            // E22: deletes a movement ?id= → 200; 404 unknown; 409 when the units it put into a warehouse are no longer
+            // all there (used).
+            app.MapDelete(PrefijoApi + "/Stocks", (HttpContext ctx) =>
+            {
+                if (!Autenticar(ctx, out _, out var error)) return error;
+                var datos = DatosDe(ctx);
+                int.TryParse(Consulta(ctx.Request, "id"), out int id);
+                lock (datos.Bloqueo)
+                {
+                    var fila = datos.Stocks.FirstOrDefault(s => s.Id == id);
+                    if (fila == null) return NoEncontrado();
+                    if (fila.IdAlmacen != null && datos.Disponible(fila) < fila.Cantidad) return Texto("Hay productos usados", 409);
+                    datos.Stocks.Remove(fila);
+                    return Texto("", 200);
+                }
+            });
+
+            app.MapGet(PrefijoApi + "/Stocks", (HttpContext ctx) =>
+            {
+                if (!Autenticar(ctx, out var usuario, out var error)) return error;
+                var datos = DatosDe(ctx);
+                var req = ctx.Request;
+                string empleado = Consulta(req, "idEmpleado") ?? Consulta(req, "idTrabajador");
+                lock (datos.Bloqueo)
+                {
+                    if (Consulta(req, "idalmacen") != null && Consulta(req, "idproducto") != null)
+                        return LotesDeAlmacen(datos, Consulta(req, "idalmacen"), Consulta(req, "idproducto"));
+                    if (Consulta(req, "fecha") != null && empleado != null && Consulta(req, "tipo") == null)
+                        return TraspasosDelDia(datos, usuario, Consulta(req, "fecha"), empleado);
+                    return NoEncontrado();
+                }
+            });
+        }
+
+        /// <summary>E27: the lots of a product with units in a warehouse → WStockOrigenTrazabilidadDisponibilidad[]; 404 when none.</summary>
+        private static IResult LotesDeAlmacen(Datos datos, string almacen, string producto)
+        {
+            int.TryParse(almacen, out int idAlmacen);
+            int.TryParse(producto, out int idProducto);
+            var lotes = datos.Lotes(idAlmacen, idProducto).Where(l => l.Value > 0).Select(l => new
+            {
+                IdStockOrigen = datos.Stocks.First(s => s.IdAlmacen == idAlmacen && s.IdProducto == idProducto && (s.Trazabilidad ?? "") == l.Key).Id,
+                IdProducto = idProducto,
+                Producto = datos.ProductoPorId(idProducto)?.Nombre,
+                Trazabilidad = l.Key,
+                IdAlmacen = idAlmacen,
+                almacen = NombreAlmacen(datos, idAlmacen),
+                CantidadDisponible = l.Value,
+            }).ToList();
+            return lotes.Count == 0 ? NoEncontrado() : Json(lotes);
+        }
+
+        /// <summary>
+        /// E31: a worker's transfers (flow 3 rows without a client) of a day (MM-dd-yyyy) with what of each is unused, the
+        /// active products and the user's warehouses → TraspasosDatosModel; 200 also when there is no transfer yet.
+        /// </summary>
+        private static IResult TraspasosDelDia(Datos datos, Usuario usuario, string fecha, string empleado)
+        {
+            DateTime.TryParseExact(fecha, "MM-dd-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dia);
+            int.TryParse(empleado, out int idEmpleado);
+            var traspasos = datos.Stocks
+                .Where(s => s.IdFlujo == 3 && s.IdCliente == null && s.IdTrabajadorDescarga == idEmpleado && s.Fecha.Date == dia.Date)
+                .Select(s => (fila: s, disponible: datos.Disponible(s)))
+                .Select(t => new
+                {
+                    t.fila.Id, t.fila.Fecha, t.fila.IdProducto, t.fila.IdAccion, t.fila.IdAlmacen, t.fila.IdAlmacenOrigen, t.fila.IdTrabajadorDescarga, t.fila.Cantidad,
+                    Producto = datos.ProductoPorId(t.fila.IdProducto)?.Nombre,
+                    Descripcion = datos.AccionPorId(t.fila.IdAccion, idEmpleado)?.Descripcion,
+                    almacen = NombreAlmacen(datos, t.fila.IdAlmacen),
+                    AlmacenOrigen = NombreAlmacen(datos, t.fila.IdAlmacenOrigen),
+                    CantidadUsada = t.fila.Cantidad - t.disponible,
+                    CantidadDisponible = t.disponible,
+                }).ToList();
+            return Json(new { productos = datos.Productos.Where(p => p.Activo), traspasos, almacenes = AlmacenesDe(datos, usuario) });
+        }
+
+        private static string NombreAlmacen(Datos datos, int? id) => datos.Almacenes.FirstOrDefault(a => a.Id == id)?.Nombre;
+    }
+}
