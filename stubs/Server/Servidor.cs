@@ -66,6 +66,8 @@ namespace Server
             MapearUsuarios(app);
             MapearClientes(app);
             MapearAcciones(app);
+            MapearStocks(app);
+            MapearPredefinidos(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
