@@ -1,7 +1,7 @@
 // Stand-in for the app's REST server (stubs/Server): worker actions (E16), goods receipts and transfers on the stock
-// movements (ref/endpoints.md "Worker actions" and "Stocks"): E21 POST Stocks, E22 DELETE Stocks?id=, E27 the lots of
-// a product in a warehouse, E30 Stocks/GetEntrada, E31 the transfers of a day. GET Stocks is told apart by its query
-// keys: idalmacen+idproducto → E27; fecha + idEmpleado (or idTrabajador) without tipo → E31.
+// movements (ref/endpoints.md "Worker actions" and "Stocks"): E30 Stocks/GetEntrada, and the GET Stocks branches (in
+// RutasStocks.cs) E27 the lots of a product in a warehouse and E31 the transfers of a day. Receipts and transfers are
+// stored and deleted by E21/E22 (RutasStocks.cs).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -39,58 +39,9 @@ namespace Server
                     return Json(new { almacenes = AlmacenesDe(datos, usuario), productos = datos.Productos.Where(p => p.Activo), proveedores = datos.Proveedores });
                 }
             });
-
-            // E21: stores a movement (StockModel) when it may be made (Datos.ComprobarMovimiento) → 200 with no body;
-            // 404 no stock at the origin, 409 with the reason, 402 credit exceeded.
-            app.MapPost(PrefijoApi + "/Stocks", async (HttpContext ctx) =>
-            {
-                if (!Autenticar(ctx, out _, out var error)) return error;
-                var datos = DatosDe(ctx);
-                var fila = await LeerCuerpo<Stock>(ctx.Request);
-                if (fila == null) return Texto("Movimiento no válido", 409);
-                lock (datos.Bloqueo)
-                {
-                    int estado = datos.ComprobarMovimiento(fila);
-                    if (estado == 200) datos.Registrar(fila);
-                    return Texto(estado == 409 ? "El albarán está facturado" : "", estado);
-                }
-            });
-
-            // E22: deletes a movement ?id= → 200; 404 unknown; 409 when the units it put into a warehouse are no longer
-            // all there (used).
-            app.MapDelete(PrefijoApi + "/Stocks", (HttpContext ctx) =>
-            {
-                if (!Autenticar(ctx, out _, out var error)) return error;
-                var datos = DatosDe(ctx);
-                int.TryParse(Consulta(ctx.Request, "id"), out int id);
-                lock (datos.Bloqueo)
-                {
-                    var fila = datos.Stocks.FirstOrDefault(s => s.Id == id);
-                    if (fila == null) return NoEncontrado();
-                    if (fila.IdAlmacen != null && datos.Disponible(fila) < fila.Cantidad) return Texto("Hay productos usados", 409);
-                    datos.Stocks.Remove(fila);
-                    return Texto("", 200);
-                }
-            });
-
-            app.MapGet(PrefijoApi + "/Stocks", (HttpContext ctx) =>
-            {
-                if (!Autenticar(ctx, out var usuario, out var error)) return error;
-                var datos = DatosDe(ctx);
-                var req = ctx.Request;
-                string empleado = Consulta(req, "idEmpleado") ?? Consulta(req, "idTrabajador");
-                lock (datos.Bloqueo)
-                {
-                    if (Consulta(req, "idalmacen") != null && Consulta(req, "idproducto") != null)
-                        return LotesDeAlmacen(datos, Consulta(req, "idalmacen"), Consulta(req, "idproducto"));
-                    if (Consulta(req, "fecha") != null && empleado != null && Consulta(req, "tipo") == null)
-                        return TraspasosDelDia(datos, usuario, Consulta(req, "fecha"), empleado);
-                    return NoEncontrado();
-                }
-            });
         }
 
-        /// <summary>E27: the lots of a product with units in a warehouse → WStockOrigenTrazabilidadDisponibilidad[]; 404 when none.</summary>
+        /// <summary>E27 (GET Stocks?idalmacen=&amp;idproducto=): the lots of a product with units in a warehouse → WStockOrigenTrazabilidadDisponibilidad[]; 404 when none.</summary>
         private static IResult LotesDeAlmacen(Datos datos, string almacen, string producto)
         {
             int.TryParse(almacen, out int idAlmacen);
@@ -109,8 +60,9 @@ namespace Server
         }
 
         /// <summary>
-        /// E31: a worker's transfers (flow 3 rows without a client) of a day (MM-dd-yyyy) with what of each is unused, the
-        /// active products and the user's warehouses → TraspasosDatosModel; 200 also when there is no transfer yet.
+        /// E31 (GET Stocks?fecha=&amp;idEmpleado= or idTrabajador=, no tipo): a worker's transfers (flow 3 rows without a
+        /// client) of a day (MM-dd-yyyy) with what of each is unused, the active products and the user's warehouses →
+        /// TraspasosDatosModel; 200 also when there is no transfer yet.
         /// </summary>
         private static IResult TraspasosDelDia(Datos datos, Usuario usuario, string fecha, string empleado)
         {

@@ -40,7 +40,8 @@ namespace Server
                 }
             });
 
-            // E22: DELETE Stocks?id= → the row removed (its units go back); 404 unknown, 409 invoiced.
+            // E22: DELETE Stocks?id= → the row removed (its units go back); 404 unknown, 409 invoiced or when the units it
+            // put into a warehouse are no longer all there (used).
             app.MapDelete(PrefijoApi + "/Stocks", (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;
@@ -51,6 +52,7 @@ namespace Server
                     var fila = datos.Stocks.FirstOrDefault(s => s.Id == id);
                     if (fila == null) return NoEncontrado();
                     if (fila.Facturado) return Texto("El albarán está facturado", 409);
+                    if (fila.IdAlmacen != null && datos.Disponible(fila) < fila.Cantidad) return Texto("Hay productos usados", 409);
                     datos.Stocks.Remove(fila);
                     return Texto("", 200);
                 }
@@ -73,7 +75,7 @@ namespace Server
             // GET Stocks: told apart by the query keys (later calls add a branch here).
             app.MapGet(PrefijoApi + "/Stocks", (HttpContext ctx) =>
             {
-                if (!Autenticar(ctx, out _, out var error)) return error;
+                if (!Autenticar(ctx, out var usuario, out var error)) return error;
                 var datos = DatosDe(ctx);
                 var q = ctx.Request.Query;
                 int.TryParse(Consulta(ctx.Request, "IdCliente"), out int idCliente);
@@ -81,6 +83,9 @@ namespace Server
                 {
                     if (q.ContainsKey("Ticket") && q.ContainsKey("IdCliente")) return PaginaDeVenta(datos, Consulta(ctx.Request, "Ticket"), idCliente);
                     if (q.ContainsKey("IdCliente")) return UltimasVentas(datos, idCliente);
+                    if (q.ContainsKey("idalmacen") && q.ContainsKey("idproducto")) return LotesDeAlmacen(datos, Consulta(ctx.Request, "idalmacen"), Consulta(ctx.Request, "idproducto"));
+                    string empleado = Consulta(ctx.Request, "idEmpleado") ?? Consulta(ctx.Request, "idTrabajador");
+                    if (q.ContainsKey("fecha") && empleado != null && !q.ContainsKey("tipo")) return TraspasosDelDia(datos, usuario, Consulta(ctx.Request, "fecha"), empleado);
                     return NoEncontrado();
                 }
             });
