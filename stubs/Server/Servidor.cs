@@ -74,6 +74,7 @@ namespace Server
             MapearPendientes(app);
             MapearFacturas(app);
             MapearConsultas(app);
+            MapearAcciones(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
