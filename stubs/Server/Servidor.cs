@@ -66,6 +66,7 @@ namespace Server
             MapearUsuarios(app);
             MapearClientes(app);
             MapearPredefinidos(app);
+            MapearPedidos(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
