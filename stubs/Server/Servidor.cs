@@ -65,6 +65,7 @@ namespace Server
             MapearNotificaciones(app);
             MapearUsuarios(app);
             MapearClientes(app);
+            MapearStocks(app);
             MapearPredefinidos(app);
             MapearPedidos(app);
         }
