@@ -4,7 +4,6 @@
 // table (Datos.Ventas.cs).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -92,37 +91,33 @@ namespace Server
             // order; 409 (text) unknown or blocked worker.
             app.MapMethods(PrefijoApi + "/ClientesPedido", new[] { "PATCH" }, (HttpContext ctx) =>
             {
-                if (!Autenticar(ctx, out _, out var error)) return error;
+                if (!Autenticar(ctx, out var usuario, out var error)) return error;
                 var datos = DatosDe(ctx);
                 var req = ctx.Request;
-                if (!int.TryParse(Consulta(req, "idpedido"), out int idPedido) || !int.TryParse(Consulta(req, "idempleado"), out int idEmpleado))
-                    return Texto("idpedido e idempleado", 400);
+                string tipo = Consulta(req, "tipo");
+                if (!int.TryParse(Consulta(req, "idpedido"), out int idPedido) || !int.TryParse(Consulta(req, "idempleado"), out int idEmpleado) ||
+                    (tipo != null && tipo != "0" && tipo != "1"))
+                    return Texto("idpedido, idempleado o tipo no válidos", 400);
                 lock (datos.Bloqueo)
                 {
                     var pedido = datos.PedidoPendiente(idPedido);
                     if (pedido == null) return NoEncontrado();
-                    string tipo = Consulta(req, "tipo");
                     if (tipo == null)
                     {
                         if (datos.Trabajador(idEmpleado) == null) return Texto("Trabajador no encontrado", 409);
                         pedido.IdEmpleadoAsignado = idEmpleado;
                         return Json(datos.ParaApp(pedido));
                     }
-                    var fechaTrabajo = FechaDiaPrimero(Consulta(req, "fechatrabajo"));
-                    var fechaMovil = FechaDiaPrimero(Consulta(req, "fechamovil"));
-                    if (fechaTrabajo == null || fechaMovil == null || (tipo != "0" && tipo != "1")) return Texto("tipo, fechatrabajo o fechamovil no válidos", 400);
                     string ticket = null;
                     if (tipo == "0")
                     {
-                        int.TryParse(Consulta(req, "idalmacen"), out int idAlmacen);
-                        int estado = Albaranar(datos, pedido, idEmpleado, idAlmacen, fechaTrabajo.Value, fechaMovil.Value,
-                            Consulta(req, "latitud"), Consulta(req, "longitud"), out ticket);
+                        int estado = Albaranar(req, datos, pedido, usuario, out ticket);
                         if (estado != 200) return Texto(estado == 403 ? "No hay stock disponible" : "No se ha podido generar el albarán", estado);
                     }
                     pedido.Servido = true;
-                    pedido.FechaServido = fechaTrabajo;
+                    pedido.FechaServido = FechaDeConsulta(Consulta(req, "fechatrabajo"), "dd/MM/yyyy") ?? DateTime.Today;
                     pedido.IdEmpleadoServido = idEmpleado;
-                    pedido.HoraServido = fechaMovil.Value.TimeOfDay;
+                    pedido.HoraServido = (FechaDeConsulta(Consulta(req, "fechamovil"), "dd/MM/yyyy HH:mm") ?? DateTime.Now).TimeOfDay;
                     return Json(new { pedido.IdCliente, IdAccion = tipo == "0" ? IdAccionVenta : 0, Ticket = ticket });
                 }
             });
@@ -145,42 +140,26 @@ namespace Server
         }
 
         /// <summary>
-        /// The delivery note of an order (E54 tipo 0): its sale lines are stored on a new ticket, all or none.
-        /// 200 and the ticket; 403 when the order has no lines, a product the client does not buy or the warehouse
-        /// lacks the units; else the failing check of <see cref="Datos.ComprobarMovimiento"/> (402 over credit).
+        /// The delivery note of an order (E54 tipo 0): its sale lines, paid as the client usually pays, are stored on a
+        /// new ticket, all or none. 200 and the ticket; 403 when the order has no lines, a product the client does not
+        /// buy or the warehouse lacks the units; else the failing check of <see cref="Datos.ComprobarMovimiento"/>
+        /// (402 over credit).
         /// </summary>
-        private static int Albaranar(Datos datos, PedidoCliente pedido, int idTrabajador, int idAlmacen, DateTime fecha, DateTime fechaMovil,
-            string latitud, string longitud, out string ticket)
+        private static int Albaranar(HttpRequest req, Datos datos, PedidoCliente pedido, Usuario usuario, out string ticket)
         {
             ticket = null;
             var cliente = datos.ClientePorId(pedido.IdCliente);
             var lineas = datos.LineasDePedido(pedido.Id);
             if (cliente == null || lineas.Count == 0) return 403;
-            var precios = datos.ProductosDeCliente(cliente);
-            var usuario = datos.Trabajador(idTrabajador);
+            var compra = datos.ProductosDeCliente(cliente);
             var hechas = new List<Stock>();
             foreach (var l in lineas)
             {
-                var precio = precios.FirstOrDefault(p => p.IdProducto == l.IdProducto);
                 int estado = 403;
-                if (precio != null)
+                if (compra.Any(p => p.IdProducto == l.IdProducto))
                 {
-                    var fila = Datos.LineaDeVenta(precio, l.Cantidad ?? 0);
-                    fila.IdFlujo = datos.AccionPorId(IdAccionVenta, idTrabajador)?.IdFlujo ?? 2;
-                    fila.IdAccion = IdAccionVenta;
-                    fila.Fecha = fecha;
-                    fila.FechaAlta = DateTimeOffset.Now;
-                    fila.FechaMovil = fechaMovil;
-                    fila.IdAlmacenOrigen = idAlmacen;
-                    fila.IdTrabajadorDescarga = idTrabajador;
-                    fila.IdEstadoAlbaran = cliente.IdEstadoAlbaran == 0 ? 3 : cliente.IdEstadoAlbaran;
-                    if (fila.IdEstadoAlbaran == 1)
-                    {
-                        fila.IdEmpleadoCobro = usuario?.Id;
-                        fila.FechaCobro = fila.FechaAlta;
-                    }
-                    fila.Latitud = latitud;
-                    fila.Longitud = longitud;
+                    var fila = LineaDeAlbaran(req, datos, cliente, l.IdProducto.Value, l.Cantidad ?? 0, IdAccionVenta,
+                        cliente.IdEstadoAlbaran == 0 ? 3 : cliente.IdEstadoAlbaran, usuario);
                     estado = datos.ComprobarMovimiento(fila);
                     if (estado == 200) hechas.Add(datos.Registrar(fila));
                 }
@@ -195,12 +174,30 @@ namespace Server
             return 200;
         }
 
-        /// <summary>A day-first date of the query ("13/12/2026", "13/12/2026 10:30"; '-' or '.' separators too), or null.</summary>
-        private static DateTime? FechaDiaPrimero(string texto)
+        /// <summary>
+        /// A sale line the server makes (E54 tipo 0, E57): <paramref name="cantidad"/> of a product at the client's price,
+        /// out of the request's idalmacen, by its idempleado, dated by its fechatrabajo and fechamovil, at its latitud and
+        /// longitud; paid as <paramref name="estado"/> (1 COBRADO: collected by <paramref name="cobrador"/>). No ticket.
+        /// </summary>
+        private static Stock LineaDeAlbaran(HttpRequest req, Datos datos, Cliente cliente, int idProducto, int cantidad, int idAccion, int estado, Usuario cobrador)
         {
-            string normal = (texto ?? "").Trim().Replace('-', '/').Replace('.', '/');
-            return DateTime.TryParseExact(normal, new[] { "d/M/yyyy", "d/M/yyyy H:mm", "d/M/yyyy H:mm:ss" }, CultureInfo.InvariantCulture,
-                DateTimeStyles.None, out var fecha) ? fecha : null;
+            int.TryParse(Consulta(req, "idempleado"), out int idEmpleado);
+            int.TryParse(Consulta(req, "idalmacen"), out int idAlmacen);
+            DateTimeOffset ahora = FechaDeConsulta(Consulta(req, "fechamovil"), "dd/MM/yyyy HH:mm") ?? DateTime.Now;
+            var fila = Datos.LineaDeVenta(datos.PrecioDe(cliente, datos.ProductoPorId(idProducto)), cantidad);
+            fila.IdFlujo = datos.AccionPorId(idAccion, idEmpleado)?.IdFlujo ?? 2;
+            fila.IdAccion = idAccion;
+            fila.IdAlmacenOrigen = idAlmacen;
+            fila.IdEstadoAlbaran = estado;
+            fila.IdEmpleadoCobro = estado == 1 ? cobrador.Id : (int?)null;
+            fila.FechaCobro = estado == 1 ? ahora : (DateTimeOffset?)null;
+            fila.IdTrabajadorDescarga = idEmpleado;
+            fila.Fecha = FechaDeConsulta(Consulta(req, "fechatrabajo"), "dd/MM/yyyy") ?? DateTime.Today;
+            fila.FechaMovil = ahora;
+            fila.FechaAlta = DateTimeOffset.Now;
+            fila.Latitud = Consulta(req, "latitud");
+            fila.Longitud = Consulta(req, "longitud");
+            return fila;
         }
     }
 }

@@ -40,10 +40,8 @@ namespace Server
                 var datos = DatosDe(ctx);
                 var req = ctx.Request;
                 int Entero(string clave) => int.TryParse(Consulta(req, clave), out int n) ? n : 0;
-                int idCliente = Entero("idCliente"), idAccion = Entero("idaccion"), idAlmacen = Entero("idalmacen"), estado = Entero("idestadoalbaran");
+                int idCliente = Entero("idCliente"), idAccion = Entero("idaccion"), estado = Entero("idestadoalbaran");
                 string ticket = Consulta(req, "ticket");
-                DateTime fechaTrabajo = FechaDeConsulta(Consulta(req, "fechatrabajo"), "dd/MM/yyyy") ?? DateTime.Today;
-                DateTimeOffset ahora = FechaDeConsulta(Consulta(req, "fechamovil"), "dd/MM/yyyy HH:mm") ?? DateTime.Now;
                 lock (datos.Bloqueo)
                 {
                     var pedido = datos.PedidosPredefinidos.FirstOrDefault(p => p.Id == Entero("idClienteProductoCabecera") && p.IdCliente == idCliente);
@@ -52,20 +50,8 @@ namespace Server
                     if (string.IsNullOrEmpty(ticket) || ticket == "0") ticket = datos.NuevoTicket();
                     var lineas = pedido.Lineas.Select(l =>
                     {
-                        var fila = Datos.LineaDeVenta(datos.PrecioDe(cliente, datos.ProductoPorId(l.IdProducto)), l.Cantidad);
-                        fila.IdFlujo = datos.AccionPorId(idAccion, Entero("idempleado"))?.IdFlujo ?? 2;
-                        fila.IdAccion = idAccion;
+                        var fila = LineaDeAlbaran(req, datos, cliente, l.IdProducto, l.Cantidad, idAccion, estado, usuario);
                         fila.Ticket = ticket;
-                        fila.IdAlmacenOrigen = idAlmacen;
-                        fila.IdEstadoAlbaran = estado;
-                        fila.IdEmpleadoCobro = estado == 1 ? usuario.Id : (int?)null;
-                        fila.FechaCobro = estado == 1 ? ahora : (DateTimeOffset?)null;
-                        fila.IdTrabajadorDescarga = Entero("idempleado");
-                        fila.Fecha = fechaTrabajo;
-                        fila.FechaMovil = ahora;
-                        fila.FechaAlta = DateTimeOffset.Now;
-                        fila.Latitud = Consulta(req, "latitud");
-                        fila.Longitud = Consulta(req, "longitud");
                         return fila;
                     }).ToList();
                     var estados = lineas.Select(datos.ComprobarMovimiento).ToList();
