@@ -142,6 +142,12 @@ namespace PrisaRel.Phone
                 case Image img:
                     if (tap) Add(list, e, "Image" + Nombre(e) + ": " + Archivo(img.Source) + tapMark + off, level, enabled, inRow, zona);
                     return;
+                case Xamarin.Forms.Maps.Map map:
+                    Add(list, e, "Map" + Nombre(e) + ": " + map.Pins.Count + (map.Pins.Count == 1 ? " pin" : " pins"), level, enabled, inRow, zona);
+                    foreach (var pin in map.Pins)
+                        Add(list, e, "Pin: " + pin.Label + " (" + pin.Position.Latitude.ToString(CultureInfo.InvariantCulture) + ", "
+                            + pin.Position.Longitude.ToString(CultureInfo.InvariantCulture) + ")", level + 1, enabled, inRow, zona);
+                    return;
                 case ListView lv:
                     WalkListView(lv, level, enabled, inRow, zona, list);
                     return;
@@ -219,11 +225,17 @@ namespace PrisaRel.Phone
             }
         }
 
-        /// <summary>The view of an item of a CarouselView/CollectionView, made from its ItemTemplate once and kept.</summary>
+        /// <summary>The view of an item of a CarouselView/CollectionView, made from its ItemTemplate once and kept
+        /// until ItemsSource is set again (Android binds the items anew then).</summary>
         public static View VistaDe(ItemsView iv, object item)
         {
             if (item == null) return null;
-            var views = ItemViews.GetOrCreateValue(iv);
+            var views = ItemViews.GetValue(iv, v =>
+            {
+                var d = new Dictionary<object, View>();
+                v.PropertyChanged += (s, e) => { if (e.PropertyName == ItemsView.ItemsSourceProperty.PropertyName) d.Clear(); };
+                return d;
+            });
             if (views.TryGetValue(item, out var view)) return view;
             var template = iv.ItemTemplate;
             if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, iv);

@@ -65,8 +65,15 @@ namespace Server
             MapearNotificaciones(app);
             MapearUsuarios(app);
             MapearClientes(app);
-            MapearStocks(app);
             MapearPredefinidos(app);
+            MapearVisitas(app);
+            MapearStocks(app);
+            MapearPedidosPredefinidos(app);
+            MapearMateriales(app);
+            MapearGastos(app);
+            MapearPendientes(app);
+            MapearFacturas(app);
+            MapearConsultas(app);
             MapearPedidos(app);
         }
 
