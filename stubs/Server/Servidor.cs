@@ -74,6 +74,7 @@ namespace Server
             MapearPendientes(app);
             MapearFacturas(app);
             MapearConsultas(app);
+            MapearAcciones(app);
             MapearPedidos(app);
         }
 
