@@ -116,7 +116,7 @@ namespace PrisaRel.Tests
             var factura = servidor.Datos.Facturas.Single();
             Assert.Equal((5, 1.65m, 0.15m, "F2"), (factura.IdCliente, factura.TotalLinea.Value, factura.TotalIva.Value, factura.TipoFactura));
             Assert.All(servidor.Datos.Stocks.Where(s => s.IdCliente == 5), s => Assert.True(s.Facturado));
-            Assert.Contains("El albarán está facturado. / No se puede modificar", Hacer("answer Ok", "row productosListView Agua"));
+            Assert.Contains("El albarán está facturado. / No se puede modificar", Hacer("row productosListView Agua"));
         }
     }
 }
