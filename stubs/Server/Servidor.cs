@@ -75,6 +75,7 @@ namespace Server
             MapearFacturas(app);
             MapearConsultas(app);
             MapearAcciones(app);
+            MapearPedidos(app);
         }
 
         /// <summary>The data of a built app (the same object the routes use).</summary>
