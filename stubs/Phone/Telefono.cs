@@ -93,6 +93,8 @@ namespace PrisaRel.Phone
         public void Arrancar(string notificacion = null, string action = null)
         {
             var type = BuscarActividad();
+            // The phone is set up for Spain, as the devices of the app's users are: numbers and dates as in Spain.
+            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("es-ES");
             // A new phone shows no loading dialog left by an earlier one in this process. (The app's own statics,
             // e.g. LoginPage.usuario or Conexion.Url, stay for the whole process, as on Android.)
             if (!_arrancado) Acr.UserDialogs.UserDialogs.Instance = new Acr.UserDialogs.UserDialogsImpl();

@@ -40,9 +40,9 @@ namespace Server
         }
 
         /// <summary>
-        /// A client of a route as the app gets it (RutasClientesModel): coordinates with this machine's decimal
-        /// separator (the app reads them with the device's), FechaVisita = the day of his last visit (local
-        /// midnight, as FechaTrabajo), Pendientes = his delivery notes not collected.
+        /// A client of a route as the app gets it (RutasClientesModel): coordinates as stored (decimal comma: the app
+        /// reads them in the Spanish phone's culture), FechaVisita = the day of his last visit (local midnight, as
+        /// FechaTrabajo), Pendientes = his delivery notes not collected.
         /// </summary>
         public object ParaApp(RutaCliente rc)
         {
@@ -52,8 +52,8 @@ namespace Server
             {
                 rc.Id, rc.IdRuta, rc.IdCliente, rc.Orden,
                 Nombre = cliente?.Nombre,
-                Latitud = ConSeparadorLocal(cliente?.Latitud),
-                longitud = ConSeparadorLocal(cliente?.Longitud),
+                Latitud = cliente?.Latitud,
+                longitud = cliente?.Longitud,
                 Ruta = RutaPorId(rc.IdRuta)?.Nombre,
                 Zona = cliente?.Zona,
                 FechaVisita = ultima == null ? null : (DateTimeOffset?)new DateTimeOffset(ultima.Value.LocalDateTime.Date),
@@ -67,10 +67,11 @@ namespace Server
         public static double? Coordenada(string texto) =>
             double.TryParse((texto ?? "").Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out var valor) ? valor : (double?)null;
 
-        private static string ConSeparadorLocal(string coordenada) => Coordenada(coordenada)?.ToString(CultureInfo.CurrentCulture);
+        /// <summary>A coordinate as a Spanish phone writes it and reads it ("40,4168"), whatever the culture of this machine.</summary>
+        public static string ConComa(double? coordenada) => coordenada?.ToString(new NumberFormatInfo { NumberDecimalSeparator = "," });
     }
 
-    /// <summary>A visit to a client; stored keys of the app's WAPPClientesVisitasModel (coordinates with a '.').</summary>
+    /// <summary>A visit to a client; stored keys of the app's WAPPClientesVisitasModel (coordinates with a decimal comma, Datos.ConComa).</summary>
     public class Visita
     {
         public int Id { get; set; }

@@ -85,8 +85,8 @@ namespace Server
                         {
                             Id = datos.Visitas.Select(v => v.Id).DefaultIfEmpty(0).Max() + 1, IdCliente = asignacion.IdCliente, isNFC = true,
                             IdEmpleado = int.TryParse(Consulta(ctx.Request, "idempleado"), out int idEmpleado) ? idEmpleado : usuario.IdTrabajador,
-                            FechaVisita = DateTimeOffset.Now, Latitud = Datos.Coordenada(Consulta(ctx.Request, "latitud"))?.ToString(CultureInfo.InvariantCulture),
-                            Longitud = Datos.Coordenada(Consulta(ctx.Request, "longitud"))?.ToString(CultureInfo.InvariantCulture),
+                            FechaVisita = DateTimeOffset.Now, Latitud = Datos.ConComa(Datos.Coordenada(Consulta(ctx.Request, "latitud"))),
+                            Longitud = Datos.ConComa(Datos.Coordenada(Consulta(ctx.Request, "longitud"))),
                         });
                     return Json(datos.MaterialParaApp(material));
                 }

@@ -28,8 +28,8 @@ namespace Server
                     var cliente = datos.ClientePorId(id);
                     if (cliente == null) return NoEncontrado();
                     if (latitud == null || longitud == null) return Texto("Localización no válida", 400);
-                    cliente.Latitud = latitud.Value.ToString(CultureInfo.InvariantCulture);
-                    cliente.Longitud = longitud.Value.ToString(CultureInfo.InvariantCulture);
+                    cliente.Latitud = Datos.ConComa(latitud);
+                    cliente.Longitud = Datos.ConComa(longitud);
                     return Json(datos.ParaApp(cliente));
                 }
             });
@@ -64,8 +64,8 @@ namespace Server
                         {
                             Id = datos.Visitas.Select(v => v.Id).DefaultIfEmpty(0).Max() + 1,
                             IdCliente = idCliente, IdEmpleado = idEmpleado, FechaVisita = DateTimeOffset.Now,
-                            Latitud = latitud.Value.ToString(CultureInfo.InvariantCulture),
-                            Longitud = longitud.Value.ToString(CultureInfo.InvariantCulture),
+                            Latitud = Datos.ConComa(latitud),
+                            Longitud = Datos.ConComa(longitud),
                         };
                         datos.Visitas.Add(visita);
                         return Json(datos.ParaApp(visita));

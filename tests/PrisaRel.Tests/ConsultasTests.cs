@@ -65,11 +65,11 @@ namespace PrisaRel.Tests
             string pantalla = Hacer("tap Resumen diario");
             Assert.DoesNotContain("Resumen total", pantalla);
             pantalla = Hacer("tap Ventas", "date " + dia.ToString("dd/MM/yyyy"), "tap Lupa.png");
-            Assert.Equal(new[] { "55.5€", "16.5€", "16.5€", "22.5€" }, new[] { "Total:", "Vale:", "Pdte.:", "Cobrado:" }.Select(e => Tras(e).Single()));
+            Assert.Equal(new[] { "55,5€", "16,5€", "16,5€", "22,5€" }, new[] { "Total:", "Vale:", "Pdte.:", "Cobrado:" }.Select(e => Tras(e).Single()));
             Assert.Contains("CarouselView: 3 items", pantalla);
             Assert.Contains("Bar Pepe | Cobrado | TICKET | T900001", pantalla);
-            Assert.Contains("Hielo cubito 2kg | 1.5 | 4 | 6", pantalla);
-            Assert.Contains("Hielo picado 5kg | 3.3 | 5 | 16.5", pantalla);
+            Assert.Contains("Hielo cubito 2kg | 1,5 | 4 | 6", pantalla);
+            Assert.Contains("Hielo picado 5kg | 3,3 | 5 | 16,5", pantalla);
             Assert.Equal("22.5", Tras("total:").Single());
             Assert.DoesNotContain("T900004", pantalla);
 
@@ -96,7 +96,7 @@ namespace PrisaRel.Tests
             Assert.Contains("Label: T900012", pantalla);
             Assert.Contains("Label: Hotel Sol", pantalla);
             Assert.Contains("Label: Pdte. cobro   10:00:00", pantalla);
-            Assert.Contains("Label: 3.1", pantalla);
+            Assert.Contains("Label: 3,1", pantalla);
             Assert.DoesNotContain("T900011", pantalla);
         }
 
@@ -121,13 +121,13 @@ namespace PrisaRel.Tests
             var textos = telefono.Textos();
             Assert.Equal(new[] { "Resumen total de Juan", "Resumen total de Maria" }, textos.Where(t => t.StartsWith("Resumen total de")));
             // Juan: collected 22.50, pending 10.90, voucher 16.50, yesterday's note collected today 16.50, a return paid back 3.00.
-            Assert.Equal(new[] { "25.60€", "22.50€", "3.10€" }, Tras("Albaranes cobrados:"));
-            Assert.Equal("10.90€", Tras("Albaranes pdte:")[0]);
-            Assert.Equal("16.50€", Tras("Alb. pdte. cobrados:")[0]);
-            Assert.Equal("16.50€", Tras("Albaranes vales:")[0]);
-            Assert.Equal("3.00€", Tras("Dev. Abonadas:")[1]);
-            Assert.Equal(new[] { "36.00€", "3.10€" }, Tras("Total a entregar"));
-            Assert.Equal("39.10€", Tras("Total a entregar:").Single());
+            Assert.Equal(new[] { "25,60€", "22,50€", "3,10€" }, Tras("Albaranes cobrados:"));
+            Assert.Equal("10,90€", Tras("Albaranes pdte:")[0]);
+            Assert.Equal("16,50€", Tras("Alb. pdte. cobrados:")[0]);
+            Assert.Equal("16,50€", Tras("Albaranes vales:")[0]);
+            Assert.Equal("3,00€", Tras("Dev. Abonadas:")[1]);
+            Assert.Equal(new[] { "36,00€", "3,10€" }, Tras("Total a entregar"));
+            Assert.Equal("39,10€", Tras("Total a entregar:").Single());
         }
 
         [Fact]
@@ -144,8 +144,8 @@ namespace PrisaRel.Tests
             Assert.Contains("Label: Furgoneta 1", pantalla);
             Assert.Contains("Resumen total de Juan", pantalla);
             Assert.DoesNotContain("Maria", pantalla);
-            Assert.Equal(new[] { "6.00€", "6.00€" }, Tras("Albaranes cobrados:"));
-            Assert.Equal("6.00€", Tras("Total a entregar:").Single());
+            Assert.Equal(new[] { "6,00€", "6,00€" }, Tras("Albaranes cobrados:"));
+            Assert.Equal("6,00€", Tras("Total a entregar:").Single());
         }
 
         [Fact]

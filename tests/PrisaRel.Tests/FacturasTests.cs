@@ -24,8 +24,8 @@ namespace PrisaRel.Tests
         {
             string pantalla = AbrirFacturas();
             SecureStorage.SetAsync("Impresora", "Impresora-BT").Wait();
-            Assert.Contains("1. Bar Pepe | 03/12/2026 | F2026-0047 | 86.25€", pantalla);
-            Assert.Contains("2. Hotel Sol | 20/11/2026 | F2026-0041 | 152.40€", pantalla);
+            Assert.Contains("1. Bar Pepe | 03/12/2026 | F2026-0047 | 86,25€", pantalla);
+            Assert.Contains("2. Hotel Sol | 20/11/2026 | F2026-0041 | 152,40€", pantalla);
             Assert.DoesNotContain("F2026-0044", pantalla);
 
             Assert.Contains("¿Desea marcar la factura como cobrada?", Hacer("row expedientesListView 1"));
@@ -36,7 +36,7 @@ namespace PrisaRel.Tests
             var factura = servidor.Datos.FacturasPendientes.Single(f => f.NumFactura == "F2026-0047");
             Assert.Equal((DateTime.Today, 101), (factura.FechaCobro.Value, factura.IdEmpleadoCobro.Value));
             string impreso = telefono.Impreso("Impresora-BT");
-            foreach (var parte in new[] { "JUSTIFICANTE DE COBRO\nFactura: F2026-0047\n", "Cliente: Bar Pepe\n", "TOTAL COBRADO", "86.25", "Empleado: Juan\n" })
+            foreach (var parte in new[] { "JUSTIFICANTE DE COBRO\nFactura: F2026-0047\n", "Cliente: Bar Pepe\n", "TOTAL COBRADO", "86,25", "Empleado: Juan\n" })
                 Assert.Contains(parte, impreso);
         }
 

@@ -18,12 +18,12 @@ namespace PrisaRel.Tests
         public void RegistrarUnGastoDeKilometrajeYBorrarlo()
         {
             string pantalla = AbrirGastos();
-            Assert.Contains("Label lblTotal: 12.5€", pantalla);
+            Assert.Contains("Label lblTotal: 12,5€", pantalla);
             Assert.Contains("Dietas | 12.5 | Menu del dia", pantalla);
 
             pantalla = Hacer("pick PickerGasto Kilometraje", "type entryCantidad 19", "type entryKilometros 100",
                 "type entryObservaciones Visita Toledo", "tap Registrar gasto");
-            Assert.Contains("Label lblTotal: 31.5€", pantalla);
+            Assert.Contains("Label lblTotal: 31,5€", pantalla);
             Assert.Contains("Kilometraje | 19 | Visita Toledo", pantalla);
             var gasto = servidor.Datos.Gastos.Single(g => g.Observaciones == "Visita Toledo");
             Assert.Equal((101, 2, 19.0, 100, 2), (gasto.IdEmpleado, gasto.IdTipoGasto, gasto.Precio, gasto.Kilometros.Value, gasto.IdVehiculo.Value));
@@ -32,7 +32,7 @@ namespace PrisaRel.Tests
 
             Assert.Contains("¿Desea eliminar el gasto?", Hacer("row gastosListView 2"));
             Assert.Contains("Gasto eliminado correctamente", Hacer("answer Si"));
-            Assert.Contains("Label lblTotal: 12.5€", Hacer("answer Ok"));
+            Assert.Contains("Label lblTotal: 12,5€", Hacer("answer Ok"));
             Assert.DoesNotContain(servidor.Datos.Gastos, g => g.Id == gasto.Id);
         }
 

@@ -41,7 +41,7 @@ namespace PrisaRel.Tests
             string impreso = telefono.Impreso("Impresora-BT");
             Assert.StartsWith(Telefono.ComoTexto(logo) + "<1B>@Distribuciones Prisa S.L.\n", impreso);
             foreach (var parte in new[] { "ALBARAN DE VENTA\nAlbaran: T-7\nFecha: 05/03/2026 ", "Cliente: Bar Pepe\n",
-                "Agua 1L\n" + Fila("  3 x " + 0.5.ToString("0.00"), 1.5.ToString("0.00")), Fila("TOTAL", "1.50") + "COBRADO\nEmpleado: Juan\n" })
+                "Agua 1L\n" + Fila("  3 x 0,50", "1,50"), Fila("TOTAL", "1,50") + "COBRADO\nEmpleado: Juan\n" })
                 Assert.Contains(parte, impreso);
 
             // "Conf. Albarán": the setting stays after a restart, read back from the phone's storage
@@ -70,7 +70,7 @@ namespace PrisaRel.Tests
                 cliente = new ClientesModel { Nombre = "Bar Pepe" },
                 clientesVentas = new List<WAPPVentasTicketModel> { new WAPPVentasTicketModel { ConceptoProducto = "Agua 1L", Cantidad = 3, PrecioCompraUnidad = 0.5, TotalLinea = 1.5 } }
             };
-            return new IImpresion().imprimirTicketCobrada(ventas, "Juan", "1.50", true, new DateTime(2026, 3, 5)).Result;
+            return new IImpresion().imprimirTicketCobrada(ventas, "Juan", "1,50", true, new DateTime(2026, 3, 5)).Result;
         }
 
         static string Fila(string izquierda, string derecha) => izquierda.PadRight(32 - derecha.Length) + derecha + "\n";

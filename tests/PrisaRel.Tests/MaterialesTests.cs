@@ -108,7 +108,7 @@ namespace PrisaRel.Tests
             // A text record starts with its language code; the app reads from the first digit.
             Assert.Contains("Se ha registrado la visita correctamente", Hacer("gps 40.4168 -3.7038", "nfc es20250601120000-101-1"));
             var visita = servidor.Datos.Visitas.Last();
-            Assert.Equal((visitas + 1, 3, 101, true, "40.4168"), (servidor.Datos.Visitas.Count, visita.IdCliente, visita.IdEmpleado, visita.isNFC, visita.Latitud));
+            Assert.Equal((visitas + 1, 3, 101, true, "40,4168"), (servidor.Datos.Visitas.Count, visita.IdCliente, visita.IdEmpleado, visita.isNFC, visita.Latitud));
             string pantalla = Hacer("answer Ok");
             Assert.Contains("Label lblDatosCliente: Ultramarinos Rosa", pantalla);
             Assert.Contains("Button btnRegistrarVenta", pantalla);

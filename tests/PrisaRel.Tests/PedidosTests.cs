@@ -124,7 +124,7 @@ namespace PrisaRel.Tests
             Assert.Contains("(ClientePage)", pantalla);
             Assert.Contains("Label clienteLabel: Bar Pepe\n", pantalla);
             Assert.Contains("Label ticketLabel: T000121\n", pantalla);
-            Assert.Contains("ListView ventasListView: 2 rows\n  1. Hielo cubito 2kg | 1.5 | 5 | 7.5 | [X]\n  2. Agua mineral 1.5L | 0.66 | 6 | 3.96 | [X]\n", pantalla);
+            Assert.Contains("ListView ventasListView: 2 rows\n  1. Hielo cubito 2kg | 1,5 | 5 | 7,5 | [X]\n  2. Agua mineral 1.5L | 0,66 | 6 | 3,96 | [X]\n", pantalla);
             var lineas = servidor.Datos.LineasDeTicket("T000121", 1);
             Assert.Equal(new[] { 5, 6 }, lineas.Select(s => s.Cantidad));
             Assert.All(lineas, s => Assert.Equal((2, 3, 1, 101), (s.IdAlmacenOrigen.Value, s.IdAccion, s.IdEstadoAlbaran, s.IdTrabajadorDescarga)));

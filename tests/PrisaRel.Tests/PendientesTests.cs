@@ -28,25 +28,25 @@ namespace PrisaRel.Tests
         {
             string pantalla = AbrirPendientes("Bar Pepe");
             SecureStorage.SetAsync("Impresora", "Impresora-BT").Wait();
-            Assert.Contains("Label lblTotalPendiente: 18.96€", pantalla);
-            Assert.Contains("Label lblTotalPendienteDevolucion: 3.00€", pantalla);
+            Assert.Contains("Label lblTotalPendiente: 18,96€", pantalla);
+            Assert.Contains("Label lblTotalPendienteDevolucion: 3,00€", pantalla);
             Assert.Contains("1. VENTA | Bar Pepe | ", pantalla);
             Assert.Contains("TICKET | T000118 | No cobrado", pantalla);
 
             Assert.Contains("¿Desea imprimir el albarán?", Hacer("tap Cobrar"));
             pantalla = Hacer("answer Si", "answer No");
             Assert.Contains("T000118 | Cobrado", pantalla);
-            Assert.Contains("Label lblTotalCobrado: 18.96€", pantalla);
+            Assert.Contains("Label lblTotalCobrado: 18,96€", pantalla);
             Assert.All(servidor.Datos.LineasDeTicket("T000118", 1), s =>
                 Assert.Equal((1, 101, DateTime.Today), (s.IdEstadoAlbaran, s.IdEmpleadoCobro.Value, s.FechaCobro.Value.Date)));
             string impreso = telefono.Impreso("Impresora-BT");
-            foreach (var parte in new[] { "ALBARAN DE VENTA\nAlbaran: T000118\n", "Cliente: Bar Pepe\n", "Hielo cubito 2kg\n  10 x 1.50", "Agua mineral 1.5L\n  6 x 0.66", "18.96\nCOBRADO\n" })
+            foreach (var parte in new[] { "ALBARAN DE VENTA\nAlbaran: T000118\n", "Cliente: Bar Pepe\n", "Hielo cubito 2kg\n  10 x 1,50", "Agua mineral 1.5L\n  6 x 0,66", "18,96\nCOBRADO\n" })
                 Assert.Contains(parte, impreso);
 
             telefono.BorrarImpreso();
             pantalla = Hacer("row carouselConductores 2", "tap Cobrar", "answer Si", "answer No");
             Assert.Contains("T000119 | Cobrado", pantalla);
-            Assert.Contains("Label lblTotalDevuelto: 3.00€", pantalla);
+            Assert.Contains("Label lblTotalDevuelto: 3,00€", pantalla);
             Assert.Equal(1, servidor.Datos.LineasDeTicket("T000119", 1).Single().IdEstadoAlbaran);
             Assert.Contains("ALBARAN DE DEVOLUCION\nAlbaran: T000119\n", telefono.Impreso("Impresora-BT"));
         }

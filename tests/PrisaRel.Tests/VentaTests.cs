@@ -30,9 +30,9 @@ namespace PrisaRel.Tests
             int antes = servidor.Datos.Existencias(2, 1);
             string pantalla = Hacer("type StepCantidad 3", "row productosListView Hielo cubito", "type entryCantidad 2", "row productosListView Agua");
 
-            Assert.Contains("1. Hielo cubito 2kg | 1.5 | 3 | 4.5", pantalla);
-            Assert.Contains("2. Agua mineral 1.5L | 0.66 | 2 | 1.32", pantalla);
-            Assert.Contains("lblTotal: 5.82€", pantalla);
+            Assert.Contains("1. Hielo cubito 2kg | 1,5 | 3 | 4,5", pantalla);
+            Assert.Contains("2. Agua mineral 1.5L | 0,66 | 2 | 1,32", pantalla);
+            Assert.Contains("lblTotal: 5,82€", pantalla);
             var lineas = LineasDelTicket(pantalla, 1);
             Assert.Equal(new[] { 3, 2 }, lineas.Select(s => s.Cantidad));
             Assert.All(lineas, s => Assert.Equal((2, 1), (s.IdAlmacenOrigen.Value, s.IdEstadoAlbaran)));
@@ -57,7 +57,7 @@ namespace PrisaRel.Tests
             Hacer("back", "type remolqueSBar rosa", "row expedientesListView 1", "type entryCantidad 10");
             Assert.Contains("El cliente ha superado el credito disponible", Hacer("row productosListView Hielo"));
             Assert.Equal(2, servidor.Datos.Stocks.Count(s => s.IdCliente == 3));
-            Assert.Contains("1. Hielo cubito 2kg | 1.67 | 10 | 16.7", Hacer("answer Ok", "pick PickerFormaPago COBRADO", "row productosListView Hielo"));
+            Assert.Contains("1. Hielo cubito 2kg | 1,67 | 10 | 16,7", Hacer("answer Ok", "pick PickerFormaPago COBRADO", "row productosListView Hielo"));
 
             // Hotel Sol's predefined order holds glasses, which the van lacks.
             Hacer("back", "type remolqueSBar hotel", "row expedientesListView 1", "answer Ok", "tap btnPredefinido", "answer Si");
@@ -96,8 +96,8 @@ namespace PrisaRel.Tests
             Assert.Contains("Venta registrada correctamente", Hacer("row PredefinidosListView Lunes"));
             pantalla = Hacer("answer Ok");
 
-            Assert.Contains("Hielo cubito 2kg | 1.5 | 10 | 15", pantalla);
-            Assert.Contains("Agua mineral 1.5L | 0.66 | 6 | 3.96", pantalla);
+            Assert.Contains("Hielo cubito 2kg | 1,5 | 10 | 15", pantalla);
+            Assert.Contains("Agua mineral 1.5L | 0,66 | 6 | 3,96", pantalla);
             var lineas = LineasDelTicket(pantalla, 1);
             Assert.Equal(new[] { 10, 6 }, lineas.Select(s => s.Cantidad));
             Assert.All(lineas, s => Assert.Equal((2, 3, 1), (s.IdAlmacenOrigen.Value, s.IdAccion, s.IdEstadoAlbaran)));

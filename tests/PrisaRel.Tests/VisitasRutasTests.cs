@@ -15,33 +15,26 @@ namespace PrisaRel.Tests
             servidor.Datos.RutasClientes.Where(rc => rc.IdRuta == idRuta).OrderBy(rc => rc.Orden).Select(rc =>
             {
                 var c = servidor.Datos.ClientePorId(rc.IdCliente);
-                return "Pin: " + rc.Orden + "-" + c.Nombre + " (" + double.Parse(c.Latitud, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)
-                       + ", " + double.Parse(c.Longitud, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) + ")";
+                return "Pin: " + rc.Orden + "-" + c.Nombre + " (" + Grados(c.Latitud) + ", " + Grados(c.Longitud) + ")";
             }).ToArray();
+
+        /// <summary>A coordinate of the server's data (decimal comma, as the Spanish phone reads it) as the phone's map shows it ('.').</summary>
+        static string Grados(string coordenada) => double.Parse(coordenada, new CultureInfo("es-ES")).ToString(CultureInfo.InvariantCulture);
 
         [Fact]
         public void RegistrarVisitaGuardaLaVisitaYLaLocalizacionDelCliente()
         {
             // A Spanish phone writes the coordinates with a decimal comma.
-            var cultura = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("es-ES");
-            try
-            {
-                Entrar("vendedor");
-                string pantalla = Hacer("gps 40.5 -3.6", "tap Visitas", "tap Registrar visita", "type remolqueSBar hotel", "row expedientesListView 1");
-                Assert.Contains("¿Desea asignar la localización actual al cliente?", pantalla);
-                Assert.Contains("Visita realizada correctamente.", pantalla);
-                Assert.Contains("Localización actualizada", Hacer("answer OK", "answer Si"));
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = cultura;
-            }
+            Entrar("vendedor");
+            string pantalla = Hacer("gps 40.5 -3.6", "tap Visitas", "tap Registrar visita", "type remolqueSBar hotel", "row expedientesListView 1");
+            Assert.Contains("¿Desea asignar la localización actual al cliente?", pantalla);
+            Assert.Contains("Visita realizada correctamente.", pantalla);
+            Assert.Contains("Localización actualizada", Hacer("answer OK", "answer Si"));
 
             var visita = servidor.Datos.Visitas.Last();
-            Assert.Equal((4, 101, "40.5", "-3.6", DateTime.Today), (visita.IdCliente, visita.IdEmpleado, visita.Latitud, visita.Longitud, visita.FechaVisita.LocalDateTime.Date));
+            Assert.Equal((4, 101, "40,5", "-3,6", DateTime.Today), (visita.IdCliente, visita.IdEmpleado, visita.Latitud, visita.Longitud, visita.FechaVisita.LocalDateTime.Date));
             var cliente = servidor.Datos.ClientePorId(4);
-            Assert.Equal(("40.5", "-3.6"), (cliente.Latitud, cliente.Longitud));
+            Assert.Equal(("40,5", "-3,6"), (cliente.Latitud, cliente.Longitud));
         }
 
         [Fact]
@@ -116,10 +109,10 @@ namespace PrisaRel.Tests
 
             Assert.Contains("Visita realizada correctamente.", Hacer("tap V"));
             var visita = servidor.Datos.Visitas.Last();
-            Assert.Equal((1, 101, "40.45", "-3.69"), (visita.IdCliente, visita.IdEmpleado, visita.Latitud, visita.Longitud));
+            Assert.Equal((1, 101, "40,45", "-3,69"), (visita.IdCliente, visita.IdEmpleado, visita.Latitud, visita.Longitud));
 
             var bar = servidor.Datos.ClientePorId(1);
-            Assert.Contains("MAP: " + bar.Latitud + "," + bar.Longitud + " Cliente", Hacer("answer OK", "tap POI.png"));
+            Assert.Contains("MAP: " + Grados(bar.Latitud) + "," + Grados(bar.Longitud) + " Cliente", Hacer("answer OK", "tap POI.png"));
             Assert.DoesNotContain("Map:", Hacer("toggle"));
         }
 
