@@ -19,7 +19,7 @@ namespace PrisaRel.Paginas.Clientes
         /// Builds the product row template used when prices are not shown; each row is a ViewCell
         /// holding a one-row, three-column grid.
         /// </summary>
-        private DataTemplate CrearPlantillaProductoSinPrecio()
+        internal static DataTemplate CrearPlantillaProductoSinPrecio()
         {
             return new DataTemplate(() =>
             {

@@ -16,9 +16,10 @@ namespace PrisaRel.Paginas.Clientes
 {
     /// <summary>
     /// State, constructor, loading and the handlers the XAML names. ticket "0" is a new delivery note; a null
-    /// accion reopens an existing ticket, whose action then comes with the ticket's data.
+    /// accion reopens an existing ticket, whose action then comes with the ticket's data. The steps a return page
+    /// (Devolucion.DevolucionPage) takes too are static, on the IPaginaAlbaran they work on.
     /// </summary>
-    public partial class ClientePage : ContentPage
+    public partial class ClientePage : ContentPage, IPaginaAlbaran
     {
         int idcliente;
         AccionesTrabajadorModel accion;
@@ -31,6 +32,16 @@ namespace PrisaRel.Paginas.Clientes
         decimal total;
         bool modificable;
 
+        AccionesTrabajadorModel IPaginaAlbaran.accion { get => accion; set => accion = value; }
+        string IPaginaAlbaran.ticket { get => ticket; set => ticket = value; }
+        ClientesModel IPaginaAlbaran.cliente { get => cliente; set => cliente = value; }
+        ClienteVentaConsultaModel IPaginaAlbaran.ventas { get => ventas; set => ventas = value; }
+        List<ItemVenta> IPaginaAlbaran.items { get => items; set => items = value; }
+        List<ItemProducto> IPaginaAlbaran.itemsProductos { get => itemsProductos; set => itemsProductos = value; }
+        decimal IPaginaAlbaran.total { get => total; set => total = value; }
+        bool IPaginaAlbaran.modificable { get => modificable; set => modificable = value; }
+        void IPaginaAlbaran.inicializar() => inicializar();
+
         public ClientePage(int idCliente, AccionesTrabajadorModel accion, string ticket)
         {
             InitializeComponent();
@@ -38,22 +49,13 @@ namespace PrisaRel.Paginas.Clientes
             this.accion = accion;
             this.ticket = ticket;
             modificable = true;
-            empleadoLabel.Text = LoginPage.usuario.Nombre;
-            fechaTrabajoLabel.Text = LoginPage.usuario.FechaTrabajo.ToString("dd-MM-yyyy");
-            numVehiculoLabel.Text = LoginPage.usuario.Almacen;
-            ticketLabel.Text = ticket == "0" ? "" : ticket;
 
             // The row templates of the pieces: sale lines with and without prices, products with and without prices.
             ventasListView.ItemTemplate = CreateVentaTemplate();
-            ventasListViewSinPrecio.ItemTemplate = new DataTemplate(() => { ViewCell celda = null; ConfigurarPlantillaCliente(ref celda); return celda; });
+            ventasListViewSinPrecio.ItemTemplate = CrearPlantillaVentaSinPrecio();
             productosListView.ItemTemplate = CrearPlantillaVentas();
             productosListViewSinPrecio.ItemTemplate = CrearPlantillaProductoSinPrecio();
 
-            foreach (string formaPago in new[] { "COBRADO", "VALE", "PENDIENTE" })
-            {
-                PickerFormaPago.Items.Add(formaPago);
-                PickerFormaPagoSinPrecio.Items.Add(formaPago);
-            }
             // Every warehouse in LoginPage.almacenes' order: generarPedidoPredefinido takes the one at the picker's index.
             foreach (var almacen in LoginPage.almacenes)
             {
@@ -62,20 +64,48 @@ namespace PrisaRel.Paginas.Clientes
             }
             // The sale reads PickerMaterial, also when the panel without prices shows its own picker.
             PickerMaterialSinPrecio.SelectedIndexChanged += (s, e) => PickerMaterial.SelectedIndex = PickerMaterialSinPrecio.SelectedIndex;
-            StepCantidad.Value = StepCantidadSinPrecio.Value = 1;
 
-            inicializar();
+            prepararAlbaran(this);
 
             PickerMaterial.IsVisible = PickerMaterialSinPrecio.IsVisible = accion?.IdAccion == 2;
-            if (cliente != null)
+        }
+
+        /// <summary>
+        /// The header from the session (employee, working date, van) and the ticket (none when new), the payment methods,
+        /// quantity 1; then the first load, the client's usual payment (IdEstadoAlbaran 1 COBRADO, 2 VALE, 3 other)
+        /// selected and his warning shown.
+        /// </summary>
+        internal static void prepararAlbaran(IPaginaAlbaran pagina)
+        {
+            Picker PickerFormaPago = (Picker)pagina.FindByName("PickerFormaPago"), PickerFormaPagoSinPrecio = (Picker)pagina.FindByName("PickerFormaPagoSinPrecio");
+            ((Label)pagina.FindByName("empleadoLabel")).Text = LoginPage.usuario.Nombre;
+            ((Label)pagina.FindByName("fechaTrabajoLabel")).Text = LoginPage.usuario.FechaTrabajo.ToString("dd-MM-yyyy");
+            ((Label)pagina.FindByName("numVehiculoLabel")).Text = LoginPage.usuario.Almacen;
+            ((Label)pagina.FindByName("ticketLabel")).Text = pagina.ticket == "0" ? "" : pagina.ticket;
+
+            foreach (string formaPago in new[] { "COBRADO", "VALE", "PENDIENTE" })
             {
-                // The client's usual payment (IdEstadoAlbaran 1 COBRADO, 2 VALE, 3 other) comes selected.
-                PickerFormaPago.SelectedIndex = PickerFormaPagoSinPrecio.SelectedIndex = cliente.IdEstadoAlbaran >= 1 && cliente.IdEstadoAlbaran <= 3 ? cliente.IdEstadoAlbaran - 1 : -1;
-                if (cliente.AvisoAppActivo)
+                PickerFormaPago.Items.Add(formaPago);
+                PickerFormaPagoSinPrecio.Items.Add(formaPago);
+            }
+            ((Stepper)pagina.FindByName("StepCantidad")).Value = ((Stepper)pagina.FindByName("StepCantidadSinPrecio")).Value = 1;
+
+            pagina.inicializar();
+
+            if (pagina.cliente != null)
+            {
+                PickerFormaPago.SelectedIndex = PickerFormaPagoSinPrecio.SelectedIndex = pagina.cliente.IdEstadoAlbaran >= 1 && pagina.cliente.IdEstadoAlbaran <= 3 ? pagina.cliente.IdEstadoAlbaran - 1 : -1;
+                if (pagina.cliente.AvisoAppActivo)
                 {
-                    DisplayAlert("Aviso", cliente.AvisoApp, "Ok");
+                    pagina.DisplayAlert("Aviso", pagina.cliente.AvisoApp, "Ok");
                 }
             }
+        }
+
+        /// <summary>The sale lines' template without prices (product and quantity).</summary>
+        internal static DataTemplate CrearPlantillaVentaSinPrecio()
+        {
+            return new DataTemplate(() => { ViewCell celda = null; ConfigurarPlantillaCliente(ref celda); return celda; });
         }
 
         protected override void OnAppearing()
@@ -93,32 +123,40 @@ namespace PrisaRel.Paginas.Clientes
             }
         }
 
-        /// <summary>
-        /// Loads the client, the products he may buy with his prices and the lines of the ticket, and shows them: the
-        /// panel with or without prices as his notes are printed, the total. An invoiced note is no longer modifiable.
-        /// </summary>
+        /// <summary>The sale page of the ticket (E24); a client set for them may turn it into a simplified invoice.</summary>
         void inicializar()
+        {
+            if (cargarAlbaran(this, PeticionClientesVentasTicket.getListaClientesVentasTicket(ticket, idcliente, LoginPage.usuario.Token)))
+            {
+                btnFSimplificada.IsVisible = cliente.EsFacturaSimplificada == true;
+            }
+        }
+
+        /// <summary>
+        /// Loads the client, the products he may buy with his prices and the lines of the ticket from the page's answer, and
+        /// shows them: the panel with or without prices as his notes are printed, the total. An invoiced note is no longer
+        /// modifiable. False when nothing was loaded.
+        /// </summary>
+        internal static bool cargarAlbaran(IPaginaAlbaran pagina, HttpResponseMessage respuesta)
         {
             try
             {
-                HttpResponseMessage respuesta = PeticionClientesVentasTicket.getListaClientesVentasTicket(ticket, idcliente, LoginPage.usuario.Token);
-
                 if (respuesta.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
-                    DisplayAlert("Error", "Sesión caduacada. Vuelva a iniciar sesión", "Ok");
+                    pagina.DisplayAlert("Error", "Sesión caduacada. Vuelva a iniciar sesión", "Ok");
                     LoginPage.usuario = null;
                     Application.Current.MainPage = new NavigationPage(new LoginPage());
                 }
                 else if (respuesta.StatusCode == System.Net.HttpStatusCode.OK)
                 {
-                    ventas = ClienteVentaConsultaModel.FromJson(respuesta.Content.ReadAsStringAsync().Result);
-                    cliente = ventas.cliente;
-                    if (accion == null)
+                    var ventas = pagina.ventas = ClienteVentaConsultaModel.FromJson(respuesta.Content.ReadAsStringAsync().Result);
+                    var cliente = pagina.cliente = ventas.cliente;
+                    if (pagina.accion == null)
                     {
-                        accion = ventas.accion;
+                        pagina.accion = ventas.accion;
                     }
 
-                    itemsProductos = ventas.clientesProductos.Select(p => new ItemProducto
+                    var itemsProductos = pagina.itemsProductos = ventas.clientesProductos.Select(p => new ItemProducto
                     {
                         Id = p.IdProducto,
                         producto = p.Producto,
@@ -134,7 +172,7 @@ namespace PrisaRel.Paginas.Clientes
                         orden = p.Orden
                     }).OrderBy(p => p.orden).ToList();
 
-                    items = ventas.clientesVentas.Select(v => new ItemVenta
+                    var items = pagina.items = ventas.clientesVentas.Select(v => new ItemVenta
                     {
                         Id = v.Id,
                         VentaProducto = v.Producto,
@@ -145,79 +183,86 @@ namespace PrisaRel.Paginas.Clientes
                         FechaAlta = v.FechaAlta
                     }).ToList();
 
-                    total = (decimal)ventas.clientesVentas.Sum(v => v.TotalLinea);
-                    modificable = !ventas.clientesVentas.Any(v => v.IdFacturaDesglose != null);
+                    pagina.total = (decimal)ventas.clientesVentas.Sum(v => v.TotalLinea);
+                    pagina.modificable = !ventas.clientesVentas.Any(v => v.IdFacturaDesglose != null);
 
-                    clienteLabel.Text = cliente.Nombre;
-                    accionLabel.Text = accion?.Descripcion;
-                    lblTotal.Text = total.ToString("0.00") + "€";
+                    ((Label)pagina.FindByName("clienteLabel")).Text = cliente.Nombre;
+                    ((Label)pagina.FindByName("accionLabel")).Text = pagina.accion?.Descripcion;
+                    ((Label)pagina.FindByName("lblTotal")).Text = pagina.total.ToString("0.00") + "€";
                     // ImpresionPrecioAlbaran true: the client's notes carry no prices.
-                    PanelPrecio.IsVisible = !cliente.ImpresionPrecioAlbaran;
-                    PanelSinPrecio.IsVisible = cliente.ImpresionPrecioAlbaran;
-                    btnFSimplificada.IsVisible = cliente.EsFacturaSimplificada == true;
+                    ((StackLayout)pagina.FindByName("PanelPrecio")).IsVisible = !cliente.ImpresionPrecioAlbaran;
+                    ((StackLayout)pagina.FindByName("PanelSinPrecio")).IsVisible = cliente.ImpresionPrecioAlbaran;
 
-                    ventasListView.ItemsSource = items;
-                    ventasListViewSinPrecio.ItemsSource = items;
-                    productosListView.ItemsSource = itemsProductos;
-                    productosListViewSinPrecio.ItemsSource = itemsProductos;
+                    ((ListView)pagina.FindByName("ventasListView")).ItemsSource = items;
+                    ((ListView)pagina.FindByName("ventasListViewSinPrecio")).ItemsSource = items;
+                    ((ListView)pagina.FindByName("productosListView")).ItemsSource = itemsProductos;
+                    ((ListView)pagina.FindByName("productosListViewSinPrecio")).ItemsSource = itemsProductos;
+                    return true;
                 }
                 else
                 {
-                    DisplayAlert("Error", "Error al inicializar los datos", "Ok");
+                    pagina.DisplayAlert("Error", "Error al inicializar los datos", "Ok");
                 }
             }
             catch (Exception)
             {
-                DisplayAlert("Error", "Error al inicializar los datos", "Ok");
+                pagina.DisplayAlert("Error", "Error al inicializar los datos", "Ok");
             }
+            return false;
         }
 
         /// <summary>
         /// Deletes the ticket when it has no line (a new note whose lines all failed, or whose last line was
         /// deleted); the page is then a new note again ("0"). A ticket with lines is kept.
         /// </summary>
-        void eliminarTicket()
+        internal static void eliminarTicket(IPaginaAlbaran pagina)
         {
-            if (ventas.clientesVentas.Count != 0)
+            if (pagina.ventas.clientesVentas.Count != 0)
             {
                 return;
             }
 
-            HttpResponseMessage respuesta = PeticionClientesVentasTicket.deleteTicket(ticket, LoginPage.usuario.Token);
+            HttpResponseMessage respuesta = PeticionClientesVentasTicket.deleteTicket(pagina.ticket, LoginPage.usuario.Token);
 
             if (respuesta.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
-                DisplayAlert("Error", "Sesión caduacada. Vuelva a iniciar sesión", "Ok");
+                pagina.DisplayAlert("Error", "Sesión caduacada. Vuelva a iniciar sesión", "Ok");
                 LoginPage.usuario = null;
                 Application.Current.MainPage = new NavigationPage(new LoginPage());
             }
             else if (respuesta.StatusCode == System.Net.HttpStatusCode.OK)
             {
-                ticket = "0";
-                ticketLabel.Text = "";
+                pagina.ticket = "0";
+                ((Label)pagina.FindByName("ticketLabel")).Text = "";
             }
             else
             {
-                DisplayAlert("Error", "No se ha podido eliminar el albarán\n Contacte con soporte informático.", "Ok");
+                pagina.DisplayAlert("Error", "No se ha podido eliminar el albarán\n Contacte con soporte informático.", "Ok");
             }
         }
 
-        /// <summary>
-        /// Prints the delivery note on the printer chosen in the configuration (none chosen: offers to choose it).
-        /// </summary>
-        private async void BtnFinger_Clicked(object sender, EventArgs e)
+        private void BtnFinger_Clicked(object sender, EventArgs e)
         {
-            if (ticket == "0")
+            imprimirAlbaran(this, false);
+        }
+
+        /// <summary>
+        /// Prints the delivery note (of a return with devolucion) on the printer chosen in the configuration (none chosen:
+        /// offers to choose it).
+        /// </summary>
+        internal static async void imprimirAlbaran(IPaginaAlbaran pagina, bool devolucion)
+        {
+            if (pagina.ticket == "0")
             {
-                await DisplayAlert("Error", "El albaran no esta completo", "Ok");
+                await pagina.DisplayAlert("Error", "El albaran no esta completo", "Ok");
                 return;
             }
 
             if (String.IsNullOrEmpty(await SecureStorage.GetAsync("Impresora")))
             {
-                if (await DisplayAlert("Informacion", "No hay impresoras definidas\n¿Desea configurarla ahora?", "Si", "No"))
+                if (await pagina.DisplayAlert("Informacion", "No hay impresoras definidas\n¿Desea configurarla ahora?", "Si", "No"))
                 {
-                    await Navigation.PushAsync(new Configuracion.Bluetooth());
+                    await pagina.Navigation.PushAsync(new Configuracion.Bluetooth());
                 }
                 return;
             }
@@ -225,35 +270,40 @@ namespace PrisaRel.Paginas.Clientes
             try
             {
                 IImpresion impresora = new IImpresion();
+                var ventas = pagina.ventas;
                 bool cobrado = ventas.clientesVentas[0].IdEstadoAlbaran == 1;
-                if (impresora.imprimirTicketCobrada(ventas, LoginPage.usuario.Nombre, Decimal.Round(total, 2).ToString("0.00"), cobrado, LoginPage.usuario.FechaTrabajo).Result == 0)
+                string total = Decimal.Round(pagina.total, 2).ToString("0.00");
+                Task<int> impreso = devolucion ? impresora.imprimirDevolucionCobrada(ventas, LoginPage.usuario.Nombre, total, cobrado, LoginPage.usuario.FechaTrabajo)
+                    : impresora.imprimirTicketCobrada(ventas, LoginPage.usuario.Nombre, total, cobrado, LoginPage.usuario.FechaTrabajo);
+                if (impreso.Result == 0)
                 {
-                    await DisplayAlert("Error", "La impresora no esta conectada.\nConecte la impresora para poder imprimir", "Ok");
+                    await pagina.DisplayAlert("Error", "La impresora no esta conectada.\nConecte la impresora para poder imprimir", "Ok");
                 }
             }
             catch (Exception)
             {
-                await DisplayAlert("Error", "No es posible imprimir el albarán", "Ok");
+                await pagina.DisplayAlert("Error", "No es posible imprimir el albarán", "Ok");
             }
         }
 
         /// <summary>Driving directions to the client in the map app.</summary>
         private async void BtnGuiar_Clicked(object sender, EventArgs e)
         {
-            await abrirMapa(NavigationMode.Driving);
+            await abrirMapa(this, NavigationMode.Driving);
         }
 
         /// <summary>The client's location in the map app.</summary>
         private async void BtnUbicacion_Clicked(object sender, EventArgs e)
         {
-            await abrirMapa(NavigationMode.None);
+            await abrirMapa(this, NavigationMode.None);
         }
 
-        private async Task abrirMapa(NavigationMode modo)
+        internal static async Task abrirMapa(IPaginaAlbaran pagina, NavigationMode modo)
         {
+            var cliente = pagina.cliente;
             if (String.IsNullOrEmpty(cliente?.Latitud) || String.IsNullOrEmpty(cliente.Longitud))
             {
-                await DisplayAlert("Error", "No hay ubicaciones definidas", "Cerrar");
+                await pagina.DisplayAlert("Error", "No hay ubicaciones definidas", "Cerrar");
                 return;
             }
 
@@ -267,7 +317,7 @@ namespace PrisaRel.Paginas.Clientes
             }
             catch (Exception)
             {
-                await DisplayAlert("Error", "Se ha producido un error inesperado al realizar la operación", "Cerrar");
+                await pagina.DisplayAlert("Error", "Se ha producido un error inesperado al realizar la operación", "Cerrar");
             }
         }
 
@@ -354,19 +404,24 @@ namespace PrisaRel.Paginas.Clientes
             generarPedidoPredefinido();
         }
 
+        private void VentasListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            eliminarVenta(this, sender, e);
+        }
+
         /// <summary>Deletes the tapped line once confirmed; a ticket left without lines is deleted too.</summary>
-        private async void VentasListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        internal static async void eliminarVenta(IPaginaAlbaran pagina, object sender, ItemTappedEventArgs e)
         {
             ItemVenta venta = e.Item as ItemVenta;
             ((ListView)sender).SelectedItem = null;
 
-            if (modificable == false)
+            if (pagina.modificable == false)
             {
-                await DisplayAlert("Error", "El albarán está facturado.\nNo se puede eliminar", "Ok");
+                await pagina.DisplayAlert("Error", "El albarán está facturado.\nNo se puede eliminar", "Ok");
                 return;
             }
 
-            if (!await DisplayAlert("Información", "¿Desea eliminar la venta de " + venta.VentaProducto + "?", "Si", "No"))
+            if (!await pagina.DisplayAlert("Información", "¿Desea eliminar la venta de " + venta.VentaProducto + "?", "Si", "No"))
             {
                 return;
             }
@@ -377,22 +432,22 @@ namespace PrisaRel.Paginas.Clientes
 
                 if (respuesta.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
-                    await DisplayAlert("Error", "Sesión caduacada. Vuelva a iniciar sesión", "Ok");
+                    await pagina.DisplayAlert("Error", "Sesión caduacada. Vuelva a iniciar sesión", "Ok");
                     LoginPage.usuario = null;
                     Application.Current.MainPage = new NavigationPage(new LoginPage());
                 }
                 else if (respuesta.StatusCode == System.Net.HttpStatusCode.NotFound)
                 {
-                    await DisplayAlert("Error", "No se ha encontrado la venta", "Ok");
+                    await pagina.DisplayAlert("Error", "No se ha encontrado la venta", "Ok");
                 }
                 else if (respuesta.StatusCode == System.Net.HttpStatusCode.OK)
                 {
-                    await DisplayAlert("Información", "Venta eliminada correctamente", "Ok");
-                    inicializar();
-                    if (items.Count == 0 && ticket != "0")
+                    await pagina.DisplayAlert("Información", "Venta eliminada correctamente", "Ok");
+                    pagina.inicializar();
+                    if (pagina.items.Count == 0 && pagina.ticket != "0")
                     {
-                        eliminarTicket();
-                        inicializar();
+                        eliminarTicket(pagina);
+                        pagina.inicializar();
                     }
                 }
                 else
@@ -402,24 +457,29 @@ namespace PrisaRel.Paginas.Clientes
             }
             catch (Exception)
             {
-                await DisplayAlert("Error", "Error al eliminar la venta", "Ok");
+                await pagina.DisplayAlert("Error", "Error al eliminar la venta", "Ok");
             }
         }
 
+        private void ProductosListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            insertaProducto(this, sender, e);
+        }
+
         /// <summary>Sells the tapped product: the quantity in the panel's entry, sent as a bulk of one line.</summary>
-        private async void ProductosListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        internal static async void insertaProducto(IPaginaAlbaran pagina, object sender, ItemTappedEventArgs e)
         {
             ItemProducto producto = e.Item as ItemProducto;
             ((ListView)sender).SelectedItem = null;
 
-            Entry cantidad = PanelPrecio.IsVisible ? entryCantidad : entryCantidadSinPrecio;
+            Entry cantidad = (Entry)pagina.FindByName(((StackLayout)pagina.FindByName("PanelPrecio")).IsVisible ? "entryCantidad" : "entryCantidadSinPrecio");
             if (!int.TryParse(cantidad.Text, out int unidades) || unidades <= 0)
             {
-                await DisplayAlert("Error", "Introduzca una cantidad válida", "Ok");
+                await pagina.DisplayAlert("Error", "Introduzca una cantidad válida", "Ok");
                 return;
             }
 
-            insertaStockMasivo(new List<ItemProductoMasivo>
+            insertaStockMasivo(pagina, new List<ItemProductoMasivo>
             {
                 new ItemProductoMasivo
                 {
@@ -438,6 +498,11 @@ namespace PrisaRel.Paginas.Clientes
                     orden = producto.orden
                 }
             });
+        }
+
+        private void btnMasivo_Clicked(object sender, EventArgs e)
+        {
+            insertaMasivo(this);
         }
 
         private void Stepper_ValueChanged(object sender, ValueChangedEventArgs e)

@@ -10,7 +10,7 @@ namespace PrisaRel.Paginas.Clientes
         /// Método para crear el View para la plantilla de nuestro listado de clientes,
         /// éste se puede utilizar generalmente en cualquier listado que se desee.
         /// </summary>
-        void ConfigurarPlantillaCliente(ref ViewCell view)
+        static void ConfigurarPlantillaCliente(ref ViewCell view)
         {
             // The StyleId is set on this label alone, which marks it out from the other labels in
             // the cell.

@@ -26,21 +26,21 @@ namespace PrisaRel.Paginas.Clientes
         /// Opens the bulk-entry page with every product at quantity 0 and waits for the lines the
         /// user filled in. Those lines are then sent through insertaStockMasivo.
         /// </summary>
-        private async void btnMasivo_Clicked(object sender, EventArgs e)
+        internal static async void insertaMasivo(IPaginaAlbaran pagina)
         {
 
             // Once the note is invoicing-locked, modificable stays false. The bulk page is never
             // opened.
-            if (modificable == false)
+            if (pagina.modificable == false)
             {
-                modificable = false;
-                await DisplayAlert("Error", "El albarán está facturado.\nNo se puede eliminar", "Ok");
+                pagina.modificable = false;
+                await pagina.DisplayAlert("Error", "El albarán está facturado.\nNo se puede eliminar", "Ok");
                 return;
             }
 
             List<ItemProductoMasivo> lstProductosSeleccionados = new List<ItemProductoMasivo>();
 
-            foreach (var item in itemsProductos)        //Recorremos los productos de todas las familias
+            foreach (var item in pagina.itemsProductos)        //Recorremos los productos de todas las familias
             {
                 // Copies are built so the bulk page edits its own list. The quantity starts at 0
                 // because only lines the user raises above 0 are sent later.
@@ -66,7 +66,7 @@ namespace PrisaRel.Paginas.Clientes
             
             // The list is shown in the order given by orden, not in the order of itemsProductos.
             ProductosMasivosPage paginaMasivo = new ProductosMasivosPage(lstProductosSeleccionados.OrderBy(x => x.orden).ToList());
-            await Navigation.PushAsync(paginaMasivo);
+            await pagina.Navigation.PushAsync(paginaMasivo);
             // Execution waits here until the bulk page sets its TaskCompletionSource. A null
             // result means nothing is to be inserted.
             List<ItemProductoMasivo> productosInsertados = await paginaMasivo.TaskCompletionSource.Task;
@@ -79,7 +79,7 @@ namespace PrisaRel.Paginas.Clientes
                     {
                         // Only lines with a quantity above 0 reach the server. If none qualify, no
                         // request and no ticket are created.
-                        insertaStockMasivo(productosInsertados.FindAll(p => p.cantidad > 0));
+                        insertaStockMasivo(pagina, productosInsertados.FindAll(p => p.cantidad > 0));
 
                     }
                 }
@@ -206,12 +206,15 @@ namespace PrisaRel.Paginas.Clientes
         /// Sends one stock request per selected product and counts successes (buenas) and failures
         /// (malas). If every line fails, the ticket is removed.
         /// </summary>
-        private async void insertaStockMasivo(List<ItemProductoMasivo> productoSeleccionado)
+        internal static async void insertaStockMasivo(IPaginaAlbaran pagina, List<ItemProductoMasivo> productoSeleccionado)
         {
-            if (modificable == false)
+            Picker PickerMaterial = (Picker)pagina.FindByName("PickerMaterial"), PickerFormaPago = (Picker)pagina.FindByName("PickerFormaPago"),
+                PickerFormaPagoSinPrecio = (Picker)pagina.FindByName("PickerFormaPagoSinPrecio");
+            StackLayout PanelPrecio = (StackLayout)pagina.FindByName("PanelPrecio");
+            if (pagina.modificable == false)
             {
-                modificable = false;
-                await DisplayAlert("Error", "El albarán está facturado.\nNo se puede modificar", "Ok");
+                pagina.modificable = false;
+                await pagina.DisplayAlert("Error", "El albarán está facturado.\nNo se puede modificar", "Ok");
                 return;
             }
             UserDialogs.Instance.ShowLoading("Espere...");
@@ -223,17 +226,17 @@ namespace PrisaRel.Paginas.Clientes
             // With no ticket or no lines yet, elapsed time is measured from FechaTrabajo minus 2
             // hours. Otherwise it is measured from the first line's date. Example: FechaTrabajo
             // 08:00 gives a reference of 06:00, so at 14:30 the elapsed time is 8.5 hours.
-            if (ticket == "0")
+            if (pagina.ticket == "0")
             {
                 tiempoTranscurrido = DateTime.Now.Subtract(Convert.ToDateTime(LoginPage.usuario.FechaTrabajo.AddHours(-2)));
             }
-            else if (items.Count == 0)
+            else if (pagina.items.Count == 0)
             {
                 tiempoTranscurrido = DateTime.Now.Subtract(Convert.ToDateTime(LoginPage.usuario.FechaTrabajo.AddHours(-2)));
             }
             else
             {
-                tiempoTranscurrido = DateTime.Now.Subtract(items[0].Fecha);
+                tiempoTranscurrido = DateTime.Now.Subtract(pagina.items[0].Fecha);
 
             }
 
@@ -242,12 +245,12 @@ namespace PrisaRel.Paginas.Clientes
             // when HorasComienzoVenta is 0.
             if (LoginPage.usuario.HorasComienzoVenta != 0 || LoginPage.usuario.HorasComienzoVenta != 0)
             {
-                if (items.Count != 0)
+                if (pagina.items.Count != 0)
                 {
-                    if (LoginPage.usuario.FechaTrabajo.Date != items[0].Fecha.Date)
+                    if (LoginPage.usuario.FechaTrabajo.Date != pagina.items[0].Fecha.Date)
                     {
                         UserDialogs.Instance.HideLoading();
-                        await DisplayAlert("ERROR", "No es posible registrar la venta,\n ha execidido el plazo permitido.", "Cerrar");
+                        await pagina.DisplayAlert("ERROR", "No es posible registrar la venta,\n ha execidido el plazo permitido.", "Cerrar");
                         return;
                     }
                 }
@@ -255,7 +258,7 @@ namespace PrisaRel.Paginas.Clientes
             else if (tiempoTranscurrido.TotalHours > LoginPage.usuario.HorasComienzoVenta)
             {
                 UserDialogs.Instance.HideLoading();
-                await DisplayAlert("ERROR", "No es posible registrar la venta,\n ha execidido el plazo permitido.", "Cerrar");
+                await pagina.DisplayAlert("ERROR", "No es posible registrar la venta,\n ha execidido el plazo permitido.", "Cerrar");
 
                 return;
             }
@@ -266,7 +269,7 @@ namespace PrisaRel.Paginas.Clientes
                 if (PickerMaterial.SelectedIndex == -1)
                 {
                     UserDialogs.Instance.HideLoading();
-                    await DisplayAlert("ERROR", "Seleccione el almacen.", "Cerrar");
+                    await pagina.DisplayAlert("ERROR", "Seleccione el almacen.", "Cerrar");
                     return;
                 }
             }
@@ -280,7 +283,7 @@ namespace PrisaRel.Paginas.Clientes
 
                 // With no sales on the note yet, a new ticket number is requested before inserting
                 // lines.
-                if (ventas.clientesVentas.Count == 0)
+                if (pagina.ventas.clientesVentas.Count == 0)
                 {
                     respuesta = PeticionClientesVentasTicket.getObtenerTicket(LoginPage.usuario.Token);
 
@@ -288,7 +291,7 @@ namespace PrisaRel.Paginas.Clientes
                     {
 
                         UserDialogs.Instance.HideLoading();
-                        await DisplayAlert("Error", "Sesión caduacada. Vuelva a iniciar sesión", "Ok");
+                        await pagina.DisplayAlert("Error", "Sesión caduacada. Vuelva a iniciar sesión", "Ok");
 
                         LoginPage.usuario = null;
                         Application.Current.MainPage =
@@ -299,16 +302,16 @@ namespace PrisaRel.Paginas.Clientes
                     else if ((int)respuesta.StatusCode == 404)
                     {
                         UserDialogs.Instance.HideLoading();
-                        await DisplayAlert("Error", "No se ha podido eliminar el albarán\n Contacte con soporte informático.", "Ok");
+                        await pagina.DisplayAlert("Error", "No se ha podido eliminar el albarán\n Contacte con soporte informático.", "Ok");
                     }
                     else if (respuesta.StatusCode == System.Net.HttpStatusCode.OK)
                     {
-                        ticket = await respuesta.Content.ReadAsStringAsync();
+                        pagina.ticket = await respuesta.Content.ReadAsStringAsync();
                         // The ticket arrives as a quoted JSON string, so the quotes are stripped
                         // before it is stored and displayed.
-                        ticket = ticket.Replace("\"", "");
+                        pagina.ticket = pagina.ticket.Replace("\"", "");
 
-                        ticketLabel.Text = ticket;
+                        ((Label)pagina.FindByName("ticketLabel")).Text = pagina.ticket;
 
                     }
 
@@ -324,22 +327,22 @@ namespace PrisaRel.Paginas.Clientes
                 catch (FeatureNotSupportedException ex)
                 {
                     UserDialogs.Instance.HideLoading();
-                    await DisplayAlert("Error", "La ubicación no está soportada en este dispositivo.", "Cerrar");
+                    await pagina.DisplayAlert("Error", "La ubicación no está soportada en este dispositivo.", "Cerrar");
                 }
                 catch (FeatureNotEnabledException ex)
                 {
                     UserDialogs.Instance.HideLoading();
-                    await DisplayAlert("Error", "La ubicación está desactivada. Actívala e inténtalo de nuevo.", "Cerrar");
+                    await pagina.DisplayAlert("Error", "La ubicación está desactivada. Actívala e inténtalo de nuevo.", "Cerrar");
                 }
                 catch (PermissionException ex)
                 {
                     UserDialogs.Instance.HideLoading();
-                    await DisplayAlert("Error", "No tienes permisos de ubicación.", "Cerrar");
+                    await pagina.DisplayAlert("Error", "No tienes permisos de ubicación.", "Cerrar");
                 }
                 catch (Exception ex)
                 {
                     UserDialogs.Instance.HideLoading();
-                    await DisplayAlert("Error", "No se pudo obtener la ubicación: " + ex.Message, "Cerrar");
+                    await pagina.DisplayAlert("Error", "No se pudo obtener la ubicación: " + ex.Message, "Cerrar");
                 }
 
                 // The total is kept so that malas can be compared against it after the loop.
@@ -355,14 +358,14 @@ namespace PrisaRel.Paginas.Clientes
                     apiStock.FechaAlta = DateTime.Now;
                     apiStock.FechaMovil = DateTime.Now;
 
-                    apiStock.IdAccion = accion.IdAccion;
-                    apiStock.IdFlujo = accion.IdFlujo;
+                    apiStock.IdAccion = pagina.accion.IdAccion;
+                    apiStock.IdFlujo = pagina.accion.IdFlujo;
 
                     // The warehouse is matched by the picker's selected name. It is used only when
                     // IdAccion is 2; otherwise the user's own warehouse is the origin.
                     PrisaRelWAPPAlmacen.WAPPAlmacenModel almacen = (LoginPage.almacenes.Find(x => x.Nombre.Equals(PickerMaterial.SelectedItem)));
 
-                    if (accion.IdAccion == 2)
+                    if (pagina.accion.IdAccion == 2)
                     {
                         apiStock.IdAlmacenOrigen = almacen.Id;
                     }
@@ -372,7 +375,7 @@ namespace PrisaRel.Paginas.Clientes
                     }
 
                     apiStock.IdAlmacen = null;
-                    apiStock.IdCliente = cliente.Id;
+                    apiStock.IdCliente = pagina.cliente.Id;
                     // The payment picker read depends on whether the price panel is visible.
                     // COBRADO maps to state 1 and also records the collecting employee and the
                     // time. VALE maps to 2, and anything else maps to 3.
@@ -416,7 +419,7 @@ namespace PrisaRel.Paginas.Clientes
                     apiStock.IdTrabajadorDescarga = LoginPage.usuario.IdTrabajador;
                     apiStock.PrecioCompraUnidad = producto.precio;
                     apiStock.IdProducto = producto.Id;
-                    apiStock.Ticket = ticket;
+                    apiStock.Ticket = pagina.ticket;
                     apiStock.BaseImponible = producto.baseImponible;
                     apiStock.IdTipoIva = producto.tipoIva;
 
@@ -427,7 +430,7 @@ namespace PrisaRel.Paginas.Clientes
 
                     // Action 9 records the movement with a line total of 0 and keeps the unit
                     // price.
-                    if (accion.IdAccion == 9)
+                    if (pagina.accion.IdAccion == 9)
                     {
                         apiStock.TotalLinea = 0;
                     }
@@ -446,7 +449,7 @@ namespace PrisaRel.Paginas.Clientes
                     {
 
                         UserDialogs.Instance.HideLoading();
-                        await DisplayAlert("Error", "Sesión caduacada. Vuelva a iniciar sesión", "Ok");
+                        await pagina.DisplayAlert("Error", "Sesión caduacada. Vuelva a iniciar sesión", "Ok");
 
                         LoginPage.usuario = null;
                         Application.Current.MainPage =
@@ -460,7 +463,7 @@ namespace PrisaRel.Paginas.Clientes
                         UserDialogs.Instance.HideLoading();
                         String error = respuesta.Content.ReadAsStringAsync().Result;
 
-                        await DisplayAlert("ERROR",
+                        await pagina.DisplayAlert("ERROR",
                             "No hay stock de " + producto.producto + " disponible en ese almacén", "OK");
                         malas++;
                     }
@@ -475,7 +478,7 @@ namespace PrisaRel.Paginas.Clientes
                         if (!string.IsNullOrEmpty(error))
                         {
                             UserDialogs.Instance.HideLoading();
-                            await DisplayAlert("ERROR en " + producto.producto, producto2[0], "OK");
+                            await pagina.DisplayAlert("ERROR en " + producto.producto, producto2[0], "OK");
                         }
                         buenas++;
                     }
@@ -483,13 +486,13 @@ namespace PrisaRel.Paginas.Clientes
                     {
                         UserDialogs.Instance.HideLoading();
                         String error = respuesta.Content.ReadAsStringAsync().Result;
-                        await DisplayAlert("ERROR", error, "OK");
+                        await pagina.DisplayAlert("ERROR", error, "OK");
                         malas++;
                     }
                     else if (respuesta.StatusCode == System.Net.HttpStatusCode.PaymentRequired)  //Crédito del cliente superado
                     {
                         UserDialogs.Instance.HideLoading();
-                        await DisplayAlert("Error", "El cliente ha superado el credito disponible.\nSi desea realizar la venta cambie\nel método de pago a COBRADO", "Ok");
+                        await pagina.DisplayAlert("Error", "El cliente ha superado el credito disponible.\nSi desea realizar la venta cambie\nel método de pago a COBRADO", "Ok");
                         malas++;
                     }
                     else
@@ -505,25 +508,25 @@ namespace PrisaRel.Paginas.Clientes
 
                 // If every product failed and a ticket exists, the ticket is removed so no empty
                 // note is left. Any single success keeps it.
-                if (malas == todas && ticket != "0")
+                if (malas == todas && pagina.ticket != "0")
                 {
-                    eliminarTicket();
+                    eliminarTicket(pagina);
                 }
 
                 // Reloads the page state so the new lines and totals are shown.
-                inicializar();
+                pagina.inicializar();
             }
             catch (Exception e)
             {
                 UserDialogs.Instance.HideLoading();
-                await DisplayAlert("Error", "Se ha producido un error inesperado al realizar la operación", "Cerrar");
+                await pagina.DisplayAlert("Error", "Se ha producido un error inesperado al realizar la operación", "Cerrar");
 
             }
             finally
             {
                 // The selection and loading dialog are cleared on every exit path, including early
                 // returns inside the try.
-                productosListView.SelectedItem = null;
+                ((ListView)pagina.FindByName("productosListView")).SelectedItem = null;
 
                 UserDialogs.Instance.HideLoading();
 
