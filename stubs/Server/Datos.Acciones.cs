@@ -1,5 +1,5 @@
 // Stand-in for the app's REST server (stubs/Server): the worker actions' data — the actions of flows 1 (entry) and
-// 3 (transfer) seeded beside the core data's, the lots a warehouse holds and what of a transfer is still unused, all
+// 3 (transfer) and the return seeded beside the core data's, the lots a warehouse holds and what of a transfer is still unused, all
 // computed from the stock movements (Datos.Stocks, Datos.Ventas.cs).
 using System;
 using System.Collections.Generic;

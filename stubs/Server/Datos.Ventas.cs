@@ -79,8 +79,19 @@ namespace Server
         }
 
         /// <summary>
+        /// A client's return line (IdAccion 6): the app names his van as its origin, as for a sale, but the units come back
+        /// into it, so the row is stored with the van as IdAlmacen.
+        /// </summary>
+        public static void DevolverAlAlmacen(Stock fila)
+        {
+            if (fila.IdAccion != 6 || fila.IdCliente == null || fila.IdAlmacenOrigen == null) return;
+            fila.IdAlmacen = fila.IdAlmacenOrigen;
+            fila.IdAlmacenOrigen = null;
+        }
+
+        /// <summary>
         /// Whether a movement may be stored: 200; 404 when the product is unknown or its origin warehouse lacks the
-        /// units; 409 when its ticket is invoiced; 402 when it is not collected (IdEstadoAlbaran other than 1) and
+        /// units; 409 when its ticket is invoiced; 402 when it is a sale not collected (IdEstadoAlbaran other than 1) that
         /// would take the client's debt over his credit limit.
         /// </summary>
         public int ComprobarMovimiento(Stock fila)
@@ -91,7 +102,7 @@ namespace Server
             if (fila.IdCliente == null) return 200;
             if (!string.IsNullOrEmpty(fila.Ticket) && LineasDeTicket(fila.Ticket, fila.IdCliente.Value).Any(s => s.Facturado)) return 409;
             var cliente = ClientePorId(fila.IdCliente.Value);
-            if (cliente != null && cliente.CreditoActivo && cliente.CreditoLimite != null && fila.IdEstadoAlbaran != 1 &&
+            if (cliente != null && cliente.CreditoActivo && cliente.CreditoLimite != null && fila.IdEstadoAlbaran != 1 && fila.IdAccion != 6 &&
                 Deuda(cliente.Id) + fila.TotalLinea > (decimal)cliente.CreditoLimite.Value)
                 return 402;
             return 200;

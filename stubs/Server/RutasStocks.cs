@@ -1,6 +1,7 @@
 // Stand-in for the app's REST server (stubs/Server): the Stocks routes of a sale (ref/endpoints.md "Stocks"):
-// E20 new ticket, E21 store a movement, E22 delete a line, E23 delete a ticket, E24 the sale page of a ticket,
-// E25 a client's last tickets, E29 simplified invoice. They work on Datos.Stocks (Datos.Ventas.cs).
+// E20 new ticket, E21 store a movement (a return's units go back into the van), E22 delete a line, E23 delete a ticket,
+// E24 the sale page of a ticket, E25 a client's last tickets, E26 the return page of a ticket, E29 simplified invoice.
+// They work on Datos.Stocks (Datos.Ventas.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,7 +24,8 @@ namespace Server
             });
 
             // E21: StockModel → stored with a new Id, 200 with an empty body; 404 no stock (or unknown product),
-            // 402 over the client's credit, 409 "El albarán está facturado" (Datos.ComprobarMovimiento).
+            // 402 over the client's credit, 409 "El albarán está facturado" (Datos.ComprobarMovimiento). A return line is
+            // stored into the van it names (Datos.DevolverAlAlmacen).
             app.MapPost(PrefijoApi + "/Stocks", async (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;
@@ -32,6 +34,7 @@ namespace Server
                 if (fila == null || fila.Cantidad <= 0) return Texto("Movimiento no válido", 409);
                 lock (datos.Bloqueo)
                 {
+                    Datos.DevolverAlAlmacen(fila);
                     int estado = datos.ComprobarMovimiento(fila);
                     if (estado == 409) return Texto("El albarán está facturado", 409);
                     if (estado != 200) return Texto("", estado);
@@ -88,6 +91,17 @@ namespace Server
                     if (q.ContainsKey("fecha") && empleado != null && !q.ContainsKey("tipo")) return TraspasosDelDia(datos, usuario, Consulta(ctx.Request, "fecha"), empleado);
                     return NoEncontrado();
                 }
+            });
+
+            // E26: GET Stocks/devoluciones?Ticket=&IdCliente= → the return page of a ticket, in E24's shape: what the client
+            // may return (his products at his prices) and the ticket's lines; 404 for an unknown client or a key missing.
+            app.MapGet(PrefijoApi + "/Stocks/devoluciones", (HttpContext ctx) =>
+            {
+                if (!Autenticar(ctx, out _, out var error)) return error;
+                var datos = DatosDe(ctx);
+                string ticket = Consulta(ctx.Request, "Ticket");
+                if (ticket == null || !int.TryParse(Consulta(ctx.Request, "IdCliente"), out int idCliente)) return NoEncontrado();
+                lock (datos.Bloqueo) return PaginaDeVenta(datos, ticket, idCliente);
             });
 
             // E29: FSDatosModel → the ticket invoiced → FacturaSimplificadaModel; 404 for a client not set for simplified
