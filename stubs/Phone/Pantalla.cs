@@ -65,8 +65,24 @@ namespace PrisaRel.Phone
         public static List<Nodo> Recorrer(Page page, string zona)
         {
             var list = new List<Nodo>();
-            if (page != null) Walk(page, 0, true, false, zona, list);
+            if (page != null)
+            {
+                Nombrar(page);
+                Walk(page, 0, true, false, zona, list);
+            }
             return list;
+        }
+
+        /// <summary>
+        /// A page that builds its view in code and registers its controls in its own NameScope gives them those names as
+        /// StyleId, as the XAML loader does for x:Name, so the screen and the commands name them alike.
+        /// </summary>
+        static void Nombrar(Page page)
+        {
+            var valores = typeof(NameScope).GetField("_values", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            if (NameScope.GetNameScope(page) is NameScope ambito && valores?.GetValue(ambito) is Dictionary<object, string> nombres)
+                foreach (var par in nombres)
+                    if (par.Key is Element e && string.IsNullOrEmpty(e.StyleId)) e.StyleId = par.Value;
         }
 
         static void Add(List<Nodo> list, Element e, string line, int level, bool enabled, bool inRow, string zona) =>
