@@ -1415,27 +1415,6 @@
 
         #endregion cargarVentasLista
 
-        #region StepperSinPrecio_ValueChanged
-
-        /* Cuando cambia los números del stepper (sin precio)*/
-        public void StepperSinPrecio_ValueChanged(object sender, ValueChangedEventArgs e)
-        {
-            // The stepper value is a double shown as text. For example, 3 shows as "3".
-            entryCantidadSinPrecio.Text = e.NewValue.ToString();
-        }
-
-        #endregion StepperSinPrecio_ValueChanged
-        
-        #region Stepper_ValueChanged
-        /* Cuando cambia los números del stepper (con precio)*/
-        public void Stepper_ValueChanged(object sender, ValueChangedEventArgs e)
-        {
-            // This also runs for the stepper created in the large card, and writes to the static
-            // entry.
-            entryCantidad.Text = e.NewValue.ToString();
-        }
-        #endregion Stepper_ValueChanged
-
         #region GetProductosSinPrecio
 
         public async Task GetProductosSinPrecio()
