@@ -23,8 +23,8 @@ namespace PrisaRel.Tests
             Assert.Contains("(DevolucionPage)", AbrirDevolucion("pepe"));
             string pantalla = Hacer("type entryCantidad 3", "row productosListView Hielo cubito");
 
-            Assert.Contains("1. Hielo cubito 2kg | 1.5 | 3 | 4.5", pantalla);
-            Assert.Contains("lblTotal: 4.50€", pantalla);
+            Assert.Contains("1. Hielo cubito 2kg | 1,5 | 3 | 4,5", pantalla);
+            Assert.Contains("lblTotal: 4,50€", pantalla);
             var fila = servidor.Datos.Stocks.Last();
             Assert.Contains("ticketLabel: " + fila.Ticket, pantalla);
             Assert.Equal((6, 2, 1, (int?)2, (int?)null), (fila.IdAccion, fila.IdFlujo, fila.IdCliente.Value, fila.IdAlmacen, fila.IdAlmacenOrigen));
@@ -41,11 +41,11 @@ namespace PrisaRel.Tests
             // Furgoneta 1 has no glasses; Ultramarinos Rosa owes 39.50 of her 50 of credit and pays later (PENDIENTE).
             AbrirDevolucion("pepe");
             Assert.Contains("Introduzca una cantidad válida", Hacer("type entryCantidad 0", "row productosListView Vasos"));
-            Assert.Contains("Vasos de plastico 50u | 2.42 | 1 | 2.42", Hacer("answer Ok", "type entryCantidad 1", "row productosListView Vasos"));
+            Assert.Contains("Vasos de plastico 50u | 2,42 | 1 | 2,42", Hacer("answer Ok", "type entryCantidad 1", "row productosListView Vasos"));
             Assert.Equal(1, servidor.Datos.Existencias(2, 6));
 
             Hacer("back", "type remolqueSBar rosa", "row expedientesListView 1", "type entryCantidad 10");
-            Assert.Contains("Hielo cubito 2kg | 1.67 | 10 | 16.7", Hacer("row productosListView Hielo"));
+            Assert.Contains("Hielo cubito 2kg | 1,67 | 10 | 16,7", Hacer("row productosListView Hielo"));
 
             // Cafeteria Luna's notes carry no prices: the panel without them.
             Hacer("back", "type remolqueSBar luna", "row expedientesListView 1", "type entryCantidadSinPrecio 2");
@@ -60,7 +60,7 @@ namespace PrisaRel.Tests
             Entrar("vendedor");
             string pantalla = Hacer("tap Pendientes", "tap Albaranes pendientes cliente", "row expedientesListView Bar Pepe", "row carouselConductores 2", "tap Ver");
             Assert.Contains("accionLabel: Devolucion", pantalla);
-            Assert.Contains("1. Hielo cubito 2kg | 1.5 | 2 | 3", pantalla);
+            Assert.Contains("1. Hielo cubito 2kg | 1,5 | 2 | 3", pantalla);
 
             pantalla = Hacer("row ventasListView 1", "answer Si", "answer Ok");
             Assert.Contains("ventasListView: 0 rows", pantalla);
