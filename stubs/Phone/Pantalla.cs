@@ -74,15 +74,22 @@ namespace PrisaRel.Phone
         }
 
         /// <summary>
-        /// A page that builds its view in code and registers its controls in its own NameScope gives them those names as
-        /// StyleId, as the XAML loader does for x:Name, so the screen and the commands name them alike.
+        /// A page that builds its view in code names its controls by registering them in its own NameScope or by the
+        /// fields that hold them; they get that name as StyleId, as the XAML loader does for x:Name, so the screen and
+        /// the commands name them alike.
         /// </summary>
         static void Nombrar(Page page)
         {
+            const System.Reflection.BindingFlags campos = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public
+                | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.DeclaredOnly;
             var valores = typeof(NameScope).GetField("_values", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             if (NameScope.GetNameScope(page) is NameScope ambito && valores?.GetValue(ambito) is Dictionary<object, string> nombres)
                 foreach (var par in nombres)
                     if (par.Key is Element e && string.IsNullOrEmpty(e.StyleId)) e.StyleId = par.Value;
+            for (var tipo = page.GetType(); tipo != null && tipo.Assembly != typeof(Page).Assembly; tipo = tipo.BaseType)
+                foreach (var campo in tipo.GetFields(campos))
+                    if (typeof(View).IsAssignableFrom(campo.FieldType) && campo.GetValue(campo.IsStatic ? null : page) is View v && string.IsNullOrEmpty(v.StyleId))
+                        v.StyleId = campo.Name;
         }
 
         static void Add(List<Nodo> list, Element e, string line, int level, bool enabled, bool inRow, string zona) =>

@@ -66,7 +66,7 @@ namespace PrisaRel.Tests
             Assert.DoesNotContain("Resumen total", pantalla);
             pantalla = Hacer("tap Ventas", "date " + dia.ToString("dd/MM/yyyy"), "tap Lupa.png");
             Assert.Equal(new[] { "55,5€", "16,5€", "16,5€", "22,5€" }, new[] { "Total:", "Vale:", "Pdte.:", "Cobrado:" }.Select(e => Tras(e).Single()));
-            Assert.Contains("CarouselView: 3 items", pantalla);
+            Assert.Contains("CarouselView carouselConductores: 3 items", pantalla);
             Assert.Contains("Bar Pepe | Cobrado | TICKET | T900001", pantalla);
             Assert.Contains("Hielo cubito 2kg | 1,5 | 4 | 6", pantalla);
             Assert.Contains("Hielo picado 5kg | 3,3 | 5 | 16,5", pantalla);

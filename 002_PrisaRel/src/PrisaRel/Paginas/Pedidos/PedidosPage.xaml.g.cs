@@ -11,7 +11,6 @@ namespace PrisaRel.Paginas.Pedidos {
         Button btnAgregarProducto, btnRegistrar;
         ListView expedientesListView;
 
-        // The view in code; StyleId carries each control's name, as x:Name does in XAML.
         private void InitializeComponent() {
             var blue = Color.FromRgb(31, 138, 202);
             double largeLabel = Device.GetNamedSize(NamedSize.Large, typeof(Label));
@@ -123,7 +122,6 @@ namespace PrisaRel.Paginas.Pedidos {
             Grid.SetRow(employeeStack, 1);
             empleadoLabel = new Label
             {
-                StyleId = "empleadoLabel",
                 Text = "Empleado",
                 TextColor = Color.White,
                 FontSize = 14
@@ -172,7 +170,6 @@ namespace PrisaRel.Paginas.Pedidos {
             vehicleGrid.Children.Add(vehicleCaption);
             numVehiculoLabel = new Label
             {
-                StyleId = "numVehiculoLabel",
                 Text = "vehículo",
                 TextColor = Color.Yellow,
                 FontSize = 14,
@@ -196,7 +193,6 @@ namespace PrisaRel.Paginas.Pedidos {
             workDateGrid.Children.Add(workDateCaption);
             fechaTrabajoLabel = new Label
             {
-                StyleId = "fechaTrabajoLabel",
                 Text = "fecha",
                 TextColor = Color.Yellow,
                 FontSize = 14
@@ -225,7 +221,6 @@ namespace PrisaRel.Paginas.Pedidos {
 
             clienteLabel = new Label
             {
-                StyleId = "clienteLabel",
                 Text = "Registro de pedido",
                 Margin = new Thickness(10, 0, 0, 0),
                 FontSize = largeLabel,
@@ -237,7 +232,6 @@ namespace PrisaRel.Paginas.Pedidos {
 
             lblTotal = new Label
             {
-                StyleId = "lblTotal",
                 Text = "",
                 FontSize = largeLabel,
                 TextColor = Color.White,
@@ -252,21 +246,20 @@ namespace PrisaRel.Paginas.Pedidos {
             var formScroll = new ScrollView();
             var formStack = new StackLayout { BackgroundColor = Color.White };
 
-            PickerPrioridad = new Picker { StyleId = "PickerPrioridad", TextColor = blue };
+            PickerPrioridad = new Picker { TextColor = blue };
             formStack.Children.Add(FormRow("Prioridad", PickerPrioridad));
 
-            DatePickerFechaPedido = new DatePicker { StyleId = "DatePickerFechaPedido", TextColor = blue };
+            DatePickerFechaPedido = new DatePicker { TextColor = blue };
             formStack.Children.Add(FormRow("Fecha de pedido", DatePickerFechaPedido));
 
-            TimePickerHoraPedido = new TimePicker { StyleId = "TimePickerHoraPedido", TextColor = blue };
+            TimePickerHoraPedido = new TimePicker { TextColor = blue };
             formStack.Children.Add(FormRow("Hora de pedido", TimePickerHoraPedido));
 
-            PickerEmpleado = new Picker { StyleId = "PickerEmpleado", TextColor = blue };
+            PickerEmpleado = new Picker { TextColor = blue };
             formStack.Children.Add(FormRow("Empleado asignado", PickerEmpleado));
 
             entryObservaciones = new Entry
             {
-                StyleId = "entryObservaciones",
                 Placeholder = "Observaciones",
                 TextColor = blue,
                 Keyboard = Keyboard.Text,
@@ -276,7 +269,6 @@ namespace PrisaRel.Paginas.Pedidos {
 
             clienteLabel1 = new Label
             {
-                StyleId = "clienteLabel1",
                 Text = "selección de productos",
                 Margin = new Thickness(10, 0, 0, 0),
                 FontSize = largeLabel,
@@ -287,7 +279,6 @@ namespace PrisaRel.Paginas.Pedidos {
 
             PickerProducto = new Picker
             {
-                StyleId = "PickerProducto",
                 TitleColor = Color.Gray,
                 TextColor = blue
             };
@@ -299,7 +290,6 @@ namespace PrisaRel.Paginas.Pedidos {
 
             entryCantidad = new Entry
             {
-                StyleId = "entryCantidad",
                 Text = "",
                 Keyboard = Keyboard.Numeric,
                 TextColor = blue,
@@ -309,7 +299,6 @@ namespace PrisaRel.Paginas.Pedidos {
 
             btnAgregarProducto = new Button
             {
-                StyleId = "btnAgregarProducto",
                 CornerRadius = 15,
                 HeightRequest = 40,
                 WidthRequest = 40,
@@ -324,7 +313,6 @@ namespace PrisaRel.Paginas.Pedidos {
 
             productoRegistradoLabel = new Label
             {
-                StyleId = "productoRegistradoLabel",
                 Text = "Productos registrados:0",
                 Margin = new Thickness(10, 0, 0, 0),
                 FontSize = largeLabel,
@@ -335,7 +323,6 @@ namespace PrisaRel.Paginas.Pedidos {
 
             expedientesListView = new ListView
             {
-                StyleId = "expedientesListView",
                 SeparatorColor = blue,
                 RowHeight = 50,
                 HeightRequest = 10
@@ -348,7 +335,6 @@ namespace PrisaRel.Paginas.Pedidos {
 
             btnRegistrar = new Button
             {
-                StyleId = "btnRegistrar",
                 CornerRadius = 15,
                 HeightRequest = 50,
                 WidthRequest = 50,

@@ -32,9 +32,6 @@ namespace PrisaRel.Paginas.Traspasos
         private Stepper StepCantidad;
         private ListView productosListView;
 
-        /// <summary>
-        /// The view in code; StyleId carries each control's name, as x:Name does in XAML.
-        /// </summary>
         private void InitializeComponent()
         {
             Color azul = Color.FromHex("#1F8ACA");
@@ -173,7 +170,7 @@ namespace PrisaRel.Paginas.Traspasos
             totalGrid.Children.Add(lblTotal);
 
             // Lista de traspasos
-            traspasosListView = new ListView { StyleId = "traspasosListView" };
+            traspasosListView = new ListView();
             traspasosListView.SetBinding(ListView.ItemsSourceProperty, "items");
             traspasosListView.ItemTapped += TraspasosListView_ItemTapped;
             traspasosListView.SeparatorColor = azul;
@@ -183,10 +180,10 @@ namespace PrisaRel.Paginas.Traspasos
             // Selección de almacenes, producto y cantidad
             StackLayout productoStack = new StackLayout { Background = new SolidColorBrush(Color.White) };
 
-            PickerAlmacenOrigen = new Picker { StyleId = "PickerAlmacenOrigen", Title = "Almacén orígen", TitleColor = azul };
+            PickerAlmacenOrigen = new Picker { Title = "Almacén orígen", TitleColor = azul };
             productoStack.Children.Add(PickerAlmacenOrigen);
 
-            PickerAlmacenDestino = new Picker { StyleId = "PickerAlmacenDestino", Title = "Almacén destino", TitleColor = azul };
+            PickerAlmacenDestino = new Picker { Title = "Almacén destino", TitleColor = azul };
             productoStack.Children.Add(PickerAlmacenDestino);
 
             Grid productoGrid = new Grid { Margin = new Thickness(10) };
@@ -194,14 +191,13 @@ namespace PrisaRel.Paginas.Traspasos
             productoGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
             productoGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
 
-            PickerProducto = new Picker { StyleId = "PickerProducto", Title = "Producto", TitleColor = azul };
+            PickerProducto = new Picker { Title = "Producto", TitleColor = azul };
             Grid.SetRow(PickerProducto, 0);
             Grid.SetColumn(PickerProducto, 0);
             productoGrid.Children.Add(PickerProducto);
 
             btnFinger = new Button
             {
-                StyleId = "btnFinger",
                 CornerRadius = 15,
                 HeightRequest = 50,
                 WidthRequest = 50,
@@ -245,7 +241,6 @@ namespace PrisaRel.Paginas.Traspasos
 
             entryCantidad = new Entry
             {
-                StyleId = "entryCantidad",
                 Text = "1",
                 TextColor = azul,
                 HorizontalTextAlignment = TextAlignment.End
@@ -269,7 +264,6 @@ namespace PrisaRel.Paginas.Traspasos
             // Lista de trazabilidad del producto
             productosListView = new ListView
             {
-                StyleId = "productosListView",
                 BackgroundColor = azul,
                 SeparatorColor = Color.White
             };
