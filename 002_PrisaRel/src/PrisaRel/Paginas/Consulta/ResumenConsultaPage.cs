@@ -12,7 +12,7 @@ namespace PrisaRel.Paginas.Consulta
     {
         public ResumenConsultaPage()
         {
-            Title = "ZalbeTro - Resumen diario.";
+            Title = "Resumen diario.";
         }
 
         protected override HttpResponseMessage peticionResumen(DateTime fecha)
