@@ -41,6 +41,12 @@ namespace PrisaRel.Tests
             pantalla = Hacer("tap btnInfo");
             Assert.Contains("POPUP (PopUpInfoVentas)", pantalla);
             Assert.Contains("Label: " + lineas[0].Ticket, pantalla);
+
+            Xamarin.Essentials.SecureStorage.SetAsync("Impresora", "Impresora-BT").Wait();
+            Hacer("tap Aceptar", "tap btnFinger");
+            string impreso = telefono.Impreso("Impresora-BT");
+            Assert.Contains(lineas[0].Ticket, impreso);
+            Assert.Contains("Bar Pepe", impreso);
         }
 
         [Fact]
