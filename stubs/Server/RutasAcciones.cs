@@ -64,12 +64,11 @@ namespace Server
         /// client) of a day (MM-dd-yyyy) with what of each is unused, the active products and the user's warehouses →
         /// TraspasosDatosModel; 200 also when there is no transfer yet.
         /// </summary>
-        private static IResult TraspasosDelDia(Datos datos, Usuario usuario, string fecha, string empleado)
+        private static IResult TraspasosDelDia(Datos datos, Usuario usuario, DateTime? dia, string empleado)
         {
-            DateTime.TryParseExact(fecha, "MM-dd-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dia);
             int.TryParse(empleado, out int idEmpleado);
             var traspasos = datos.Stocks
-                .Where(s => s.IdFlujo == 3 && s.IdCliente == null && s.IdTrabajadorDescarga == idEmpleado && s.Fecha.Date == dia.Date)
+                .Where(s => s.IdFlujo == 3 && s.IdCliente == null && s.IdTrabajadorDescarga == idEmpleado && s.Fecha.Date == dia)
                 .Select(s => (fila: s, disponible: datos.Disponible(s)))
                 .Select(t => new
                 {

@@ -59,7 +59,7 @@ namespace Server
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;
                 var datos = DatosDe(ctx);
-                if (!FechaConsulta(ctx.Request, out var dia)) return NoEncontrado();
+                if (!(FechaConsulta(ctx.Request, "fecha") is DateTime dia)) return NoEncontrado();
                 string idEmpleado = Consulta(ctx.Request, "idEmpleado");
                 lock (datos.Bloqueo)
                 {
@@ -75,7 +75,7 @@ namespace Server
             if (!Autenticar(ctx, out _, out var error)) return error;
             var datos = DatosDe(ctx);
             string tipo = Consulta(ctx.Request, "tipo");
-            if (!FechaConsulta(ctx.Request, out var dia) || (tipo != "0" && tipo != "1")) return NoEncontrado();
+            if (!(FechaConsulta(ctx.Request, "fecha") is DateTime dia) || (tipo != "0" && tipo != "1")) return NoEncontrado();
             string idEmpleado = Consulta(ctx.Request, "idEmpleado");
             lock (datos.Bloqueo)
             {
@@ -84,10 +84,6 @@ namespace Server
                     .OrderBy(s => s.FechaAlta).ThenBy(s => s.Id).Select(datos.VentaDe).ToList());
             }
         }
-
-        /// <summary>The query key fecha as a day (MM-dd-yyyy).</summary>
-        private static bool FechaConsulta(HttpRequest req, out DateTime dia) =>
-            DateTime.TryParseExact(Consulta(req, "fecha"), "MM-dd-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dia);
 
         /// <summary>The movements that are lines of a delivery note (sale or return): with a client and a ticket.</summary>
         private static IEnumerable<Stock> LineasDeVenta(Datos datos) =>

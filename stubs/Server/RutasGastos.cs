@@ -74,10 +74,6 @@ namespace Server
             });
         }
 
-        /// <summary>A query date as the app sends it (MM-dd-yyyy), or null.</summary>
-        private static DateTime? FechaConsulta(HttpRequest req, string clave) =>
-            DateTime.TryParseExact(Consulta(req, clave), "MM-dd-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dia) ? dia : null;
-
         /// <summary>Local midnight of that day with the server's offset, as the app reads a day (see FechaTrabajoConverter).</summary>
         private static DateTimeOffset Dia(DateTime dia) => new DateTimeOffset(DateTime.SpecifyKind(dia.Date, DateTimeKind.Local));
     }

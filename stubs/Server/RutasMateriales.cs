@@ -119,7 +119,7 @@ namespace Server
                 if (!Autenticar(ctx, out var usuario, out var error)) return error;
                 var datos = DatosDe(ctx);
                 int.TryParse(Consulta(ctx.Request, "Id"), out int id);
-                if (!DateTime.TryParseExact(Consulta(ctx.Request, "fecha"), "MM-dd-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var fecha))
+                if (!(FechaConsulta(ctx.Request, "fecha") is DateTime fecha))
                     return NoEncontrado();
                 lock (datos.Bloqueo)
                 {

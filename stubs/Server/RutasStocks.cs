@@ -88,7 +88,7 @@ namespace Server
                     if (q.ContainsKey("IdCliente")) return UltimasVentas(datos, idCliente);
                     if (q.ContainsKey("idalmacen") && q.ContainsKey("idproducto")) return LotesDeAlmacen(datos, Consulta(ctx.Request, "idalmacen"), Consulta(ctx.Request, "idproducto"));
                     string empleado = Consulta(ctx.Request, "idEmpleado") ?? Consulta(ctx.Request, "idTrabajador");
-                    if (q.ContainsKey("fecha") && empleado != null && !q.ContainsKey("tipo")) return TraspasosDelDia(datos, usuario, Consulta(ctx.Request, "fecha"), empleado);
+                    if (q.ContainsKey("fecha") && empleado != null && !q.ContainsKey("tipo")) return TraspasosDelDia(datos, usuario, FechaConsulta(ctx.Request, "fecha"), empleado);
                     return NoEncontrado();
                 }
             });

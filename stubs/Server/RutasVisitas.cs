@@ -49,7 +49,7 @@ namespace Server
                 {
                     if (fecha != null)
                     {
-                        if (!DateTime.TryParseExact(fecha, "MM-dd-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dia))
+                        if (!(FechaConsulta(req, "fecha") is DateTime dia))
                             return Texto("Fecha no válida", 400);
                         return Json(datos.Visitas.Where(v => v.FechaVisita.LocalDateTime.Date == dia).OrderBy(v => v.FechaVisita).Select(datos.ParaApp));
                     }

@@ -3,6 +3,7 @@
 // files as parts of this partial class; a new group of routes adds a file and one line in MapearRutas.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -181,6 +182,10 @@ namespace Server
             var v = req.Query[clave];
             return v.Count == 0 ? null : v.ToString();
         }
+
+        /// <summary>A query date as the app sends it (MM-dd-yyyy), or null when the key is missing or not such a date.</summary>
+        public static DateTime? FechaConsulta(HttpRequest req, string clave) =>
+            DateTime.TryParseExact(Consulta(req, clave), "MM-dd-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dia) ? dia : null;
 
         // ---------------------------------------------------------------- request log
 
