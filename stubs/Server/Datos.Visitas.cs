@@ -69,6 +69,19 @@ namespace Server
 
         /// <summary>A coordinate as a Spanish phone writes it and reads it ("40,4168"), whatever the culture of this machine.</summary>
         public static string ConComa(double? coordenada) => coordenada?.ToString(new NumberFormatInfo { NumberDecimalSeparator = "," });
+
+        /// <summary>Stores a visit of the employee (IdTrabajador) to the client, now, at that position.</summary>
+        public Visita RegistrarVisita(int idCliente, int idEmpleado, double? latitud, double? longitud, bool isNFC = false)
+        {
+            var visita = new Visita
+            {
+                Id = Visitas.Select(v => v.Id).DefaultIfEmpty(0).Max() + 1,
+                IdCliente = idCliente, IdEmpleado = idEmpleado, FechaVisita = DateTimeOffset.Now, isNFC = isNFC,
+                Latitud = ConComa(latitud), Longitud = ConComa(longitud),
+            };
+            Visitas.Add(visita);
+            return visita;
+        }
     }
 
     /// <summary>A visit to a client; stored keys of the app's WAPPClientesVisitasModel (coordinates with a decimal comma, Datos.ConComa).</summary>

@@ -81,13 +81,9 @@ namespace Server
                     if (material == null) return NoEncontrado();
                     var asignacion = datos.AsignacionDe(material.Id);
                     if (asignacion != null)
-                        datos.Visitas.Add(new Visita
-                        {
-                            Id = datos.Visitas.Select(v => v.Id).DefaultIfEmpty(0).Max() + 1, IdCliente = asignacion.IdCliente, isNFC = true,
-                            IdEmpleado = int.TryParse(Consulta(ctx.Request, "idempleado"), out int idEmpleado) ? idEmpleado : usuario.IdTrabajador,
-                            FechaVisita = DateTimeOffset.Now, Latitud = Datos.ConComa(Datos.Coordenada(Consulta(ctx.Request, "latitud"))),
-                            Longitud = Datos.ConComa(Datos.Coordenada(Consulta(ctx.Request, "longitud"))),
-                        });
+                        datos.RegistrarVisita(asignacion.IdCliente,
+                            int.TryParse(Consulta(ctx.Request, "idempleado"), out int idEmpleado) ? idEmpleado : usuario.IdTrabajador,
+                            Datos.Coordenada(Consulta(ctx.Request, "latitud")), Datos.Coordenada(Consulta(ctx.Request, "longitud")), isNFC: true);
                     return Json(datos.MaterialParaApp(material));
                 }
             });

@@ -60,15 +60,7 @@ namespace Server
                         var longitud = Datos.Coordenada(Consulta(req, "longitud"));
                         if (datos.ClientePorId(idCliente) == null || datos.UsuarioPorTrabajador(idEmpleado) == null) return NoEncontrado();
                         if (latitud == null || longitud == null) return Texto("Localización no válida", 400);
-                        var visita = new Visita
-                        {
-                            Id = datos.Visitas.Select(v => v.Id).DefaultIfEmpty(0).Max() + 1,
-                            IdCliente = idCliente, IdEmpleado = idEmpleado, FechaVisita = DateTimeOffset.Now,
-                            Latitud = Datos.ConComa(latitud),
-                            Longitud = Datos.ConComa(longitud),
-                        };
-                        datos.Visitas.Add(visita);
-                        return Json(datos.ParaApp(visita));
+                        return Json(datos.ParaApp(datos.RegistrarVisita(idCliente, idEmpleado, latitud, longitud)));
                     }
                     var visitas = datos.Visitas.Where(v => v.IdCliente == idCliente).OrderByDescending(v => v.FechaVisita).Select(datos.ParaApp).ToList();
                     return visitas.Count == 0 ? NoEncontrado() : Json(visitas);
