@@ -42,24 +42,11 @@ namespace Xamarin.Forms.Platform.Android
     {
         readonly UiDispatcher _ui;
         readonly List<HeadlessAlert> _pending = new List<HeadlessAlert>();
-        readonly List<HeadlessAlert> _history = new List<HeadlessAlert>();
 
         internal AlertHost(UiDispatcher ui) { _ui = ui; }
 
         /// <summary>Shown and not answered yet, oldest first (the last one is on top).</summary>
         public IReadOnlyList<HeadlessAlert> Pending => _pending.ToList();
-
-        /// <summary>Every alert shown since the start, oldest first.</summary>
-        public IReadOnlyList<HeadlessAlert> History => _history.ToList();
-
-        /// <summary>Answers given before the alerts come, in order (button texts).</summary>
-        public Queue<string> Script { get; } = new Queue<string>();
-
-        /// <summary>Answers an alert when it comes (return null to leave it pending).</summary>
-        public Func<HeadlessAlert, string> Responder { get; set; }
-
-        /// <summary>Raised when an alert is shown.</summary>
-        public event EventHandler<HeadlessAlert> Shown;
 
         internal void Subscribe()
         {
@@ -95,16 +82,7 @@ namespace Xamarin.Forms.Platform.Android
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
         }
 
-        void Add(HeadlessAlert alert)
-        {
-            _history.Add(alert);
-            _pending.Add(alert);
-            Shown?.Invoke(this, alert);
-            string answer = null;
-            if (Script.Count > 0) answer = Script.Dequeue();
-            else if (Responder != null) answer = Responder(alert);
-            if (answer != null) Reply(alert, answer);
-        }
+        void Add(HeadlessAlert alert) => _pending.Add(alert);
 
         /// <summary>
         /// Presses a button of the top pending alert (case-insensitive). For a prompt, any other text is taken as the
@@ -159,12 +137,6 @@ namespace Xamarin.Forms.Platform.Android
             return alert;
         }
 
-        internal void Clear()
-        {
-            _pending.Clear();
-            _history.Clear();
-            Script.Clear();
-            Responder = null;
-        }
+        internal void Clear() => _pending.Clear();
     }
 }

@@ -100,22 +100,13 @@ namespace Xamarin.Forms.Platform.Android
         public Application Application { get; private set; }
         public AlertHost Alerts { get; }
 
-        /// <summary>Uris the app opened with Device.OpenUri.</summary>
-        public IReadOnlyList<Uri> OpenedUris => _services.OpenedUris;
-
         /// <summary>True once the app asked to quit or the back key left it (the activity finished).</summary>
         public bool Finished => _services.QuitRequested || (Activity?.IsFinishing ?? false);
-
-        /// <summary>Pages shown now, outermost first (containers before their pages), popups last.</summary>
-        public IReadOnlyList<Page> VisiblePages => _visible.ToList();
 
         /// <summary>Open Rg popups, bottom first.</summary>
         public IReadOnlyList<PopupPage> Popups => PopupNavigation.Instance.PopupStack.ToList();
 
         public PopupPage TopPopup => Popups.LastOrDefault();
-
-        /// <summary>The modal stack of the app (pages pushed with PushModalAsync).</summary>
-        public IReadOnlyList<Page> ModalStack => _navigation.ModalStack.ToList();
 
         /// <summary>The page the user looks at under any popup: the innermost page of the top modal or MainPage.</summary>
         public Page CurrentPage
@@ -126,9 +117,6 @@ namespace Xamarin.Forms.Platform.Android
                 return Innermost(root);
             }
         }
-
-        /// <summary>The top popup if any, otherwise CurrentPage.</summary>
-        public Page TopPage => (Page)TopPopup ?? CurrentPage;
 
         /// <summary>The FlyoutPage (MasterDetailPage) shown, if any.</summary>
         public FlyoutPage FlyoutPage => _visible.OfType<FlyoutPage>().LastOrDefault();
