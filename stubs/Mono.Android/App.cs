@@ -13,8 +13,6 @@ namespace Android.OS
         public string GetString(string key) => key != null && _values.TryGetValue(key, out var v) ? v : null;
         public void PutString(string key, string value) => _values[key] = value;
         public bool ContainsKey(string key) => key != null && _values.ContainsKey(key);
-        public ICollection<string> KeySet() => _values.Keys;
-        public bool IsEmpty => _values.Count == 0;
     }
 }
 
@@ -35,8 +33,6 @@ namespace Android.Content
             (_extras ??= new Bundle()).PutString(name, value);
             return this;
         }
-
-        public string GetStringExtra(string name) => _extras?.GetString(name);
     }
 }
 
@@ -64,30 +60,10 @@ namespace Android.App
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
         public bool MainLauncher { get; set; }
-        public string Name { get; set; }
-        public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
-        public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
-        public Android.Content.PM.LaunchMode LaunchMode { get; set; }
     }
 }
 
-namespace Android.Content.PM
-{
-    [Flags]
-    public enum ConfigChanges
-    {
-        Mcc = 1, Mnc = 2, Locale = 4, Touchscreen = 8, Keyboard = 16, KeyboardHidden = 32, Navigation = 64,
-        Orientation = 128, ScreenLayout = 256, UiMode = 512, ScreenSize = 1024, SmallestScreenSize = 2048,
-        Density = 4096, LayoutDirection = 8192, FontScale = 1073741824,
-    }
-
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
-
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
-}
 
 namespace Android.Runtime
 {
@@ -104,13 +80,6 @@ namespace Android.Runtime
     {
         /// <summary>On Android this copies library resource ids into the app's Resource class; nothing to do here.</summary>
         public static void UpdateIdValues() { }
-    }
-
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
-    public sealed class PreserveAttribute : Attribute
-    {
-        public bool AllMembers { get; set; }
-        public bool Conditional { get; set; }
     }
 }
 

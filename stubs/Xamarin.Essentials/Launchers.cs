@@ -49,21 +49,4 @@ namespace Xamarin.Essentials
             return Task.CompletedTask;
         }
     }
-
-    public enum NetworkAccess
-    {
-        Unknown,
-        None,
-        Local,
-        ConstrainedInternet,
-        Internet
-    }
-
-    public static class Connectivity
-    {
-        /// <summary>The phone's network state, set by the phone.</summary>
-        public static NetworkAccess Access { get; set; } = NetworkAccess.Internet;
-
-        public static NetworkAccess NetworkAccess => Access;
-    }
 }
