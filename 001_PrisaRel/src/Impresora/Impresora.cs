@@ -8,7 +8,7 @@ using Xamarin.Forms;
 [assembly: Dependency(typeof(PrisaRel.Impresora.Impresora))]
 namespace PrisaRel.Impresora
 {
-    public class Impresora : IImpresora
+    class Impresora : IImpresora
     {
         /// <summary>
         /// Overload without a QR image. It connects to the bonded printer whose name equals Print,
