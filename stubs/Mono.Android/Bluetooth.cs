@@ -102,7 +102,6 @@ namespace Android.Bluetooth
         public string Address { get; }
 
         public BluetoothSocket CreateInsecureRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket(this);
-        public BluetoothSocket CreateRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket(this);
 
         public override string ToString() => Address;
     }
@@ -115,8 +114,6 @@ namespace Android.Bluetooth
         internal BluetoothSocket(BluetoothDevice device) { _device = device; }
 
         public bool IsConnected { get; private set; }
-
-        public BluetoothDevice RemoteDevice => _device;
 
         /// <summary>Connects to the device; throws a Java IOException when Bluetooth is off or the device is not paired.</summary>
         public void Connect()

@@ -158,8 +158,6 @@ namespace PrisaRel.Phone
         /// <summary>The page the user looks at (under any popup), with the flyout menu when it is open.</summary>
         public Page PaginaActual => Host?.CurrentPage;
 
-        public PopupPage PopupActual => Host?.TopPopup;
-
         /// <summary>What is on the screen now, as text.</summary>
         public string Pantalla()
         {

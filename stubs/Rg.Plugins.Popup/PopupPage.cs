@@ -30,22 +30,6 @@ namespace Rg.Plugins.Popup.Pages
             set { SetValue(AnimationProperty, value); }
         }
 
-        /// <summary>
-        /// What a tap outside the popup does: asks OnBackgroundClicked and, when it says so (by
-        /// default when CloseWhenBackgroundIsClicked is true), pops this page if it is the top one.
-        /// Returns whether the page was closed.
-        /// </summary>
-        public bool SendBackgroundClick()
-        {
-            if (!OnBackgroundClicked())
-                return false;
-            var stack = PopupNavigation.Instance.PopupStack;
-            if (stack.Count == 0 || stack[stack.Count - 1] != this)
-                return false;
-            PopupNavigation.Instance.PopAsync();
-            return true;
-        }
-
         internal async Task AppearingAnimation()
         {
             OnAppearingAnimationBegin();

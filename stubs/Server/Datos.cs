@@ -26,12 +26,6 @@ namespace Server
         /// <summary>Hours a token stays valid after it is issued (login or refresh).</summary>
         public double HorasToken { get; set; } = 8;
 
-        /// <summary>
-        /// token_refresh answers with the token as a JSON string ("abc...") when false (the default),
-        /// or as the bare text when true.
-        /// </summary>
-        public bool TokenRefrescoSinComillas { get; set; }
-
         public List<Almacen> Almacenes { get; set; } = new List<Almacen>();
 
         public List<Usuario> Usuarios { get; set; } = new List<Usuario>();

@@ -94,7 +94,7 @@ namespace Server
                     var usuario = UsuarioDelToken(datos, token);
                     if (usuario == null) return NoAutorizado();
                     string nuevo = EmitirToken(datos, usuario);
-                    return datos.TokenRefrescoSinComillas ? Texto(nuevo, 200) : Json(nuevo);
+                    return Json(nuevo);
                 }
             };
             app.MapMethods(PrefijoApi + "/login/token_refresh", new[] { "GET", "POST" }, refrescaToken);

@@ -40,8 +40,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public bool IsOnUiThread => Environment.CurrentManagedThreadId == _threadId;
 
-        public int RunningHandlers => Volatile.Read(ref _running);
-
         public override void Post(SendOrPostCallback d, object state)
         {
             lock (_gate) _queue.Enqueue((d, state));
@@ -79,8 +77,6 @@ namespace Xamarin.Forms.Platform.Android
             if (interval < TimeSpan.Zero) interval = TimeSpan.Zero;
             lock (_gate) _timers.Add((Now + interval, ++_seq, interval, callback));
         }
-
-        public int PendingTimers { get { lock (_gate) return _timers.Count; } }
 
         bool TryDequeue(out (SendOrPostCallback Callback, object State) item)
         {

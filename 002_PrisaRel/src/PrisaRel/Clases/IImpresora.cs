@@ -7,7 +7,5 @@ namespace PrisaRel
     public interface IImpresora
     {
         int PrintText(string mensaje, string Print, byte[] logo);
-
-        int PrintText(string mensaje, string Print, byte[] logo, byte[] QR);
     }
 }
