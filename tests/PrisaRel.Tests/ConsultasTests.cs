@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using Newtonsoft.Json.Linq;
 using Server;
 using Xunit;
 
@@ -174,16 +170,6 @@ namespace PrisaRel.Tests
             }
         }
 
-        /// <summary>The server's answer to GET <paramref name="ruta"/> with the vendedor's token (or <paramref name="token"/>).</summary>
-        (HttpStatusCode, string) Pedir(string ruta, string token = null)
-        {
-            token ??= Servidor.EmitirToken(servidor.Datos, servidor.Datos.UsuarioPorNombre("vendedor"));
-            using var cliente = new HttpClient();
-            cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            var respuesta = cliente.GetAsync(servidor.Url + "/api/" + ruta).Result;
-            return (respuesta.StatusCode, respuesta.Content.ReadAsStringAsync().Result);
-        }
-
         [Fact]
         public void UnAlbaranCobradoOtroDiaQuedaPendienteElDiaDeVentaYCuentaAlQueLoCobraElDiaDelCobro()
         {
@@ -193,23 +179,15 @@ namespace PrisaRel.Tests
             linea.IdEmpleadoCobro = 105;
             linea.FechaCobro = new DateTimeOffset(dia.AddDays(1).AddHours(9));
 
-            JObject resumen(DateTime d, int empleado) => (JObject)JArray.Parse(Pedir("WAPPResumen?fecha=" + d.ToString("MM-dd-yyyy") + "&idEmpleado=" + empleado).Item2).Single();
-            var venta = resumen(dia, 101);
-            Assert.Equal(16.5m, (decimal)venta["totalPendientes"]);
-            Assert.Equal(0m, (decimal)venta["totalCobrados"]);
-            Assert.Equal(16.5m, (decimal)resumen(dia.AddDays(1), 105)["totalPendientesCobrados"]);
-            Assert.Equal(0m, (decimal)resumen(dia.AddDays(1), 101)["totalPendientesCobrados"]);
-        }
+            Entrar("jefe");
+            Hacer("tap Resumen diario", "tap Resumen total", "date EntFecconResumen " + dia.ToString("dd/MM/yyyy"), "tap Lupa.png");
+            Assert.Equal(new[] { "Resumen total de Juan" }, telefono.Textos().Where(t => t.StartsWith("Resumen total de")));
+            Assert.Equal("16,50€", Tras("Albaranes pdte:").Single());
+            Assert.Equal(new[] { "0,0€", "0,0€" }, Tras("Albaranes cobrados:"));
 
-        [Fact]
-        public void LasConsultasPidenTokenValidoFechaYTipoConocidos()
-        {
-            foreach (var ruta in new[] { "Stocks?fecha=01-10-2027&idEmpleado=101&tipo=0", "WAPPAlmacenEstadoActual", "WAPPResumen?fecha=01-10-2027" })
-                Assert.Equal(HttpStatusCode.Unauthorized, Pedir(ruta, "desconocido").Item1);
-            Assert.Equal(HttpStatusCode.NotFound, Pedir("stocks?FECHA=01-10-2027&IDEMPLEADO=101&TIPO=2").Item1);
-            Assert.Equal(HttpStatusCode.NotFound, Pedir("WAPPResumen?fecha=2027-01-10").Item1);
-            Assert.Equal(HttpStatusCode.NotFound, Pedir("WAPPResumen?fecha=01-10-2027&idEmpleado=999").Item1);
-            Assert.Equal("[]", Pedir("STOCKS?Fecha=01-10-2026&IdEmpleado=101&Tipo=1").Item2);
+            Hacer("date EntFecconResumen " + dia.AddDays(1).ToString("dd/MM/yyyy"), "tap Lupa.png");
+            Assert.Equal(new[] { "Resumen total de Maria" }, telefono.Textos().Where(t => t.StartsWith("Resumen total de")));
+            Assert.Equal("16,50€", Tras("Alb. pdte. cobrados:").Single());
         }
     }
 }

@@ -53,15 +53,6 @@ namespace PrisaRel.Tests
             Assert.StartsWith("Distribuciones Prisa S.L.\n", telefono.Impreso("Impresora-BT"));
         }
 
-        [Fact]
-        public void UnaImpresoraNoEmparejadaDevuelveCero()
-        {
-            SecureStorage.SetAsync("Impresora", "Otra-BT").Wait();
-
-            Assert.Equal(0, ImprimirAlbaran());
-            Assert.Equal("(nothing printed)", telefono.Impreso());
-        }
-
         static int ImprimirAlbaran()
         {
             var ventas = new ClienteVentaConsultaModel

@@ -95,7 +95,7 @@ namespace PrisaRel.Tests
             try
             {
                 Entrar("vendedor");
-                Assert.Contains("! ", Hacer("menu", "row menuList 2", "tap btnHuella"));
+                Assert.Contains("Button btnHuella: [Activar Huella] (disabled)", Hacer("menu", "row menuList 2"));
             }
             finally
             {
