@@ -479,25 +479,7 @@ namespace PrisaRel.Paginas.Clientes
                 return;
             }
 
-            insertaStockMasivo(pagina, new List<ItemProductoMasivo>
-            {
-                new ItemProductoMasivo
-                {
-                    Id = producto.Id,
-                    producto = producto.producto,
-                    precio = producto.precio,
-                    familia = producto.familia,
-                    baseImponible = producto.baseImponible,
-                    baseIva = producto.baseIva,
-                    totalRecargo = producto.totalRecargo,
-                    IVA = producto.IVA,
-                    precioSinRecargo = producto.precioSinRecargo,
-                    TipoRecargo = producto.TipoRecargo,
-                    tipoIva = producto.tipoIva,
-                    cantidad = unidades,
-                    orden = producto.orden
-                }
-            });
+            insertaStockMasivo(pagina, new List<ItemProductoMasivo> { copiaMasivo(producto, unidades) });
         }
 
         private void btnMasivo_Clicked(object sender, EventArgs e)

@@ -44,22 +44,7 @@ namespace PrisaRel.Paginas.Clientes
             {
                 // Copies are built so the bulk page edits its own list. The quantity starts at 0
                 // because only lines the user raises above 0 are sent later.
-                ItemProductoMasivo aux = new ItemProductoMasivo 
-                { 
-                    Id = item.Id,
-                    producto = item.producto,
-                    precio = item.precio,
-                    familia = item.familia,
-                    baseImponible = item.baseImponible,
-                    baseIva = item.baseIva,
-                    totalRecargo = item.totalRecargo,
-                    IVA = item.IVA,
-                    precioSinRecargo = item.precioSinRecargo,
-                    TipoRecargo = item.TipoRecargo,
-                    tipoIva = item.tipoIva,
-                    cantidad = 0,
-                    orden = item.orden
-                };
+                ItemProductoMasivo aux = copiaMasivo(item, 0);
 
                 lstProductosSeleccionados.Add(aux);
             }
@@ -86,6 +71,27 @@ namespace PrisaRel.Paginas.Clientes
                 
                 
             }
+        }
+
+        /// <summary>The product as a line of the bulk page, with <paramref name="cantidad"/> units.</summary>
+        internal static ItemProductoMasivo copiaMasivo(ItemProducto item, int cantidad)
+        {
+            return new ItemProductoMasivo 
+            { 
+                Id = item.Id,
+                producto = item.producto,
+                precio = item.precio,
+                familia = item.familia,
+                baseImponible = item.baseImponible,
+                baseIva = item.baseIva,
+                totalRecargo = item.totalRecargo,
+                IVA = item.IVA,
+                precioSinRecargo = item.precioSinRecargo,
+                TipoRecargo = item.TipoRecargo,
+                tipoIva = item.tipoIva,
+                cantidad = cantidad,
+                orden = item.orden
+            };
         }
 
 
