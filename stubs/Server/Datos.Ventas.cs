@@ -1,8 +1,8 @@
 // Stand-in for the app's REST server (stubs/Server): the sales core data, seeded from datos.json — clients,
 // VAT types, products, per-client prices, suppliers, worker actions, THE STOCK MOVEMENTS TABLE (Stocks),
 // predefined orders and simplified invoices — and the rules every route that sells or moves stock uses.
-// Each class has the keys of the app's model it stands for (ref/endpoints.md Appendix A), so a row goes out
-// as it is; keys marked "server only" are extra (the app ignores unknown keys).
+// Each class has the keys of the app's model it stands for (the JSON model the app reads it into), so a row goes
+// out as it is; keys marked "server only" are extra (the app ignores unknown keys).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 // Stand-in for the app's REST server (stubs/Server): worker actions (E16), goods receipts and transfers on the stock
-// movements (ref/endpoints.md "Worker actions" and "Stocks"): E30 Stocks/GetEntrada, and the GET Stocks branches (in
-// RutasStocks.cs) E27 the lots of a product in a warehouse and E31 the transfers of a day. Receipts and transfers are
-// stored and deleted by E21/E22 (RutasStocks.cs).
+// movements (the actions list the worker picks from, the receipt and transfer pages' data): E30 Stocks/GetEntrada,
+// and the GET Stocks branches (in RutasStocks.cs) E27 the lots of a product in a warehouse and E31 the transfers of a
+// day. Receipts and transfers are stored and deleted by E21/E22 (RutasStocks.cs).
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,5 +1,5 @@
-// Stand-in for the app's REST server (stubs/Server): clients, E10 GET wappclientes/buscar?name= (ref/endpoints.md
-// "Clients and visits"). The clients are Datos.Clientes (Datos.Ventas.cs).
+// Stand-in for the app's REST server (stubs/Server): clients, E10 GET wappclientes/buscar?name= (the client
+// search of the clients page). The clients are Datos.Clientes (Datos.Ventas.cs).
 using System;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;

@@ -1,5 +1,5 @@
-// Stand-in for the app's REST server (stubs/Server): the consultations (ref/endpoints.md "Stocks", "Warehouses",
-// "Summaries and invoices"): E28 sales of a day, E35 current stock, E70/E71 summaries. All are computed from the stock
+// Stand-in for the app's REST server (stubs/Server): the consultations (what the consultation menu's
+// pages show): E28 sales of a day, E35 current stock, E70/E71 summaries. All are computed from the stock
 // movements table (Datos.Stocks, Datos.Ventas.cs): a sale line is a row with a client and a ticket, a return line one
 // of IdAccion 6 (the app opens those tickets on the return page).
 using System;

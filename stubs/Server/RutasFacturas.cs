@@ -1,5 +1,5 @@
 // Stand-in for the app's REST server (stubs/Server): invoices to collect, E72/E73 GET WAPPFacturasPendiente
-// (ref/endpoints.md, "Summaries and invoices"). The data is Datos.FacturasPendientes.
+// (the invoices page: list and collect). The data is Datos.FacturasPendientes.
 using System;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;

@@ -1,5 +1,5 @@
 // Stand-in for the app's REST server (stubs/Server): expenses, E40 GET / E41 POST / E42 DELETE Gastos
-// (ref/endpoints.md, "Expenses"). The data is Datos.TiposGasto and Datos.Gastos.
+// (the expenses page: list, add, delete). The data is Datos.TiposGasto and Datos.Gastos.
 using System;
 using System.Globalization;
 using System.Linq;

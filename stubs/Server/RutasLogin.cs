@@ -1,5 +1,6 @@
 // Stand-in for the app's REST server (stubs/Server): company-code directory (E00), login (E01), start from a
-// notification (E02), token check (E03) and token refresh (E04). See ref/endpoints.md §1 and §3.
+// notification (E02), token check (E03) and token refresh (E04): the server address and the session
+// every other route asks for.
 //
 // Token rules: a login (E01/E02) or a refresh (E04) issues a new JWT-like token (HS256-signed, three base64url
 // parts, payload with sub/id/IdTrabajador/iat/exp/jti) valid for Datos.HorasToken hours (8 by default). The

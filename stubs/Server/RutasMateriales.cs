@@ -1,5 +1,5 @@
 // Stand-in for the app's REST server (stubs/Server): materials and their NFC tags, E60–E62, E64–E66
-// (ref/endpoints.md "Materials (freezers etc.) and NFC") on Datos.Materiales.cs. E63 (PATCH Materiales) has no
+// (the materials pages and the NFC tag reading) on Datos.Materiales.cs. E63 (PATCH Materiales) has no
 // caller in the app and is not served.
 using System;
 using System.Globalization;

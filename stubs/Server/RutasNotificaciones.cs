@@ -1,5 +1,5 @@
 // Stand-in for the app's REST server (stubs/Server): push registrations, E05 PUT AppRegistrosNotificaciones
-// (ref/endpoints.md §3.4). The stored list is Datos.RegistrosNotificaciones.
+// (the app registers the device after login). The stored list is Datos.RegistrosNotificaciones.
 using System;
 using System.Collections.Generic;
 using System.Linq;

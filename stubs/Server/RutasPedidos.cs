@@ -1,7 +1,7 @@
 // Stand-in for the app's REST server (stubs/Server): orders, E50-E55 on ClientesPedido (told apart by their query
-// keys) and E06 POST AppRegistrosNotificaciones, the notification sent after an order (ref/endpoints.md "Orders",
-// §3.4). The orders are Datos.Pedidos (Datos.Pedidos.cs); serving one makes a delivery note on the stock movements
-// table (Datos.Ventas.cs).
+// keys) and E06 POST AppRegistrosNotificaciones, the notification sent after an order (the order pages: take, list,
+// assign and serve orders). The orders are Datos.Pedidos (Datos.Pedidos.cs); serving one makes a delivery note on the
+// stock movements table (Datos.Ventas.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 // Stand-in for the app's REST server (stubs/Server): a client's predefined orders, E56 (list) and E57 (sell one as
-// lines of a ticket), ref/endpoints.md "Orders". They work on Datos.PedidosPredefinidos and Datos.Stocks.
+// lines of a ticket), the client page's predefined order. They work on Datos.PedidosPredefinidos and Datos.Stocks.
 using System;
 using System.Globalization;
 using System.Linq;

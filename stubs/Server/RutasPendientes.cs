@@ -1,5 +1,5 @@
 // Stand-in for the app's REST server (stubs/Server): pending delivery notes, E45/E46 GET and E47 PATCH
-// WAPPPendientes (ref/endpoints.md, "Pending delivery notes"). A pending note is a ticket's sale or return lines
+// WAPPPendientes (the pending notes page: list and collect). A pending note is a ticket's sale or return lines
 // in the movements table (Datos.Stocks, Datos.Ventas.cs) that are not collected (IdEstadoAlbaran other than 1).
 using System;
 using System.Linq;

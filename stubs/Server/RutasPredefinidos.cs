@@ -1,7 +1,7 @@
 // Stand-in for the app's REST server (stubs/Server): the predefined quantities, E58 GET
 // ClientesPedido/wappProductoPredefinidosCantidadesGrupos and E59 GET ClientesPedido/wappClientesProductosPredefinido
-// (ref/endpoints.md "Orders"). Both read the clients' predefined orders, Datos.PedidosPredefinidos (Datos.Ventas.cs):
-// the order's Descripcion is the type ("Lunes"), each line a product and quantity.
+// (the predefined consultation pages, by product and by client, and their printout). Both read the clients' predefined
+// orders, Datos.PedidosPredefinidos (Datos.Ventas.cs): the order's Descripcion is the type ("Lunes"), each line a product and quantity.
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;

@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (stubs/Server): the Stocks routes of a sale (ref/endpoints.md "Stocks"):
+// Stand-in for the app's REST server (stubs/Server): the Stocks routes of a sale (the client and return pages):
 // E20 new ticket, E21 store a movement (a return's units go back into the van), E22 delete a line, E23 delete a ticket,
 // E24 the sale page of a ticket, E25 a client's last tickets, E26 the return page of a ticket, E29 simplified invoice.
 // They work on Datos.Stocks (Datos.Ventas.cs).

@@ -1,5 +1,5 @@
 // Stand-in for the app's REST server (stubs/Server): the working day of a user, E07 PATCH UsuariosInternos
-// (ref/endpoints.md, "Working day").
+// (the day and vehicle the user picks).
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,6 +1,6 @@
 // Stand-in for the app's REST server (stubs/Server): visits and routes — E11 PATCH Clientes/{id}, E13/E14/E15
 // WAPPClientesvisitas, E80 wappRutas/buscar, E81 wapprutasresponsables/buscar, E82 WAPPRutaClientes
-// (ref/endpoints.md "Clients and visits", "Routes"). The data is in Datos.Visitas.cs.
+// (the visits pages, a client's location and the routes map). The data is in Datos.Visitas.cs.
 using System;
 using System.Globalization;
 using System.Linq;
