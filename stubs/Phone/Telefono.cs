@@ -240,7 +240,7 @@ namespace PrisaRel.Phone
 
         public const string Ayuda =
             "commands: type NAME TEXT | tap TEXT-or-NAME [#N] | pick NAME ITEM | date [NAME] dd/MM/yyyy | toggle [NAME] | row [LIST] N | " +
-            "answer BUTTON | back | menu | done NAME | gps LAT LON | nfc TEXT | finger ok|fail | printed | bluetooth on|off | " +
+            "answer BUTTON | back | up | menu | done NAME | gps LAT LON | nfc TEXT | finger ok|fail | printed | bluetooth on|off | " +
             "wait SECONDS | open | screen | quit";
 
         /// <summary>Runs one command as the user would, pumps, and returns what the console prints: messages, ERROR lines, the screen.</summary>
@@ -347,6 +347,14 @@ namespace PrisaRel.Phone
                 case "date": { var (name, date) = Partir(rest); return Fecha(name, date); }
                 case "toggle": return Cambiar(rest);
                 case "row": return Fila(rest);
+                case "up":
+                    {
+                        // The navigation bar's back arrow pops the page without asking its OnBackButtonPressed, as on Android.
+                        var nav = Ancestro<NavigationPage>(PaginaActual);
+                        if (nav == null || nav.Navigation.NavigationStack.Count < 2) throw new ComandoException("there is no back arrow on this screen");
+                        nav.PopAsync();
+                        return null;
+                    }
                 case "menu":
                     {
                         var flyout = Host.FlyoutPage ?? throw new ComandoException("there is no side menu on this screen");

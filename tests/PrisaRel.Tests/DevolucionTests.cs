@@ -44,11 +44,11 @@ namespace PrisaRel.Tests
             Assert.Contains("Vasos de plastico 50u | 2,42 | 1 | 2,42", Hacer("answer Ok", "type entryCantidad 1", "row productosListView Vasos"));
             Assert.Equal(1, servidor.Datos.Existencias(2, 6));
 
-            Hacer("back", "type remolqueSBar rosa", "row expedientesListView 1", "type entryCantidad 10");
+            Hacer("up", "type remolqueSBar rosa", "row expedientesListView 1", "type entryCantidad 10");
             Assert.Contains("Hielo cubito 2kg | 1,67 | 10 | 16,7", Hacer("row productosListView Hielo"));
 
             // Cafeteria Luna's notes carry no prices: the panel without them.
-            Hacer("back", "type remolqueSBar luna", "row expedientesListView 1", "type entryCantidadSinPrecio 2");
+            Hacer("up", "type remolqueSBar luna", "row expedientesListView 1", "type entryCantidadSinPrecio 2");
             Assert.Contains("1. Agua mineral 1.5L | 2", Hacer("row productosListViewSinPrecio Agua"));
         }
 
