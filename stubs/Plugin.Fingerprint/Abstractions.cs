@@ -20,6 +20,8 @@ namespace Plugin.Fingerprint.Abstractions
 
         public string Title { get; }
         public string Reason { get; }
+        public bool AllowAlternativeAuthentication { get; set; }
+        public string CancelTitle { get; set; }
     }
 
     public enum FingerprintAuthenticationResultStatus
@@ -28,7 +30,10 @@ namespace Plugin.Fingerprint.Abstractions
         Succeeded,
         Failed,
         Canceled,
-        NotAvailable
+        NotAvailable,
+        UserFallback,
+        FallbackNotAvailable,
+        TooManyAttempts
     }
 
     public class FingerprintAuthenticationResult

@@ -44,6 +44,8 @@ namespace PrisaRel.Tests
             Assert.Contains("Vasos de plastico 50u | 2,42 | 1 | 2,42", Hacer("answer Ok", "type entryCantidad 1", "row productosListView Vasos"));
             Assert.Equal(1, servidor.Datos.Existencias(2, 6));
 
+            // The back key stays on the return page; the navigation bar's arrow leaves it.
+            Assert.Contains("(DevolucionPage)", Hacer("back"));
             Hacer("up", "type remolqueSBar rosa", "row expedientesListView 1", "type entryCantidad 10");
             Assert.Contains("Hielo cubito 2kg | 1,67 | 10 | 16,7", Hacer("row productosListView Hielo"));
 

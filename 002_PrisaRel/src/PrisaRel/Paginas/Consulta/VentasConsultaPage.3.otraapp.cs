@@ -9,10 +9,6 @@
         private List<ticket> _tickets = new List<ticket>();        
 
         #endregion
-        #region CONTROL_LOCAL
-
-        private bool _isLoading = false;      
-        #endregion
         #region CONSTRUCTOR
 
         public VntasConsultasPage()

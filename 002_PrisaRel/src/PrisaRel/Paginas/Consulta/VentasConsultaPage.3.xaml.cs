@@ -12,6 +12,10 @@ namespace PrisaRel.Paginas.Consulta
 
     public partial class VntasConsultasPage : ContentPage
     {
+        #region CONTROL_LOCAL
+
+        private bool _isLoading = false;      
+        #endregion
         #region PLANTILLAS
 
         private sealed partial class TicketTemplate

@@ -2,10 +2,6 @@
 // tree, so this file stays out of the build (see README, "Left out of the build").
 
 // ---- from VntasConsultasPage.xaml.cs ----
-        public static int empleadoLogueado;
-
-        public static bool TouchAutori;
-
         public static string PeticionConsultaVentas()
         {
             var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create
@@ -146,48 +142,5 @@
             {
             }
 
-        }
-
-        //  Métodos
-
-        //  Metodo para identificación de huella digital
-        public async Task<bool> HuellaDigital()
-        {
-            bool autenticado;
-
-            //  Por si se va por fondo y vuelve a entrar al ciclo comprueba si se ha quedado autenticado
-            if (VntasConsultasPage.TouchAutori == true)
-                return true;
-
-            var request = new AuthenticationRequestConfiguration("ZALBETRO", "Identifícate con la huella dactilar!")
-            {
-                AllowAlternativeAuthentication = true,
-                CancelTitle = "Cancelar"
-            };
-
-            var cts = new CancellationTokenSource();
-            var result = await CrossFingerprint.Current.AuthenticateAsync(request, cts.Token);
-
-            cts.Token.ThrowIfCancellationRequested();
-
-            switch (result.Status)
-            {
-                case FingerprintAuthenticationResultStatus.Succeeded:
-                    // Kept static so that coming back from the background does not prompt again.
-                    VntasConsultasPage.TouchAutori = true;
-                    autenticado = true;
-                    break;
-                case FingerprintAuthenticationResultStatus.Failed:
-                case FingerprintAuthenticationResultStatus.Canceled:
-                case FingerprintAuthenticationResultStatus.UserFallback:
-                case FingerprintAuthenticationResultStatus.FallbackNotAvailable:
-                case FingerprintAuthenticationResultStatus.TooManyAttempts:
-                case FingerprintAuthenticationResultStatus.NotAvailable:
-                default:
-                    autenticado = false;
-                    break;
-            }
-
-            return autenticado;
         }
     }

@@ -31,6 +31,10 @@ namespace PrisaRel.Paginas.Consulta
 
         public static CarouselView carouselConductores;
 
+        public static int empleadoLogueado;
+
+        public static bool TouchAutori;
+
         //  Construcción de la interfaz
         private void InitializeComponent()
         {
@@ -440,6 +444,49 @@ namespace PrisaRel.Paginas.Consulta
                     carouselConductores
                 }
             };
+        }
+
+        //  Métodos
+
+        //  Metodo para identificación de huella digital
+        public async Task<bool> HuellaDigital()
+        {
+            bool autenticado;
+
+            //  Por si se va por fondo y vuelve a entrar al ciclo comprueba si se ha quedado autenticado
+            if (VntasConsultasPage.TouchAutori == true)
+                return true;
+
+            var request = new AuthenticationRequestConfiguration("ZALBETRO", "Identifícate con la huella dactilar!")
+            {
+                AllowAlternativeAuthentication = true,
+                CancelTitle = "Cancelar"
+            };
+
+            var cts = new CancellationTokenSource();
+            var result = await CrossFingerprint.Current.AuthenticateAsync(request, cts.Token);
+
+            cts.Token.ThrowIfCancellationRequested();
+
+            switch (result.Status)
+            {
+                case FingerprintAuthenticationResultStatus.Succeeded:
+                    // Kept static so that coming back from the background does not prompt again.
+                    VntasConsultasPage.TouchAutori = true;
+                    autenticado = true;
+                    break;
+                case FingerprintAuthenticationResultStatus.Failed:
+                case FingerprintAuthenticationResultStatus.Canceled:
+                case FingerprintAuthenticationResultStatus.UserFallback:
+                case FingerprintAuthenticationResultStatus.FallbackNotAvailable:
+                case FingerprintAuthenticationResultStatus.TooManyAttempts:
+                case FingerprintAuthenticationResultStatus.NotAvailable:
+                default:
+                    autenticado = false;
+                    break;
+            }
+
+            return autenticado;
         }
     }
 }

@@ -49,16 +49,6 @@
 
         #endregion Carga pagina
         
-        #region Volver Trazo WIFI
-
-        protected override bool OnBackButtonPressed()
-        {
-            // Returning true stops the hardware back button from leaving this page.
-            return true; // true: NO sale de la app
-        }
-
-        #endregion Volver Trazo WIFI
-
         #region btnMasivo_Clicked
 
         public async void btnMasivo_Clicked(object sender, EventArgs e)
@@ -717,39 +707,6 @@
         #endregion Eventos
 
         #region Metodos
-
-        #region Buscar dispositivos Bluetooth
-
-        async Task<IReadOnlyList<IDevice>> BuscarDispositivosAsync(string nombre)
-        {
-            IAdapter adapter = CrossBluetoothLE.Current.Adapter;
-
-            // DiscoveredDevices is only read after the scan has finished. Devices that are not
-            // advertising during that window are missed.
-            await adapter.StartScanningForDevicesAsync();
-
-            // Names must match exactly, including case. With no match the list comes back empty
-            // rather than null.
-            return adapter.DiscoveredDevices.Where(d => d.Name == nombre).ToList();
-        }
-
-        #endregion Buscar dispositivos Bluetooth
-
-        #region Texto seguro para comandos
-
-        /* Quita los caracteres que la shell podría interpretar */
-        static string TextoSeguro(object valor)
-        {
-            // A null value becomes an empty string, so the ticket line still prints, just without
-            // the value.
-            string texto = Convert.ToString(valor) ?? "";
-
-            // Only word characters, space and . , : / # € % + - @ are kept. Quotes, ">", "|", "`",
-            // ";" and "$" are dropped. For example, "Ana's > shop" becomes "Anas  shop".
-            return Regex.Replace(texto, @"[^\w .,:/#€%+\-@]", "");
-        }
-
-        #endregion Texto seguro para comandos
 
         #region Imprimir impresora Bluetooth
 
@@ -1560,63 +1517,6 @@
         }
         #endregion GetProductosSinPrecio
         
-        #region CrearGridCompra
-
-        Grid CrearGridCompra()
-        {
-            Grid grid = new Grid
-            {
-                Margin = new Thickness(0),
-                VerticalOptions = LayoutOptions.Center,
-                HorizontalOptions = LayoutOptions.Fill,
-                RowSpacing = 0,
-                BackgroundColor = Color.White,
-                Padding = new Thickness(10),
-                RowDefinitions = new RowDefinitionCollection {
-                    new RowDefinition { Height = new GridLength (1, GridUnitType.Auto)}
-                },
-                ColumnDefinitions = new ColumnDefinitionCollection {
-                    new ColumnDefinition { Width = new GridLength (1, GridUnitType.Star) },
-                    new ColumnDefinition { Width = new GridLength (100, GridUnitType.Absolute) }
-                }
-            };
-
-            StackLayout stackLayout = new StackLayout
-            {
-                Orientation = StackOrientation.Horizontal,
-                Margin = new Thickness(0, 20, 0, 0)
-            };
-
-            Label descripcion = new Label
-            {
-                FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
-                TextColor = Xamarin.Forms.Color.FromRgb(31, 138, 202),
-                TextDecorations = TextDecorations.Underline
-            };
-
-            Grid.SetRow(descripcion, 0);
-            Grid.SetColumn(descripcion, 0);
-
-            // The quantity starts at "0" until something sets it.
-            Label cantidad = new Label
-            {
-                Text = "0",
-                FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
-                TextColor = Color.FromRgb(31, 138, 202)
-            };
-
-            Grid.SetRow(cantidad, 0);
-            Grid.SetColumn(cantidad, 1);
-
-            // The order in which the children are added is the index order that
-            // GetProductosSinPrecio reads.
-            grid.Children.Add(descripcion);
-            grid.Children.Add(cantidad);
-            return grid;
-        }
-
-        #endregion CrearGridCompra
-
         #region VentasListView_ItemTapped
 
         #endregion VentasListView_ItemTapped

@@ -51,14 +51,6 @@
            
         }
 
-        /// <summary>
-        /// Line total in decimal, for example 3 * 2.50 gives 7.50.
-        /// </summary>
-        private decimal total(int cantidad, decimal precio)
-        {
-            return cantidad * precio;
-        }
-
 
         #region Cargar Productos
         /// <summary>

@@ -9,6 +9,14 @@ namespace PrisaRel.Paginas.Pedidos
 {
     public partial class PedidosPage : ContentPage
     {
+        /// <summary>
+        /// Line total in decimal, for example 3 * 2.50 gives 7.50.
+        /// </summary>
+        private decimal total(int cantidad, decimal precio)
+        {
+            return cantidad * precio;
+        }
+
         #region Plantilla productos registrados
         /// <summary>
         /// Cell template for recorded products. The bound names "cantidad" and "nombre" match the
