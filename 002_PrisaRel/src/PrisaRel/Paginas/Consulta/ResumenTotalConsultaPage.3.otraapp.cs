@@ -1,5 +1,6 @@
-// Code of another application found in ResumenTotalConsultaPage.3.xaml.cs; it needs types that exist nowhere in this
-// tree, so this file stays out of the build (see README, "Left out of the build").
+// Kept out of the build (see README, "Left out of the build"). From ResumenTotalConsultaPage.3.xaml.cs: another app's
+// session/employee summary, which needs types that exist nowhere in this tree, and a BtnFinger_Clicked that repeats
+// the page's own (built in ResumenTotalConsultaPage.2.xaml.cs).
 
 // ---- from ResumenTotalConsultaPage.3.xaml.cs ----
 

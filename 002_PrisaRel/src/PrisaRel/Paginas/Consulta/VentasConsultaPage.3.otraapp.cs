@@ -1,5 +1,7 @@
-// Code of another application found in VentasConsultaPage.3.xaml.cs; it needs types that exist nowhere in this
-// tree, so this file stays out of the build (see README, "Left out of the build").
+// Kept out of the build (see README, "Left out of the build"). From VentasConsultaPage.3.xaml.cs: another app's ticket
+// list (_ticketsAll, _tickets, LoadTicket, _ViewDataModelListView) and style framework loader (in a constructor), which
+// need types that exist nowhere in this tree; that constructor and an empty BtnVer_Clicked also repeat the page's own
+// (built in VentasConsultaPage.xaml.cs).
 
 // ---- from VentasConsultaPage.3.xaml.cs ----
         

@@ -1,5 +1,7 @@
-// Code of another application found in VntasConsultasPage.xaml.cs; it needs types that exist nowhere in this
-// tree, so this file stays out of the build (see README, "Left out of the build").
+// Kept out of the build (see README, "Left out of the build"). From VntasConsultasPage.xaml.cs: a PHP web-service
+// client (PeticionConsultaVentas, ConstruirCarouselda, ConsultaServidorWeb) and OnCaptureClicked, which need types and
+// members that exist nowhere in this tree, and a constructor and BtnFinger_Clicked that repeat the page's own (built in
+// VentasConsultaPage.xaml.cs). From VentasConsultaPage.4.xaml.cs: a constructor that repeats the same built one.
 
 // ---- from VntasConsultasPage.xaml.cs ----
         public static string PeticionConsultaVentas()
@@ -144,3 +146,9 @@
 
         }
     }
+
+// ---- from VentasConsultaPage.4.xaml.cs ----
+        public VntasConsultasPage()
+        {
+            InitializeComponent();
+        }

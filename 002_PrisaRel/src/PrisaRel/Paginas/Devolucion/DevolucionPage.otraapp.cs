@@ -1,5 +1,8 @@
-// Code of another application found in DevolucionPage.xaml.cs; it needs types that exist nowhere in this
-// tree, so this file stays out of the build (see README, "Left out of the build").
+// Kept out of the build (see README, "Left out of the build"). From DevolucionPage.xaml.cs: a vending-van app's logic
+// (its local database, adb and Wi-Fi commands, printing through adb), which needs types that exist nowhere in this
+// tree; five of its handlers (btnMasivo_Clicked, BtnFinger_Clicked, BtnGuiar_Clicked, VentasListView_ItemTapped,
+// ProductosListView_ItemTapped) also repeat this app's own in DevolucionPage.Devolucion.cs. From
+// DevolucionPage.2.xaml.cs: the constructor DevolucionPage(), which repeats the one built in DevolucionPage.xaml.cs.
 
 // ---- from DevolucionPage.xaml.cs ----
         ServiciosBBDD servicioBBDD;
@@ -1550,3 +1553,12 @@
         #endregion ObtenerSeleccionadoAlmacen
 
         #endregion Metodos
+
+// ---- from DevolucionPage.2.xaml.cs ----
+        /// <summary>
+        /// Representa la interfaz de usuario para ingresar una devolución.
+        /// </summary>
+        public DevolucionPage()
+        {
+            this.InitializeComponent();
+        }

@@ -1,5 +1,6 @@
-// Code of another application found in PedidosPage.2.xaml.cs; it needs types that exist nowhere in this
-// tree, so this file stays out of the build (see README, "Left out of the build").
+// Kept out of the build (see README, "Left out of the build"). From PedidosPage.2.xaml.cs: a SOAP client (a
+// constructor PedidosPage(), its loaders and handlers), which needs types that exist nowhere in this tree; the page
+// uses its REST logic.
 
 // ---- from PedidosPage.2.xaml.cs ----
         public PedidosPage()

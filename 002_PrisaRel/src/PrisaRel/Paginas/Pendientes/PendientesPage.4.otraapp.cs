@@ -1,5 +1,5 @@
-// Code of another application found in PendientesPage.4.xaml.cs; it needs types that exist nowhere in this
-// tree, so this file stays out of the build (see README, "Left out of the build").
+// Kept out of the build (see README, "Left out of the build"). From PendientesPage.4.xaml.cs: a restaurant till, which
+// needs types that exist nowhere in this tree; its constructor and three handlers also repeat the page's own.
 
 // ---- from PendientesPage.4.xaml.cs ----
         #region var Private

@@ -1,5 +1,6 @@
-// Code of another application found in TraspasosTrazabilidadPage.2.xaml.cs; it needs types that exist nowhere in this
-// tree, so this file stays out of the build (see README, "Left out of the build").
+// Kept out of the build (see README, "Left out of the build"). From TraspasosTrazabilidadPage.2.xaml.cs: an SAP client
+// constructor and a log helper, which need types that exist nowhere in this tree; that constructor and
+// TraspasosListView_ItemTapped repeat the page's own.
 
 // ---- from TraspasosTrazabilidadPage.2.xaml.cs ----
         public TraspasosTrazabilidadPage() 
