@@ -1,11 +1,9 @@
-// Code of another application found in VntasConsultasPage.xaml.cs; it needs types that exist nowhere in this
-// tree, so this file stays out of the build (see README, "Left out of the build").
+// Kept out of the build (see README, "Left out of the build"). From VntasConsultasPage.xaml.cs: a PHP web-service
+// client (PeticionConsultaVentas, ConstruirCarouselda, ConsultaServidorWeb) and OnCaptureClicked, which need types and
+// members that exist nowhere in this tree, and a constructor and BtnFinger_Clicked that repeat the page's own (built in
+// VentasConsultaPage.xaml.cs). From VentasConsultaPage.4.xaml.cs: a constructor that repeats the same built one.
 
 // ---- from VntasConsultasPage.xaml.cs ----
-        public static int empleadoLogueado;
-
-        public static bool TouchAutori;
-
         public static string PeticionConsultaVentas()
         {
             var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create
@@ -147,47 +145,10 @@
             }
 
         }
-
-        //  Métodos
-
-        //  Metodo para identificación de huella digital
-        public async Task<bool> HuellaDigital()
-        {
-            bool autenticado;
-
-            //  Por si se va por fondo y vuelve a entrar al ciclo comprueba si se ha quedado autenticado
-            if (VntasConsultasPage.TouchAutori == true)
-                return true;
-
-            var request = new AuthenticationRequestConfiguration("ZALBETRO", "Identifícate con la huella dactilar!")
-            {
-                AllowAlternativeAuthentication = true,
-                CancelTitle = "Cancelar"
-            };
-
-            var cts = new CancellationTokenSource();
-            var result = await CrossFingerprint.Current.AuthenticateAsync(request, cts.Token);
-
-            cts.Token.ThrowIfCancellationRequested();
-
-            switch (result.Status)
-            {
-                case FingerprintAuthenticationResultStatus.Succeeded:
-                    // Kept static so that coming back from the background does not prompt again.
-                    VntasConsultasPage.TouchAutori = true;
-                    autenticado = true;
-                    break;
-                case FingerprintAuthenticationResultStatus.Failed:
-                case FingerprintAuthenticationResultStatus.Canceled:
-                case FingerprintAuthenticationResultStatus.UserFallback:
-                case FingerprintAuthenticationResultStatus.FallbackNotAvailable:
-                case FingerprintAuthenticationResultStatus.TooManyAttempts:
-                case FingerprintAuthenticationResultStatus.NotAvailable:
-                default:
-                    autenticado = false;
-                    break;
-            }
-
-            return autenticado;
-        }
     }
+
+// ---- from VentasConsultaPage.4.xaml.cs ----
+        public VntasConsultasPage()
+        {
+            InitializeComponent();
+        }
