@@ -47,6 +47,7 @@ namespace PrisaRel.Tests
             string impreso = telefono.Impreso("Impresora-BT");
             Assert.Contains(lineas[0].Ticket, impreso);
             Assert.Contains("Bar Pepe", impreso);
+            Assert.StartsWith("<1D>v0", impreso); // the seeded logo (GS v 0) before the ticket's text
         }
 
         [Fact]
