@@ -37,6 +37,7 @@ namespace PrisaRel.Tests
             pantalla = Hacer("answer Si", "answer No");
             Assert.Contains("T000118 | Cobrado", pantalla);
             Assert.Contains("Label lblTotalCobrado: 18,96€", pantalla);
+            Assert.Contains("Label lblTotalCobrado: 18,96€", Hacer("tap I", "answer No"));
             Assert.All(servidor.Datos.LineasDeTicket("T000118", 1), s =>
                 Assert.Equal((1, 101, DateTime.Today), (s.IdEstadoAlbaran, s.IdEmpleadoCobro.Value, s.FechaCobro.Value.Date)));
             string impreso = telefono.Impreso("Impresora-BT");

@@ -266,17 +266,9 @@ namespace PrisaRel.Paginas.Pendientes
             else
             {
                 ClienteVentaConsulta.ClienteVentaConsultaModel datosImp;
-                //se comprueba si es una devolucion para restar la cantidad antes de su actualización
+                //se comprueba si es una devolucion
                 if (datosPendientes[carouselConductores.Position].idAccion == 6)
                 {
-                    // This repeats the same total updates as the paid button, so each print
-                    // adjusts the shown totals again.
-                    _lblTotalPendienteDevolucion = Math.Abs(_lblTotalPendienteDevolucion - itemAlbaran.total);
-                    _lblTotalDevuelto = _lblTotalDevuelto + itemAlbaran.total;
-
-                    lblTotalPendienteDevolucion.Text = _lblTotalPendienteDevolucion.ToString() + "€";
-                    lblTotalDevuelto.Text = _lblTotalDevuelto.ToString() + "€";
-
                     //rellenamos la clase para imprimir el albaran, este caso devolución
                     datosImp = new ClienteVentaConsulta.ClienteVentaConsultaModel();
                     ClientesModel c = new ClientesModel();
@@ -305,12 +297,6 @@ namespace PrisaRel.Paginas.Pendientes
                 }
                 else
                 {
-                    _lblTotalPendiente = Math.Abs(_lblTotalPendiente - itemAlbaran.total);
-                    _lblTotalCobrado = _lblTotalCobrado + itemAlbaran.total;
-
-                    lblTotalPendiente.Text = _lblTotalPendiente.ToString() + "€";
-                    lblTotalCobrado.Text = _lblTotalCobrado.ToString() + "€";
-
                     //rellenamos la clase para imprimir el albaran, este caso venta
                     datosImp = new ClienteVentaConsulta.ClienteVentaConsultaModel();
                     ClientesModel c = new ClientesModel();
