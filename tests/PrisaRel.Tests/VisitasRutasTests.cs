@@ -24,6 +24,7 @@ namespace PrisaRel.Tests
         [Fact]
         public void RegistrarVisitaGuardaLaVisitaYLaLocalizacionDelCliente()
         {
+            servidor.Datos.ClientePorId(4).Latitud = null; // a client whose position the server lacks: the visit offers to save it
             // A Spanish phone writes the coordinates with a decimal comma.
             Entrar("vendedor");
             string pantalla = Hacer("gps 40.5 -3.6", "tap Visitas", "tap Registrar visita", "type remolqueSBar hotel", "row expedientesListView 1");
@@ -35,12 +36,14 @@ namespace PrisaRel.Tests
             Assert.Equal((4, 101, "40,5", "-3,6", DateTime.Today), (visita.IdCliente, visita.IdEmpleado, visita.Latitud, visita.Longitud, visita.FechaVisita.LocalDateTime.Date));
             var cliente = servidor.Datos.ClientePorId(4);
             Assert.Equal(("40,5", "-3,6"), (cliente.Latitud, cliente.Longitud));
+            Assert.DoesNotContain("¿Desea asignar", Hacer("answer Ok", "tap Visitas", "tap Registrar visita", "type remolqueSBar pepe", "row expedientesListView 1"));
         }
 
         [Fact]
         public void SinUbicacionOParaUnClienteQueElServidorNoTieneNoSeRegistraLaVisita()
         {
             int visitas = servidor.Datos.Visitas.Count;
+            servidor.Datos.ClientePorId(5).Latitud = null; // the visit offers to save his position
             Entrar("vendedor");
             Geolocation.Position = null;
             string pantalla = Hacer("tap Visitas", "tap Registrar visita", "type remolqueSBar norte", "row expedientesListView 1");

@@ -117,7 +117,8 @@ namespace PrisaRel.Paginas.Clientes
                             Poblacion = clientee.Poblacion,
                             Estado = clientee.Estado,
                             EstadoAbrv = clientee.Estado.ToString().Substring(0, 1),
-                            TipoCliente = clientee.TipoCliente
+                            TipoCliente = clientee.TipoCliente,
+                            Latitud = clientee.Latitud
                         });
                     }
                 }
@@ -187,9 +188,6 @@ namespace PrisaRel.Paginas.Clientes
 
                 if (tipoBusqueda == 2)
                 {
-                    // ItemCliente is built above without Latitud, so for items from this search
-                    // this check is always true and the user is always offered to save the
-                    // location.
                     if (string.IsNullOrEmpty(clienteSeleccionado.Latitud))
                     {
                         // Both calls are async void and start without waiting, so the location
