@@ -97,7 +97,7 @@ namespace PrisaRel.Tests
             Hacer("tap btnPredefinido", "answer Si");
             Assert.Contains("No hay pedidos predefinidos", Hacer("tap Cancelar"));
 
-            string pantalla = Hacer("answer Ok", "tap btnPredefinido", "answer Si");
+            string pantalla = Hacer("answer Ok", "pick PickerFormaPago PENDIENTE", "tap btnPredefinido", "answer Si");
             Assert.Contains("1. Lunes", pantalla);
             Assert.Contains("2. Jueves", pantalla);
             Assert.Contains("Venta registrada correctamente", Hacer("row PredefinidosListView Lunes"));
@@ -107,7 +107,7 @@ namespace PrisaRel.Tests
             Assert.Contains("Agua mineral 1.5L | 0,66 | 6 | 3,96", pantalla);
             var lineas = LineasDelTicket(pantalla, 1);
             Assert.Equal(new[] { 10, 6 }, lineas.Select(s => s.Cantidad));
-            Assert.All(lineas, s => Assert.Equal((2, 3, 1), (s.IdAlmacenOrigen.Value, s.IdAccion, s.IdEstadoAlbaran)));
+            Assert.All(lineas, s => Assert.Equal((2, 3, 3), (s.IdAlmacenOrigen.Value, s.IdAccion, s.IdEstadoAlbaran)));
         }
 
         [Fact]

@@ -597,13 +597,13 @@ namespace PrisaRel.Paginas.Clientes
 
                     int IdEstadoAlbaran;
 
-                    // The payment state always comes from PickerFormaPagoSinPrecio, even when the
-                    // price panel is visible. The mapping is COBRADO 1, VALE 2, and 3 otherwise.
-                    if (PickerFormaPagoSinPrecio.SelectedItem.ToString().ToUpper() == "COBRADO")
+                    // The payment state comes from the shown panel's picker, as in insertaStockMasivo.
+                    // The mapping is COBRADO 1, VALE 2, and 3 otherwise.
+                    if ((PanelPrecio.IsVisible ? PickerFormaPago : PickerFormaPagoSinPrecio).SelectedItem.ToString().ToUpper() == "COBRADO")
                     {
                         IdEstadoAlbaran = 1;
                     }
-                    else if (PickerFormaPagoSinPrecio.SelectedItem.ToString().ToUpper() == "VALE")
+                    else if ((PanelPrecio.IsVisible ? PickerFormaPago : PickerFormaPagoSinPrecio).SelectedItem.ToString().ToUpper() == "VALE")
                     {
                         IdEstadoAlbaran = 2;
                     }
