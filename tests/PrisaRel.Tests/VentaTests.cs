@@ -37,6 +37,7 @@ namespace PrisaRel.Tests
             Assert.Equal(new[] { 3, 2 }, lineas.Select(s => s.Cantidad));
             Assert.All(lineas, s => Assert.Equal((2, 1), (s.IdAlmacenOrigen.Value, s.IdEstadoAlbaran)));
             Assert.Equal(antes - 3, servidor.Datos.Existencias(2, 1));
+            Assert.Equal(2, LineasDelTicket(Hacer("tap btnMasivo", "type Cantidad 2", "tap Cancelar"), 1).Count);
 
             pantalla = Hacer("tap btnInfo");
             Assert.Contains("POPUP (PopUpInfoVentas)", pantalla);

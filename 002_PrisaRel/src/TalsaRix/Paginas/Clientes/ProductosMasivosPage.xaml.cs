@@ -33,7 +33,7 @@ namespace TalsaRix.Paginas.Clientes{
 
         private async void AceptarButton_Clicked(object sender, EventArgs e)
         {
-            // Both buttons complete the task with the same list instance before popping the page.
+            // Aceptar completes the task with the list instance (Cancelar with null) before popping the page.
             TaskCompletionSource.SetResult(ProductosSeleccionados);
 
             ProductosSeleccionados.FindAll(p => p.cantidad > 0);
@@ -43,7 +43,7 @@ namespace TalsaRix.Paginas.Clientes{
 
         private async void CancelarButton_Clicked(object sender, EventArgs e)
         {
-            TaskCompletionSource.SetResult(ProductosSeleccionados);
+            TaskCompletionSource.SetResult(null);
 
             ProductosSeleccionados.FindAll(p => p.cantidad > 0);
 
