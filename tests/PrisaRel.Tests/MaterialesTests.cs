@@ -59,12 +59,12 @@ namespace PrisaRel.Tests
             Assert.Equal(materiales, servidor.Datos.Materiales.Count);
 
             Assert.Contains("Ya existe un material de ese tipo con el número de serie BT-2001", Hacer("tap Regitrar material", "answer Si"));
-            string pantalla = Hacer("answer OK", "type entryNSerie BT-2002", "tap Regitrar material", "answer Si");
+            string pantalla = Hacer("answer OK", "type entryNSerie BT-2002", "pick PickerProveedor Hielos del Norte S.L.", "tap Regitrar material", "answer Si");
             Assert.Contains("Material registrado correctamente en el servidor", pantalla);
             Assert.Contains("(HomePage)", pantalla);
             var material = servidor.Datos.Materiales.Single(m => m.NSerie == "BT-2002");
             Assert.Equal(2, material.IdTipoMaterial);
-            Assert.True(material.IdProveedor == null && material.FechaCompra == null && material.IdClienteActual == null);
+            Assert.True(material.IdProveedor == 1 && material.FechaCompra == null && material.IdClienteActual == null);
             Assert.Null(servidor.Datos.AsignacionDe(material.Id));
 
             // The registration rebuilt the menu: a tag read now is handled by the new home page only.

@@ -286,10 +286,6 @@ namespace PrisaRel.Paginas.Materiales
                             {
                                 material.Precio = Convert.ToDouble(entryPrecio.Text);
                             }
-                            else
-                            {
-                                material.IdProveedor = null;
-                            }
 
                             material.IdEstadoMaterial = 1;
                             material.IdNFC = idNFC;
@@ -347,10 +343,6 @@ namespace PrisaRel.Paginas.Materiales
                     if (!string.IsNullOrEmpty(entryPrecio.Text))
                     {
                         material.Precio = Convert.ToDouble(entryPrecio.Text);
-                    }
-                    else
-                    {
-                        material.IdProveedor = null;
                     }
 
                     material.IdEstadoMaterial = 1;
