@@ -59,9 +59,9 @@ namespace Server
             return filas.Where(s => s.IdAlmacen == idAlmacen).Sum(s => s.Cantidad) - filas.Where(s => s.IdAlmacenOrigen == idAlmacen).Sum(s => s.Cantidad);
         }
 
-        /// <summary>What a client owes: the total of his lines not collected (IdEstadoAlbaran other than 1 COBRADO).</summary>
+        /// <summary>What a client owes: the total of his lines not collected (IdEstadoAlbaran other than 1 COBRADO), his returns (IdAccion 6) taken off.</summary>
         public decimal Deuda(int idCliente) =>
-            Stocks.Where(s => s.IdCliente == idCliente && s.IdEstadoAlbaran != 1).Sum(s => s.TotalLinea);
+            Stocks.Where(s => s.IdCliente == idCliente && s.IdEstadoAlbaran != 1).Sum(s => s.IdAccion == 6 ? -s.TotalLinea : s.TotalLinea);
 
         /// <summary>The lines of a ticket of a client (its delivery note), first registered first.</summary>
         public List<Stock> LineasDeTicket(string ticket, int idCliente) =>

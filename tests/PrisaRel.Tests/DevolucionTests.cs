@@ -46,6 +46,7 @@ namespace PrisaRel.Tests
 
             Hacer("back", "type remolqueSBar rosa", "row expedientesListView 1", "type entryCantidad 10");
             Assert.Contains("Hielo cubito 2kg | 1,67 | 10 | 16,7", Hacer("row productosListView Hielo"));
+            Assert.Equal(39.50m - 16.70m, servidor.Datos.Deuda(3));
 
             // Cafeteria Luna's notes carry no prices: the panel without them.
             Hacer("back", "type remolqueSBar luna", "row expedientesListView 1", "type entryCantidadSinPrecio 2");
