@@ -42,7 +42,7 @@ namespace Server
         /// <summary>
         /// A client of a route as the app gets it (RutasClientesModel): coordinates as stored (decimal comma: the app
         /// reads them in the Spanish phone's culture), FechaVisita = the day of his last visit (local midnight, as
-        /// FechaTrabajo), Pendientes = his delivery notes not collected.
+        /// FechaTrabajo), Pendientes = his delivery notes not collected, PedidosPendientes = his orders not served.
         /// </summary>
         public object ParaApp(RutaCliente rc)
         {
@@ -57,7 +57,7 @@ namespace Server
                 Ruta = RutaPorId(rc.IdRuta)?.Nombre,
                 Zona = cliente?.Zona,
                 FechaVisita = ultima == null ? null : (DateTimeOffset?)new DateTimeOffset(ultima.Value.LocalDateTime.Date),
-                PedidosPendientes = 0,
+                PedidosPendientes = Pedidos.Count(p => p.IdCliente == rc.IdCliente && !p.Servido),
                 Pendientes = cliente == null ? 0 : ParaApp(cliente).CantidadPendiente,
                 IdEstadoCliente = cliente?.IdEstado ?? 0,
             };

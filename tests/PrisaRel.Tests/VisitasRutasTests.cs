@@ -109,6 +109,8 @@ namespace PrisaRel.Tests
             pantalla = Hacer("row MyListView 1");
             var pines = PinesDeRuta(1);
             Assert.Contains("Map: " + pines.Length + " pins\n  " + string.Join("\n  ", pines), pantalla.Replace("\r", ""));
+            // P: yellow for a client with orders not served
+            Assert.Equal(new[] { Xamarin.Forms.Color.Yellow, Xamarin.Forms.Color.White, Xamarin.Forms.Color.Yellow }, telefono.Elementos().Select(n => n.Elemento).OfType<Xamarin.Forms.Button>().Where(b => b.Text == "P   ").Select(b => b.BackgroundColor));
 
             Assert.Contains("Visita realizada correctamente.", Hacer("tap V"));
             var visita = servidor.Datos.Visitas.Last();
