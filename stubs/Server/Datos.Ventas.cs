@@ -167,7 +167,7 @@ namespace Server
                 IdEstadoAlbaran = s.IdEstadoAlbaran, Cliente = cliente?.Nombre, IdTrabajadorDescarga = s.IdTrabajadorDescarga,
                 IdAccion = s.IdAccion, ConceptoProducto = producto?.Concepto, ImpresionPrecioAlbaran = cliente?.ImpresionPrecioAlbaran,
                 NombreTrabajador = Usuarios.FirstOrDefault(u => u.IdTrabajador == s.IdTrabajadorDescarga)?.Nombre,
-                Hora = s.FechaMovil.TimeOfDay, IdFacturaDesglose = s.IdFacturaDesglose,
+                Hora = new TimeSpan(s.FechaMovil.Hour, s.FechaMovil.Minute, s.FechaMovil.Second), IdFacturaDesglose = s.IdFacturaDesglose,
             };
         }
     }

@@ -84,7 +84,7 @@ namespace PrisaRel.Tests
         public void LosAlbaranesDelDiaSeAgrupanPorEmpleado()
         {
             var dia = new DateTime(2027, 1, 5);
-            Vender(101, 1, 1, 4, 1, "T900011", dia);
+            Vender(101, 1, 1, 4, 1, "T900011", dia.AddSeconds(34.5));
             Vender(105, 4, 1, 2, 3, "T900012", dia);
 
             Entrar("vendedor");
@@ -98,6 +98,7 @@ namespace PrisaRel.Tests
             Assert.Contains("Label: Pdte. cobro   10:00:00", pantalla);
             Assert.Contains("Label: 3,1", pantalla);
             Assert.DoesNotContain("T900011", pantalla);
+            Assert.Contains("Label: Cobrado   10:00:34\n", Hacer("tap Juan").Replace("\r", ""));
         }
 
         [Fact]
