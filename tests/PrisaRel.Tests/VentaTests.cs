@@ -37,6 +37,7 @@ namespace PrisaRel.Tests
             Assert.Equal(new[] { 3, 2 }, lineas.Select(s => s.Cantidad));
             Assert.All(lineas, s => Assert.Equal((2, 1), (s.IdAlmacenOrigen.Value, s.IdEstadoAlbaran)));
             Assert.Equal(antes - 3, servidor.Datos.Existencias(2, 1));
+            Assert.Equal(2, LineasDelTicket(Hacer("tap btnMasivo", "type Cantidad 2", "tap Cancelar"), 1).Count);
 
             pantalla = Hacer("tap btnInfo");
             Assert.Contains("POPUP (PopUpInfoVentas)", pantalla);
@@ -47,6 +48,7 @@ namespace PrisaRel.Tests
             string impreso = telefono.Impreso("Impresora-BT");
             Assert.Contains(lineas[0].Ticket, impreso);
             Assert.Contains("Bar Pepe", impreso);
+            Assert.StartsWith("<1D>v0", impreso); // the seeded logo (GS v 0) before the ticket's text
         }
 
         [Fact]
@@ -96,7 +98,7 @@ namespace PrisaRel.Tests
             Hacer("tap btnPredefinido", "answer Si");
             Assert.Contains("No hay pedidos predefinidos", Hacer("tap Cancelar"));
 
-            string pantalla = Hacer("answer Ok", "tap btnPredefinido", "answer Si");
+            string pantalla = Hacer("answer Ok", "pick PickerFormaPago PENDIENTE", "tap btnPredefinido", "answer Si");
             Assert.Contains("1. Lunes", pantalla);
             Assert.Contains("2. Jueves", pantalla);
             Assert.Contains("Venta registrada correctamente", Hacer("row PredefinidosListView Lunes"));
@@ -106,7 +108,7 @@ namespace PrisaRel.Tests
             Assert.Contains("Agua mineral 1.5L | 0,66 | 6 | 3,96", pantalla);
             var lineas = LineasDelTicket(pantalla, 1);
             Assert.Equal(new[] { 10, 6 }, lineas.Select(s => s.Cantidad));
-            Assert.All(lineas, s => Assert.Equal((2, 3, 1), (s.IdAlmacenOrigen.Value, s.IdAccion, s.IdEstadoAlbaran)));
+            Assert.All(lineas, s => Assert.Equal((2, 3, 3), (s.IdAlmacenOrigen.Value, s.IdAccion, s.IdEstadoAlbaran)));
         }
 
         [Fact]

@@ -24,6 +24,7 @@ namespace PrisaRel.Tests
         [Fact]
         public void RegistrarVisitaGuardaLaVisitaYLaLocalizacionDelCliente()
         {
+            servidor.Datos.ClientePorId(4).Latitud = null; // a client whose position the server lacks: the visit offers to save it
             // A Spanish phone writes the coordinates with a decimal comma.
             Entrar("vendedor");
             string pantalla = Hacer("gps 40.5 -3.6", "tap Visitas", "tap Registrar visita", "type remolqueSBar hotel", "row expedientesListView 1");
@@ -35,12 +36,14 @@ namespace PrisaRel.Tests
             Assert.Equal((4, 101, "40,5", "-3,6", DateTime.Today), (visita.IdCliente, visita.IdEmpleado, visita.Latitud, visita.Longitud, visita.FechaVisita.LocalDateTime.Date));
             var cliente = servidor.Datos.ClientePorId(4);
             Assert.Equal(("40,5", "-3,6"), (cliente.Latitud, cliente.Longitud));
+            Assert.DoesNotContain("¿Desea asignar", Hacer("answer Ok", "tap Visitas", "tap Registrar visita", "type remolqueSBar pepe", "row expedientesListView 1"));
         }
 
         [Fact]
         public void SinUbicacionOParaUnClienteQueElServidorNoTieneNoSeRegistraLaVisita()
         {
             int visitas = servidor.Datos.Visitas.Count;
+            servidor.Datos.ClientePorId(5).Latitud = null; // the visit offers to save his position
             Entrar("vendedor");
             Geolocation.Position = null;
             string pantalla = Hacer("tap Visitas", "tap Registrar visita", "type remolqueSBar norte", "row expedientesListView 1");
@@ -106,6 +109,8 @@ namespace PrisaRel.Tests
             pantalla = Hacer("row MyListView 1");
             var pines = PinesDeRuta(1);
             Assert.Contains("Map: " + pines.Length + " pins\n  " + string.Join("\n  ", pines), pantalla.Replace("\r", ""));
+            // P: yellow for a client with orders not served
+            Assert.Equal(new[] { Xamarin.Forms.Color.Yellow, Xamarin.Forms.Color.White, Xamarin.Forms.Color.Yellow }, telefono.Elementos().Select(n => n.Elemento).OfType<Xamarin.Forms.Button>().Where(b => b.Text == "P   ").Select(b => b.BackgroundColor));
 
             Assert.Contains("Visita realizada correctamente.", Hacer("tap V"));
             var visita = servidor.Datos.Visitas.Last();
