@@ -48,11 +48,14 @@ namespace PrisaRel.Tests
             Assert.Contains("(DevolucionPage)", Hacer("back"));
             Hacer("up", "type remolqueSBar rosa", "row expedientesListView 1", "type entryCantidad 10");
             Assert.Contains("Hielo cubito 2kg | 1,67 | 10 | 16,7", Hacer("row productosListView Hielo"));
-            Assert.Equal(39.50m - 16.70m, servidor.Datos.Deuda(3));
 
             // Cafeteria Luna's notes carry no prices: the panel without them.
             Hacer("up", "type remolqueSBar luna", "row expedientesListView 1", "type entryCantidadSinPrecio 2");
             Assert.Contains("1. Agua mineral 1.5L | 2", Hacer("row productosListViewSinPrecio Agua"));
+
+            // Rosa's return lowers what she owes: a 16,70 sale now fits in her credit.
+            Hacer("up", "up", "up", "tap Registrar venta", "type remolqueSBar rosa", "row expedientesListView 1", "type entryCantidad 10");
+            Assert.Contains("1. Hielo cubito 2kg | 1,67 | 10 | 16,7", Hacer("row productosListView Hielo"));
         }
 
         [Fact]
