@@ -178,8 +178,7 @@ namespace PrisaRel.Phone
                 var marks = new List<string>();
                 var flyout = Host.FlyoutPage;
                 if (flyout != null) marks.Add(flyout.IsPresented ? "menu open" : "menu");
-                var nav = Ancestro<NavigationPage>(page);
-                if (nav != null && nav.Navigation.NavigationStack.Count > 1) marks.Add("back");
+                if (FlechaAtras(page) != null) marks.Add("back");
                 sb.AppendLine("=== " + (string.IsNullOrEmpty(page.Title) ? "" : page.Title + " ") + "(" + page.GetType().Name + ") ==="
                               + (marks.Count > 0 ? " [" + string.Join("] [", marks) + "]" : ""));
                 var toolbar = page.ToolbarItems.Where(t => t.IsEnabled).Select(t => "[" + t.Text + "]").ToList();
@@ -215,6 +214,13 @@ namespace PrisaRel.Phone
         {
             for (var p = e?.Parent; p != null; p = p.Parent) if (p is T t) return t;
             return null;
+        }
+
+        /// <summary>The NavigationPage whose navigation bar shows a back arrow over the page, or null.</summary>
+        static NavigationPage FlechaAtras(Page page)
+        {
+            var nav = Ancestro<NavigationPage>(page);
+            return nav != null && nav.Navigation.NavigationStack.Count > 1 ? nav : null;
         }
 
         /// <summary>The screen's elements in tree order: the top popup first, then the current page.</summary>
@@ -348,8 +354,7 @@ namespace PrisaRel.Phone
                 case "up":
                     {
                         // The navigation bar's back arrow pops the page without asking its OnBackButtonPressed, as on Android.
-                        var nav = Ancestro<NavigationPage>(PaginaActual);
-                        if (nav == null || nav.Navigation.NavigationStack.Count < 2) throw new ComandoException("there is no back arrow on this screen");
+                        var nav = FlechaAtras(PaginaActual) ?? throw new ComandoException("there is no back arrow on this screen");
                         nav.PopAsync();
                         return null;
                     }
