@@ -29,14 +29,15 @@ namespace PrisaRel.Tests
             Entrar("vendedor");
             string pantalla = Hacer("gps 40.5 -3.6", "tap Visitas", "tap Registrar visita", "type remolqueSBar hotel", "row expedientesListView 1");
             Assert.Contains("¿Desea asignar la localización actual al cliente?", pantalla);
-            Assert.Contains("Visita realizada correctamente.", pantalla);
-            Assert.Contains("Localización actualizada", Hacer("answer OK", "answer Si"));
+            Assert.DoesNotContain("Visita realizada", pantalla); // the visit is registered once the question is answered
+            Assert.Contains("Localización actualizada", Hacer("answer Si"));
+            Assert.Contains("Visita realizada correctamente.", Hacer("answer Ok"));
 
             var visita = servidor.Datos.Visitas.Last();
             Assert.Equal((4, 101, "40,5", "-3,6", DateTime.Today), (visita.IdCliente, visita.IdEmpleado, visita.Latitud, visita.Longitud, visita.FechaVisita.LocalDateTime.Date));
             var cliente = servidor.Datos.ClientePorId(4);
             Assert.Equal(("40,5", "-3,6"), (cliente.Latitud, cliente.Longitud));
-            Assert.DoesNotContain("¿Desea asignar", Hacer("answer Ok", "tap Visitas", "tap Registrar visita", "type remolqueSBar pepe", "row expedientesListView 1"));
+            Assert.DoesNotContain("¿Desea asignar", Hacer("answer OK", "tap Visitas", "tap Registrar visita", "type remolqueSBar pepe", "row expedientesListView 1"));
         }
 
         [Fact]
@@ -46,18 +47,18 @@ namespace PrisaRel.Tests
             servidor.Datos.ClientePorId(5).Latitud = null; // the visit offers to save his position
             Entrar("vendedor");
             Geolocation.Position = null;
-            string pantalla = Hacer("tap Visitas", "tap Registrar visita", "type remolqueSBar norte", "row expedientesListView 1");
-            Assert.Contains("No hay acceso a la ubicación del dispositivo.", pantalla);
-            Assert.Contains("Localización NO actualizada", Hacer("answer Cerrar", "answer Si", "answer Cerrar"));
+            Hacer("tap Visitas", "tap Registrar visita", "type remolqueSBar norte", "row expedientesListView 1");
+            Assert.Contains("No hay acceso a la ubicación del dispositivo.", Hacer("answer Si"));
+            Assert.Contains("Localización NO actualizada", Hacer("answer Cerrar"));
+            Assert.Contains("No hay acceso a la ubicación del dispositivo.", Hacer("answer Ok"));
 
             var cliente = servidor.Datos.ClientePorId(5);
-            pantalla = Hacer("answer Ok", "gps 40.5 -3.6", "type remolqueSBar norte");
+            Hacer("answer Cerrar", "gps 40.5 -3.6", "type remolqueSBar norte");
             servidor.Datos.Clientes.Remove(cliente);
             try
             {
-                pantalla = Hacer("row expedientesListView 1");
-                Assert.Contains("No se ha registrado la visita", pantalla);
-                Assert.Contains("Localización NO actualizada", Hacer("answer Ok", "answer Si"));
+                Assert.Contains("Localización NO actualizada", Hacer("row expedientesListView 1", "answer Si"));
+                Assert.Contains("No se ha registrado la visita", Hacer("answer Ok"));
             }
             finally
             {

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
+using System.Threading.Tasks;
 using PrisaRel.Api;
 using PrisaRelAccionesTrabajador;
 using PrisaRelClientes;
@@ -190,10 +191,9 @@ namespace PrisaRel.Paginas.Clientes
                 {
                     if (string.IsNullOrEmpty(clienteSeleccionado.Latitud))
                     {
-                        // Both calls are async void and start without waiting, so the location
-                        // prompt and the visit registration run concurrently, each asking for its
-                        // own position fix.
-                        asignarLocalizacion(idCliente);
+                        // The location prompt finishes before the visit is registered, and each
+                        // asks for its own position fix.
+                        await asignarLocalizacion(idCliente);
                     }
                     registrarVisita(idCliente);
                 }
@@ -279,7 +279,7 @@ namespace PrisaRel.Paginas.Clientes
         /// Asks for confirmation, reads a high-accuracy position and sends a PATCH to the customer
         /// resource with the latitude and longitude as JSON strings.
         /// </summary>
-        public async void asignarLocalizacion(int idcliente)
+        public async Task asignarLocalizacion(int idcliente)
         {
             if (await DisplayAlert("Información", "¿Desea asignar la localización actual al cliente?", "Si", "No"))
             {
