@@ -61,7 +61,7 @@ namespace PrisaRel.Paginas.ClientesOpciones
             }
         }
         /// <summary>
-        /// async void: exceptions from geolocation or the HTTP call are not observed by the caller.
+        /// async void: a failure of geolocation or of the HTTP call shows an alert.
         /// </summary>
         public async void asignarLocalizacion()
         {
@@ -69,10 +69,15 @@ namespace PrisaRel.Paginas.ClientesOpciones
             var action = await DisplayAlert("Asignar Localización", "Se va a asignar la ubicacón actual\n¿Desea asignarla?", "Si", "No");
             if (action)
             {
+                try
+                {
                 var location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Best));
-                // The caption switches to "Guiar" before the server answers, so a failed PATCH
-                // still leaves the button in navigation mode while _cliente.Latitud stays empty.
-                buttonGuiar.Text = "Guiar";
+                if (location == null)
+                {
+                    await DisplayAlert("ERROR", "Localización NO actualizada", "Ok");
+                    return;
+                }
+                // The caption switches to "Guiar" only once the server confirms the update.
                 using (HttpClientHandler ClientHandler = new HttpClientHandler())
                 {
                     using (HttpClient Client = new HttpClient(ClientHandler))
@@ -115,17 +120,29 @@ namespace PrisaRel.Paginas.ClientesOpciones
                         }
                     }
                 }
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert("ERROR", "Localización NO actualizada", "Ok");
+                }
             }
         }
 
         public async void mapa()
         {
+            try
+            {
             var location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
             await Map.OpenAsync(Convert.ToDouble(_cliente.Latitud), Convert.ToDouble(_cliente.Longitud), new MapLaunchOptions
             {
                 Name = "Cliente",
                 NavigationMode = NavigationMode.Driving,
             });
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("ERROR", "No hay acceso a la ubicación del dispositivo.\nActive la ubicación para realizar la venta.", "Cerrar");
+            }
         }
     }
 }
