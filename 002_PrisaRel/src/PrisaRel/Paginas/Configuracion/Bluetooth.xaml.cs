@@ -58,9 +58,9 @@ namespace PrisaRel.Paginas.Configuracion {
 
         private async void DevicesList_OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            // SelectedItem may be null when the selection is cleared, and device.Name is read
-            // below without a check.
+            // SelectedItem may be null when the selection is cleared; nothing is asked then.
             this.device = this.DevicesList.SelectedItem as IDevice;
+            if (this.device == null) return;
 
           bool answer   = await DisplayAlert("AVISO", "¿Desea seleccionar este dispositivo?", "Conectar", "Cancelar");
             if (answer == false) return;
