@@ -63,10 +63,13 @@ namespace PrisaRel.Tests
                 ("screen", "Seleccione el producto"),
                 ("pick PickerProducto 1", "Introduzca el precio"),
                 ("type entryPrecio -1", "Introduzca el precio"),
+                ("type entryPrecio abc", "Introduzca el precio"),
                 ("type entryPrecio 3", "Introduzca la cantidad"),
                 ("type entryCantidad 4", "Seleccione el proeedor"),
                 ("pick PickerProveedor 1", "Introduzca el lote"),
                 ("type entryLote L1", "Seleccione el almacen"),
+                ("type entryCantidad 1,5", "Seleccione el almacen"),
+                ("pick PickerAlmacen 1", "Introduzca la cantidad"),
             };
             foreach (var (paso, mensaje) in pasos)
             {

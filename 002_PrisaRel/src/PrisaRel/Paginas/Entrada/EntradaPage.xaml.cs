@@ -37,6 +37,10 @@ namespace PrisaRel.Paginas.Entrada
             accion = _accion;
             inicializar();
             inicializarAlmacenes();
+            if (LoginPage.usuario == null)
+            {
+                return;
+            }
             empleadoLabel.Text = LoginPage.usuario.Nombre;
             fechaTrabajoLabel.Text = LoginPage.usuario.FechaTrabajo.ToString("dd-MM-yyyy");
             numVehiculoLabel.Text = LoginPage.usuario.Almacen;
@@ -181,9 +185,10 @@ namespace PrisaRel.Paginas.Entrada
                 DisplayAlert("ERROR", "Introduzca el precio", "Ok");
                 return;
             }
-            // Convert.ToDecimal parses with the current culture. A price of zero passes, and a
-            // negative price is rejected.
-            if (Convert.ToDecimal(entryPrecio.Text) < 0 )
+            // The price is parsed with the current culture. A price of zero passes, and a
+            // negative price or text that is not a number is rejected.
+            decimal precio;
+            if (!decimal.TryParse(entryPrecio.Text, out precio) || precio < 0 )
             {
                 DisplayAlert("ERROR", "Introduzca el precio", "Ok");
                 return;
@@ -209,9 +214,15 @@ namespace PrisaRel.Paginas.Entrada
                 DisplayAlert("ERROR", "Seleccione el almacen", "Ok");
                 return;
             }
+            int cantidad;
+            if (!int.TryParse(entryCantidad.Text, out cantidad))
+            {
+                DisplayAlert("ERROR", "Introduzca la cantidad", "Ok");
+                return;
+            }
             StockModel stock = new StockModel();
             // The quantity must be whole, because it is parsed as an Int32 and not as a decimal.
-            stock.Cantidad = Convert.ToInt32(entryCantidad.Text);
+            stock.Cantidad = cantidad;
             stock.Fecha = PickerFecha.Date;
             stock.FechaAlta = DateTime.Now;
             stock.FechaMovil = DateTime.Now;
