@@ -17,6 +17,7 @@ namespace PrisaRel.Paginas.EquiposZalbetro
         #region Variables y otros objetos
         public String Version = "DH 23032021 1351";
         public bool ParametroEdiccionEquipo;
+        private bool observacionesSuscritas;
 
         #endregion
 
@@ -81,10 +82,8 @@ namespace PrisaRel.Paginas.EquiposZalbetro
                         break;
                     case "DineroFecha":
                         clsCatalogoGeneral catEquipoFechaCompra = (clsCatalogoGeneral)e.SelectedItem;
-                        // "DineroFecha" rows go to the "Fecha de Compra" case, which
-                        // AbrirEspecificoPage has no branch for, so they reach its default error
-                        // alert.
-                        await AbrirEspecificoPage(catEquipoFechaCompra.EditableBool, catEquipoFechaCompra.Value, "Fecha de Compra");
+                        // "DineroFecha" rows go to the "DineroFecha" case of AbrirEspecificoPage.
+                        await AbrirEspecificoPage(catEquipoFechaCompra.EditableBool, catEquipoFechaCompra.Value, "DineroFecha");
                         break;
                     default:
                         clsCatalogoGeneral catalogoEquipo = (clsCatalogoGeneral)e.SelectedItem;
@@ -247,6 +246,9 @@ namespace PrisaRel.Paginas.EquiposZalbetro
             }
 
             //INICIANDO ACCIONES CUANDO TOCA UNA DE LAS OBSERVACIONES
+            if (!observacionesSuscritas)
+            {
+            observacionesSuscritas = true;
             repEquipoObservaciones.ItemSelected += async (object sender, SelectedItemChangedEventArgs e) =>
             {
                 clsCatalogoGeneral observaciones = (clsCatalogoGeneral)e.SelectedItem;
@@ -289,6 +291,7 @@ namespace PrisaRel.Paginas.EquiposZalbetro
                         break;
                 }
             };
+            }
 
         }
 
