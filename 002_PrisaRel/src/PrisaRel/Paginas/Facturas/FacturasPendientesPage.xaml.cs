@@ -117,8 +117,15 @@ namespace PrisaRel.Paginas.Facturas
 
                         if (sRespuesta)
                         {
-                            var impresion = new IImpresion();
-                            var status = impresion.imprimirFactura(Convert.ToDateTime(facturaSeleccionada.fecha), facturaSeleccionada.nombre, facturaSeleccionada.numFactura, LoginPage.usuario.Nombre, facturaSeleccionada.importeTotal, LoginPage.usuario.FechaTrabajo).Result;
+                            try
+                            {
+                                var impresion = new IImpresion();
+                                var status = impresion.imprimirFactura(Convert.ToDateTime(facturaSeleccionada.fecha), facturaSeleccionada.nombre, facturaSeleccionada.numFactura, LoginPage.usuario.Nombre, facturaSeleccionada.importeTotal, LoginPage.usuario.FechaTrabajo).Result;
+                            }
+                            catch (Exception exImpresion)
+                            {
+                                await DisplayAlert("Error", "Factura cobrada, pero no se ha podido imprimir el justificante: " + exImpresion.Message, "Ok");
+                            }
                         }
 
                         // The list is reloaded only after a successful OK response, so the
