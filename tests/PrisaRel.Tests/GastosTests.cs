@@ -43,8 +43,9 @@ namespace PrisaRel.Tests
             Assert.Contains("Seleccione el tipo de gasto", Hacer("tap Registrar gasto"));
             Assert.Contains("Introduzca el precio", Hacer("answer Ok", "pick PickerGasto Kilometraje", "type entryCantidad 0", "tap Registrar gasto"));
             Assert.Contains("Introduzca los kilómetros", Hacer("answer Ok", "type entryCantidad 19", "tap Registrar gasto"));
+            Assert.Contains("Introduzca el precio", Hacer("answer Ok", "pick PickerGasto Aparcamiento", "type entryCantidad abc", "tap Registrar gasto"));
 
-            string pantalla = Hacer("answer Ok", "pick PickerGasto Aparcamiento", "type entryCantidad 3", "tap Registrar gasto");
+            string pantalla = Hacer("answer Ok", "type entryCantidad 3", "tap Registrar gasto");
             Assert.DoesNotContain("ALERT", pantalla);
             var gasto = servidor.Datos.Gastos.Single(g => g.IdTipoGasto == 4);
             servidor.Datos.Gastos.Remove(gasto);

@@ -30,6 +30,10 @@ namespace PrisaRel.Paginas.Gastos
             // itemsTipoGasto, which only inicializar sets.
             inicializar();
             inicializarAlmacenes();
+            if (LoginPage.usuario == null)
+            {
+                return;
+            }
 
             empleadoLabel.Text = LoginPage.usuario.Nombre;
             fechaTrabajoLabel.Text = LoginPage.usuario.FechaTrabajo.ToString("dd-MM-yyyy");
@@ -354,14 +358,26 @@ namespace PrisaRel.Paginas.Gastos
             nuevoGasto.Fecha = PickerFecha.Date;
             // Relies on the picker items being in the same order as itemsTipoGasto.
             nuevoGasto.IdTipoGasto = itemsTipoGasto[PickerGasto.SelectedIndex].Id;
-            nuevoGasto.Precio = Convert.ToDouble(this.entryCantidad.Text);
+            double precio;
+            if (!double.TryParse(this.entryCantidad.Text, out precio))
+            {
+                DisplayAlert("ERROR", "Introduzca el precio", "Ok");
+                return;
+            }
+            nuevoGasto.Precio = precio;
             nuevoGasto.Observaciones = this.entryObservaciones.Text;
             nuevoGasto.GastoEmpleado = true;
             // Kilometres and vehicle are set only when the kilometre row is shown. The vehicle is
             // taken from the user's IdAlmacen.
             if (gridKM.IsVisible)
             {
-                nuevoGasto.Kilometros = Convert.ToInt32(this.entryKilometros.Text);
+                int kilometros;
+                if (!int.TryParse(this.entryKilometros.Text, out kilometros))
+                {
+                    DisplayAlert("ERROR", "Introduzca los kilómetros", "Ok");
+                    return;
+                }
+                nuevoGasto.Kilometros = kilometros;
                 nuevoGasto.IdVehiculo = LoginPage.usuario.IdAlmacen;
             }
 
