@@ -66,11 +66,11 @@ namespace PrisaRel.Paginas.InformacionNFC
         private async void inicializar()
         {
             //Cojo localización actual
-            Location location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Best));
-            // The location lookup above runs outside this try, so a failure there is not handled
-            // by the catch below.
+            // The location lookup runs inside this try, so a failure there is handled by the
+            // catch below.
             try
             {
+                Location location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Best));
                 var respuesta = PeticionMaterial.getMaterialNFC(idNFC, LoginPage.usuario.IdTrabajador, location, LoginPage.usuario.Token);
 
                 if (respuesta.StatusCode == HttpStatusCode.Unauthorized)
@@ -78,6 +78,7 @@ namespace PrisaRel.Paginas.InformacionNFC
                     await DisplayAlert("Error", "Sesión caduacada. Vuelva a iniciar sesión", "Ok");
                     LoginPage.usuario = null;
                     Application.Current.MainPage = new LoginPage();
+                    return;
                 }
 
                 if (respuesta.StatusCode == HttpStatusCode.NotFound)
