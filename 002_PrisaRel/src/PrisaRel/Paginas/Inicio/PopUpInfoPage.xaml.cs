@@ -137,6 +137,12 @@ namespace PrisaRel.Paginas.Inicio
                 // after the server accepts it.
                 datos.almacen = PickerAlmacen.SelectedItem.ToString();
 
+                if (!fechavalida(datos.fecha))
+                {
+                    DisplayAlert("ERROR", "Fecha no válida", "OK");
+                    return;
+                }
+
                 try
                 {
                     // The call is synchronous and runs on the UI thread, so the pop-up freezes
@@ -159,8 +165,8 @@ namespace PrisaRel.Paginas.Inicio
                     }
                     else if (respuesta.StatusCode == HttpStatusCode.OK)
                     {
-                        // The server has already stored the date by now. If this check fails, the
-                        // server keeps the new date while the local session keeps the old one.
+                        // The server has already stored the date by now. The date was checked
+                        // before sending, so this check is expected to pass.
                         if(fechavalida(datos.fecha))
                         {
                             LoginPage.usuario.FechaTrabajo = datos.fecha;
@@ -193,7 +199,7 @@ namespace PrisaRel.Paginas.Inicio
                 catch (Exception)
                 {
 
-                    throw;
+                    DisplayAlert("ERROR", "No se peuden actualiazr los datos", "OK");
                 }
 
             }
