@@ -171,13 +171,13 @@ namespace PrisaRel.Paginas.Inicio
                     else
                     {
                         // Any status not handled above raises an exception, which the catch
-                        // rethrows out of the click handler.
+                        // reports to the user with an alert.
                         throw new Exception();
                     }
                 }
                 catch (Exception)
                 {
-                    throw;
+                    DisplayAlert("ERROR", "Error al actualizar los datos", "OK");
                 }
             }     
         }
