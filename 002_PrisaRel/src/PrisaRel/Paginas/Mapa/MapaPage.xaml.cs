@@ -78,10 +78,18 @@ namespace PrisaRel.Paginas.Mapa
                 await DisplayAlert("ERROR", "No hay acceso a la ubicación del dispositivo.\nActive la ubicación para realizar la venta.", "Cerrar");
             }
 
-            // Blocks the UI thread on .Result until the route-client list arrives; the location
-            // lookup above has already finished by this point.
-            string rutaClientesJson = PeticionRutaClientes.getListaRutaClientes(_ruta.Id, LoginPage.usuario.Token).Content.ReadAsStringAsync().Result;
-            rutaClientes =RutasClientesModel.FromJson(rutaClientesJson).ToList();
+            // Loads the route-client list off the UI thread; the location lookup above has already
+            // finished by this point.
+            try
+            {
+                string rutaClientesJson = await Task.Run(() => PeticionRutaClientes.getListaRutaClientes(_ruta.Id, LoginPage.usuario.Token).Content.ReadAsStringAsync()).ConfigureAwait(true);
+                rutaClientes =RutasClientesModel.FromJson(rutaClientesJson).ToList();
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("ERROR", "No se han podido cargar los clientes de la ruta", "Aceptar");
+                return;
+            }
             // Clients are ordered by Orden, so both the cards and the pin labels follow the route
             // sequence.
             rutaClientes = rutaClientes.OrderBy(e => e.Orden).ToList();
