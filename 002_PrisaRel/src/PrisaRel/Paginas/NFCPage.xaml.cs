@@ -58,7 +58,7 @@ namespace PrisaRel.Paginas
                     NdefSpRecord spRecord = new NdefSpRecord(record);
                     records.Add("URI: " + spRecord.Uri);
                     records.Add("Titles: " + spRecord.TitleCount().ToString());
-                    records.Add("1. Title: " + spRecord.Titles[0].Text);
+                    records.Add("1. Title: " + (spRecord.TitleCount() > 0 ? spRecord.Titles[0].Text : string.Empty));
                     records.Add("Action set: " + spRecord.ActionInUse().ToString());
                 }
                 if (record.CheckSpecializedType(false) == typeof(NdefUriRecord))
