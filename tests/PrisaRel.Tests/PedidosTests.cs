@@ -60,6 +60,8 @@ namespace PrisaRel.Tests
             Assert.Contains("Seleccione el producto", Hacer("tap Añadir producto"));
             Assert.Contains("Introduzca el cantidad", Hacer("answer Ok", "pick PickerProducto Hielo cubito 2kg", "tap Añadir producto"));
             Assert.Contains("Introduzca el cantidad", Hacer("answer Ok", "type entryCantidad 0", "tap Añadir producto"));
+            Assert.Contains("Introduzca el cantidad", Hacer("answer Ok", "type entryCantidad 1,5", "tap Añadir producto"));
+            Assert.Contains("Introduzca el cantidad", Hacer("answer Ok", "type entryCantidad -2", "tap Añadir producto"));
             Assert.Contains("Productos registrados:0", Hacer("answer Ok"));
 
             Assert.Contains("El pedido no tiene productos asignados. / ¿Desea continuar? [Si] [No]", Hacer("tap Registrar pedido"));

@@ -23,6 +23,10 @@ namespace PrisaRel.Paginas.Pedidos
             InitializeComponent();
             this.idcliente = _idcliente;
             inicializar();
+            if (LoginPage.usuario == null)
+            {
+                return;
+            }
             empleadoLabel.Text = LoginPage.usuario.Nombre;
             fechaTrabajoLabel.Text = LoginPage.usuario.FechaTrabajo.ToString("dd-MM-yyyy");
             numVehiculoLabel.Text = LoginPage.usuario.Almacen;
@@ -266,9 +270,8 @@ namespace PrisaRel.Paginas.Pedidos
                 DisplayAlert("ERROR", "Seleccione el producto", "Ok");
                 return;
             }
-            // An empty entry or exactly "0" is rejected. Convert.ToInt32 throws FormatException
-            // for text that is not an integer.
-            if (entryCantidad.Text == "0" || string.IsNullOrEmpty(entryCantidad.Text))
+            // An entry that is not a positive integer is rejected.
+            if (!int.TryParse(entryCantidad.Text, out int cantidad) || cantidad <= 0)
             {
                 DisplayAlert("ERROR", "Introduzca el cantidad", "Ok");
                 return;
