@@ -62,6 +62,8 @@ namespace PrisaRel.Paginas.Predefinidos
             // 200 OK; otherwise the page stays empty.
             datosAlmacen= new List<PredefinidosClientesCantidadesImpresion>();
             StackBotones.Children.Clear();
+            StackTicket.Children.Clear();
+            datosAlmacenFiltrado = null;
             HttpResponseMessage response = PeticionPredefinidos.getListaClientesProductosPredefinidos(LoginPage.usuario.Token);
             if (response.StatusCode== HttpStatusCode.OK)
             {
