@@ -65,11 +65,26 @@ namespace PrisaRel.Tests
         [Fact]
         public void UnTokenQueElServidorYaNoAceptaVuelveAlLogin()
         {
+            void Caducar()
+            {
+                foreach (var sesion in servidor.Datos.Sesiones.Values)
+                    sesion.CaducaUtc = DateTime.UtcNow.AddMinutes(-1);
+            }
             Entrar("vendedor");
-            foreach (var sesion in servidor.Datos.Sesiones.Values)
-                sesion.CaducaUtc = DateTime.UtcNow.AddMinutes(-1);
-
+            Caducar();
             Assert.Contains("(LoginPage)", Hacer("menu", "row menuList 1"));
+
+            // A page opened when the session has just ended goes back to the login, or says it has nothing to show.
+            Hacer("type nombreUsuarioEntry vendedor", "type claveEntry 1234", "tap Entrar", "tap Gastos");
+            Caducar();
+            string pantalla = Hacer("tap Registrar gasto");
+            Assert.Contains("(LoginPage)", pantalla);
+            Assert.DoesNotContain("ERROR: ", pantalla);
+            Hacer("type nombreUsuarioEntry vendedor", "type claveEntry 1234", "tap Entrar", "tap Rutas");
+            Caducar();
+            pantalla = Hacer("tap Mis rutas");
+            Assert.Contains("No hay rutas disponibles", pantalla);
+            Assert.DoesNotContain("ERROR: ", pantalla);
         }
 
         [Fact]

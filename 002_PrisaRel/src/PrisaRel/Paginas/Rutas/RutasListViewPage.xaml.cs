@@ -31,6 +31,11 @@ namespace PrisaRel.Paginas.Rutas
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", LoginPage.usuario.Token);
             var StringContent = new StringContent(LoginPage.usuario.Id.ToString(), Encoding.UTF8, "application/json");
             HttpResponseMessage response = await client.PostAsync(url, StringContent);
+            if (!response.IsSuccessStatusCode)
+            {
+                await DisplayAlert("ERROR", "No hay rutas disponibles", "Aceptar");
+                return;
+            }
             var responseFromServer = response.Content.ReadAsStringAsync().Result;
 
             var result = RutasModel.FromJson(responseFromServer);
