@@ -36,8 +36,13 @@ namespace PrisaRel.Paginas.Rutas
 
             HttpResponseMessage response = await httpClient.PostAsync(uri, content);
 
-            // Reads the body whatever the status code; an error body is handed to FromJson as if
-            // it were the route list.
+            if (!response.IsSuccessStatusCode)
+            {
+                await DisplayAlert("ERROR", "No hay rutas disponibles", "Aceptar");
+                return;
+            }
+
+            // Reads the body of a successful response.
             string ret = response.Content.ReadAsStringAsync().Result;
 
             //deserializar
