@@ -85,8 +85,9 @@ namespace PrisaRel.Tests
         {
             int furgoneta1 = Existencias(2, 3), furgoneta2 = Existencias(3, 3), furgoneta3 = Existencias(4, 3);
             Entrar("vendedor");
-            Hacer("gps 40,4 -3,7", "tap Acciones", "row expedientesListView 3", "pick PickerAlmacenOrigen Furgoneta 1", "pick PickerAlmacenDestino Furgoneta 2",
-                  "type entryCantidad 5", "row productosListView Agua mineral 1.5L");
+            Hacer("gps 40,4 -3,7", "tap Acciones", "row expedientesListView 3", "type BoxBuscar Vasos");
+            Assert.Contains("ListView productosListView: 6 rows", Hacer("type BoxBuscar \"\"")); // an emptied search shows every product again
+            Hacer("pick PickerAlmacenOrigen Furgoneta 1", "pick PickerAlmacenDestino Furgoneta 2", "type entryCantidad 5", "row productosListView Agua mineral 1.5L");
             Assert.Contains("Traspaso entre furgonetas | Agua mineral 1.5L | Furgoneta 2 | 5 | 5", Hacer("answer Si"));
             Assert.Equal((furgoneta1 - 5, furgoneta2 + 5), (Existencias(2, 3), Existencias(3, 3)));
 

@@ -27,8 +27,8 @@ namespace PrisaRel.Paginas.Traspasos
         List<ItemTraspaso> items;
         List<ItemProducto> itemsProductos;
         /// <summary>
-        /// Stays null until the first search with non-empty text, so clearing the search box binds
-        /// the product list to the last filtered result, or to null if no search has run yet.
+        /// Holds the current search result. Clearing the search box sets it to the full product
+        /// list.
         /// </summary>
         List<ItemProducto> itemsFiltrados;
         AccionesTrabajadorModel accion = new AccionesTrabajadorModel();
@@ -54,6 +54,10 @@ namespace PrisaRel.Paginas.Traspasos
 
             accion = _accion;
             inicializar();
+            if (LoginPage.usuario == null)
+            {
+                return;
+            }
             inicializarAlmacenes();
             empleadoLabel.Text = LoginPage.usuario.Nombre;
             fechaTrabajoLabel.Text = LoginPage.usuario.FechaTrabajo.ToString("dd-MM-yyyy");
@@ -191,6 +195,10 @@ namespace PrisaRel.Paginas.Traspasos
             {
                 itemsFiltrados = itemsProductos.Where(x => x.producto.Contains(BoxBuscar.Text)).ToList();
             }
+            else
+            {
+                itemsFiltrados = itemsProductos;
+            }
 
             productosListView.ItemsSource = null;
             productosListView.ItemsSource = itemsFiltrados;
@@ -296,19 +304,21 @@ namespace PrisaRel.Paginas.Traspasos
         /// <summary>
         /// The Stepper's own Value is ignored. Only the direction of the change is used to add or
         /// subtract 1 from the text in entryCantidad, so text typed by hand stays the base value.
-        /// Non-numeric text makes Convert.ToInt32 throw, and a null or empty entry counts as 0.
+        /// Non-numeric, null or empty text counts as 0.
         /// </summary>
         private void Stepper_ValueChanged(object sender, ValueChangedEventArgs e)
         {
             int numero;
+            int actual;
+            int.TryParse(entryCantidad.Text, out actual);
 
             if (e.NewValue > e.OldValue)
             {
-                numero = Convert.ToInt32(entryCantidad.Text) + 1;
+                numero = actual + 1;
             }
             else
             {
-                numero = Convert.ToInt32(entryCantidad.Text) - 1;
+                numero = actual - 1;
             }
 
             // The quantity is clamped at 0. For example, "0" minus 1 gives -1, which is shown as
