@@ -44,7 +44,7 @@ namespace PrisaRelClienteMaterial
         public bool ContratoDeposito { get; set; }
     }
 
-    public class ClientesMaterial
+    public class ClientesMaterial : ClientesMaterialModel
     {
         public static ClientesMaterial[] FromJson(string json) => JsonConvert.DeserializeObject<ClientesMaterial[]>(json, PrisaRelClienteMaterial.Converter.Settings);
     }
