@@ -48,6 +48,10 @@ namespace PrisaRel.Paginas.Materiales
             // the pickers. If loading fails, both lists stay empty and so do the pickers.
             inicializar();
             inicializarAlmacenes();
+            if (LoginPage.usuario == null)
+            {
+                return;
+            }
 
             empleadoLabel.Text = LoginPage.usuario.Nombre;
             fechaTrabajoLabel.Text = LoginPage.usuario.FechaTrabajo.ToString("dd-MM-yyyy");
@@ -222,6 +226,10 @@ namespace PrisaRel.Paginas.Materiales
             else if (entryNSerie.Text == "" || string.IsNullOrEmpty(entryNSerie.Text))
             {
                 DisplayAlert("ERROR", "Introduzca el número de serie", "Ok");
+            }
+            else if (!string.IsNullOrEmpty(entryPrecio.Text) && !double.TryParse(entryPrecio.Text, out _))
+            {
+                DisplayAlert("ERROR", "Introduzca el precio", "Ok");
             }
             else
             {
