@@ -33,6 +33,10 @@ namespace PrisaRel.Paginas.Traspasos
             // server data; the warehouse pickers are filled from ventas.almacenes and would be
             // empty otherwise.
             inicializar();
+            if (LoginPage.usuario == null)
+            {
+                return;
+            }
             inicializarAlmacenes();
             empleadoLabel.Text = LoginPage.usuario.Nombre;
             fechaTrabajoLabel.Text = LoginPage.usuario.FechaTrabajo.ToString("dd-MM-yyyy");
@@ -215,15 +219,16 @@ namespace PrisaRel.Paginas.Traspasos
         private void Stepper_ValueChanged(object sender, ValueChangedEventArgs e) //Permite Sumar o Restar
         {
             int valor;
+            int actual;
+            // Non-numeric, null or empty text counts as 0.
+            int.TryParse(entryCantidad.Text, out actual);
             if (e.NewValue > e.OldValue)
             {
-                // Convert.ToInt32 returns 0 for a null Text but throws on non-numeric text, and
-                // nothing here catches that exception.
-                valor = Convert.ToInt32(entryCantidad.Text) + 1;
+                valor = actual + 1;
             }
             else
             {
-                valor = Convert.ToInt32(entryCantidad.Text) - 1;
+                valor = actual - 1;
             }
             if (valor < 0)
             {
