@@ -53,6 +53,8 @@ namespace PrisaRel.Paginas.Predefinidos
             // points at an entry from an earlier load.
             datosAlmacen = new List<PredefinidosProductosCantidadesImpresion>();
             StackBotones.Children.Clear();
+            Ventas.Children.Clear();
+            datosAlmacenFiltrado = null;
             var listaPredefinidos = Api.PeticionPredefinidos.getListaProductoPredefinidosCantidadesGrupos(LoginPage.usuario.Token);
             // On any status other than OK the page is left with no buttons and an empty list; the
             // previous data is not restored.
