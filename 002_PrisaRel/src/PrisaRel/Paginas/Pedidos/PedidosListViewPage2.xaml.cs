@@ -76,6 +76,11 @@ namespace PrisaRel.Paginas.Pedidos
             StringContent content = new StringContent("", Encoding.UTF8, "application/json");
 
             HttpResponseMessage response = await client.PostAsync(url, content);
+            if (!response.IsSuccessStatusCode)
+            {
+                await DisplayAlert("ERROR", "Usuario no registrado", "Aceptar");
+                return;
+            }
 
             // The body string becomes the source for the list items.
             var result = response.Content.ReadAsStringAsync().Result;
