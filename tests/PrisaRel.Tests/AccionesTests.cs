@@ -63,10 +63,13 @@ namespace PrisaRel.Tests
                 ("screen", "Seleccione el producto"),
                 ("pick PickerProducto 1", "Introduzca el precio"),
                 ("type entryPrecio -1", "Introduzca el precio"),
+                ("type entryPrecio abc", "Introduzca el precio"),
                 ("type entryPrecio 3", "Introduzca la cantidad"),
                 ("type entryCantidad 4", "Seleccione el proeedor"),
                 ("pick PickerProveedor 1", "Introduzca el lote"),
                 ("type entryLote L1", "Seleccione el almacen"),
+                ("type entryCantidad 1,5", "Seleccione el almacen"),
+                ("pick PickerAlmacen 1", "Introduzca la cantidad"),
             };
             foreach (var (paso, mensaje) in pasos)
             {
@@ -82,8 +85,9 @@ namespace PrisaRel.Tests
         {
             int furgoneta1 = Existencias(2, 3), furgoneta2 = Existencias(3, 3), furgoneta3 = Existencias(4, 3);
             Entrar("vendedor");
-            Hacer("gps 40,4 -3,7", "tap Acciones", "row expedientesListView 3", "pick PickerAlmacenOrigen Furgoneta 1", "pick PickerAlmacenDestino Furgoneta 2",
-                  "type entryCantidad 5", "row productosListView Agua mineral 1.5L");
+            Hacer("gps 40,4 -3,7", "tap Acciones", "row expedientesListView 3", "type BoxBuscar Vasos");
+            Assert.Contains("ListView productosListView: 6 rows", Hacer("type BoxBuscar \"\"")); // an emptied search shows every product again
+            Hacer("pick PickerAlmacenOrigen Furgoneta 1", "pick PickerAlmacenDestino Furgoneta 2", "type entryCantidad 5", "row productosListView Agua mineral 1.5L");
             Assert.Contains("Traspaso entre furgonetas | Agua mineral 1.5L | Furgoneta 2 | 5 | 5", Hacer("answer Si"));
             Assert.Equal((furgoneta1 - 5, furgoneta2 + 5), (Existencias(2, 3), Existencias(3, 3)));
 
