@@ -1,7 +1,7 @@
 // Kept out of the build (see README, "Left out of the build"). From VntasConsultasPage.xaml.cs: a PHP web-service
 // client (PeticionConsultaVentas, ConstruirCarouselda, ConsultaServidorWeb) and OnCaptureClicked, which need types and
 // members that exist nowhere in this tree, and a constructor and BtnFinger_Clicked that repeat the page's own (built in
-// VentasConsultaPage.xaml.cs). From VentasConsultaPage.4.xaml.cs: a constructor that repeats the same built one.
+// VentasConsultaPage.xaml.cs). From VentasConsultaPage.PlantillaVenta.cs: a constructor that repeats the same built one.
 
 // ---- from VntasConsultasPage.xaml.cs ----
         public static string PeticionConsultaVentas()
@@ -147,7 +147,7 @@
         }
     }
 
-// ---- from VentasConsultaPage.4.xaml.cs ----
+// ---- from VentasConsultaPage.PlantillaVenta.cs ----
         public VntasConsultasPage()
         {
             InitializeComponent();

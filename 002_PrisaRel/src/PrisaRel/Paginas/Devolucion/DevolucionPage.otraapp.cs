@@ -2,7 +2,7 @@
 // (its local database, adb and Wi-Fi commands, printing through adb), which needs types that exist nowhere in this
 // tree; five of its handlers (btnMasivo_Clicked, BtnFinger_Clicked, BtnGuiar_Clicked, VentasListView_ItemTapped,
 // ProductosListView_ItemTapped) also repeat this app's own in DevolucionPage.Devolucion.cs. From
-// DevolucionPage.2.xaml.cs: the constructor DevolucionPage(), which repeats the one built in DevolucionPage.xaml.cs.
+// DevolucionPage.PlantillaVenta.cs: the constructor DevolucionPage(), which repeats the one built in DevolucionPage.xaml.cs.
 
 // ---- from DevolucionPage.xaml.cs ----
         ServiciosBBDD servicioBBDD;
@@ -1554,7 +1554,7 @@
 
         #endregion Metodos
 
-// ---- from DevolucionPage.2.xaml.cs ----
+// ---- from DevolucionPage.PlantillaVenta.cs ----
         /// <summary>
         /// Representa la interfaz de usuario para ingresar una devolución.
         /// </summary>

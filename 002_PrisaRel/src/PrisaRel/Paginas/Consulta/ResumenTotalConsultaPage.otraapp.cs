@@ -1,8 +1,8 @@
-// Kept out of the build (see README, "Left out of the build"). From ResumenTotalConsultaPage.3.xaml.cs: another app's
+// Kept out of the build (see README, "Left out of the build"). From ResumenTotalConsultaPage.Vista.cs: another app's
 // session/employee summary, which needs types that exist nowhere in this tree, and a BtnFinger_Clicked that repeats
-// the page's own (built in ResumenTotalConsultaPage.2.xaml.cs).
+// the page's own (built in ResumenTotalConsultaPage.Busqueda.cs).
 
-// ---- from ResumenTotalConsultaPage.3.xaml.cs ----
+// ---- from ResumenTotalConsultaPage.Vista.cs ----
 
         private async Task<Sesion> CargarSesion(DateTime Fecha)
         {

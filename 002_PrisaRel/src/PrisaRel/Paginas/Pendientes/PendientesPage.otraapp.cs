@@ -1,7 +1,7 @@
-// Kept out of the build (see README, "Left out of the build"). From PendientesPage.4.xaml.cs: a restaurant till, which
+// Kept out of the build (see README, "Left out of the build"). From PendientesPage.PlantillaPendiente.cs: a restaurant till, which
 // needs types that exist nowhere in this tree; its constructor and three handlers also repeat the page's own.
 
-// ---- from PendientesPage.4.xaml.cs ----
+// ---- from PendientesPage.PlantillaPendiente.cs ----
         #region var Private
 
         /// <summary>

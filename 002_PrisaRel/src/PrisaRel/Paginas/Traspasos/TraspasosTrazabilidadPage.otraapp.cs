@@ -1,8 +1,8 @@
-// Kept out of the build (see README, "Left out of the build"). From TraspasosTrazabilidadPage.2.xaml.cs: an SAP client
+// Kept out of the build (see README, "Left out of the build"). From TraspasosTrazabilidadPage.Vista.cs: an SAP client
 // constructor and a log helper, which need types that exist nowhere in this tree; that constructor and
 // TraspasosListView_ItemTapped repeat the page's own.
 
-// ---- from TraspasosTrazabilidadPage.2.xaml.cs ----
+// ---- from TraspasosTrazabilidadPage.Vista.cs ----
         public TraspasosTrazabilidadPage() 
         {
             InitializeComponent();

@@ -1,9 +1,9 @@
-// Kept out of the build (see README, "Left out of the build"). From VentasConsultaPage.3.xaml.cs: another app's ticket
+// Kept out of the build (see README, "Left out of the build"). From VentasConsultaPage.PlantillaTicket.cs: another app's ticket
 // list (_ticketsAll, _tickets, LoadTicket, _ViewDataModelListView) and style framework loader (in a constructor), which
 // need types that exist nowhere in this tree; that constructor and an empty BtnVer_Clicked also repeat the page's own
 // (built in VentasConsultaPage.xaml.cs).
 
-// ---- from VentasConsultaPage.3.xaml.cs ----
+// ---- from VentasConsultaPage.PlantillaTicket.cs ----
         
         #region DATOS
 

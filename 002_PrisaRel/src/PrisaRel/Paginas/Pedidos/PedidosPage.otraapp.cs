@@ -1,8 +1,8 @@
-// Kept out of the build (see README, "Left out of the build"). From PedidosPage.2.xaml.cs: a SOAP client (a
+// Kept out of the build (see README, "Left out of the build"). From PedidosPage.PlantillaProductoRegistrado.cs: a SOAP client (a
 // constructor PedidosPage(), its loaders and handlers), which needs types that exist nowhere in this tree; the page
 // uses its REST logic.
 
-// ---- from PedidosPage.2.xaml.cs ----
+// ---- from PedidosPage.PlantillaProductoRegistrado.cs ----
         public PedidosPage()
         {            
 
