@@ -1,8 +1,0 @@
-using Xamarin.Forms;
-
-namespace PrisaRel.Paginas.Clientes
-{
-    public partial class ClientePage : ContentPage
-    {
-    }
-}
