@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (stubs/Server): invoices to be collected by an employee (E72, E73). Key in
+// Stand-in for the app's REST server (stubs/Server): invoices to be collected by an employee. Key in
 // datos.json: FacturasPendientes (FechaFactura takes "hoy", "hoy-N" or a date, as FechaTrabajo); the client's name
 // comes from Datos.Clientes (Datos.Ventas.cs) by IdCliente.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (stubs/Server): the expenses data (E40–E42). Keys in datos.json: TiposGasto,
+// Stand-in for the app's REST server (stubs/Server): the expenses data. Keys in datos.json: TiposGasto,
 // Gastos (an expense's Fecha takes "hoy", "hoy-N" or a date, as FechaTrabajo).
 using System;
 using System.Collections.Generic;

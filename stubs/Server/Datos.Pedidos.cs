@@ -1,6 +1,6 @@
 // Stand-in for the app's REST server (stubs/Server): the clients' orders, seeded from datos.json — the orders
 // (Pedidos, keys of the app's WAPPClientePedidoModel), their lines (PedidosDesglose, keys of
-// WAPPClientePedidoDesgloseModel) — and the push notifications the app sends after an order (Notificaciones, E06).
+// WAPPClientePedidoDesgloseModel) — and the push notifications the app sends after an order (Notificaciones).
 // Names (client, product, employees, priority) and the client's position are filled when answering (Datos.ParaApp).
 using System;
 using System.Collections.Generic;
@@ -16,7 +16,7 @@ namespace Server
         /// <summary>Lines of the orders (IdClientePedido = the order's Id).</summary>
         public List<PedidoDesglose> PedidosDesglose { get; set; } = new List<PedidoDesglose>();
 
-        /// <summary>Notifications sent by POST AppRegistrosNotificaciones (E06).</summary>
+        /// <summary>Notifications sent by POST AppRegistrosNotificaciones.</summary>
         public List<Notificacion> Notificaciones { get; set; } = new List<Notificacion>();
 
         public PedidoCliente PedidoPendiente(int id) => Pedidos.FirstOrDefault(p => p.Id == id && !p.Servido);
@@ -96,7 +96,7 @@ namespace Server
         public int? IdProducto { get; set; }
     }
 
-    /// <summary>An order with its lines; keys as the app's PedidoClienteConsultaDatosModel (E50 answer, E53 body).</summary>
+    /// <summary>An order with its lines; keys as the app's PedidoClienteConsultaDatosModel (the pending orders' answer, a new order's body).</summary>
     public class PedidoConDesglose
     {
         public PedidoCliente pedido { get; set; }
@@ -106,7 +106,7 @@ namespace Server
     /// <summary>A worker as the app's UsuariosInternosCortoModel (and the keys of UsuarioModel the order page reads).</summary>
     public record EmpleadoCorto(int Id, int IdTrabajador, string Nombre, string Apellidos);
 
-    /// <summary>A notification sent (E06): the app's keys, plus Id and the sender's user Id (server only).</summary>
+    /// <summary>A notification sent: the app's keys, plus Id and the sender's user Id (server only).</summary>
     public class Notificacion
     {
         public int Id { get; set; }

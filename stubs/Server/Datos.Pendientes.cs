@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (stubs/Server): seed of the pending delivery notes (E45–E47). Key in datos.json:
+// Stand-in for the app's REST server (stubs/Server): seed of the pending delivery notes. Key in datos.json:
 // AlbaranesPendientes, sale and return lines in the movements table's format (Stock) not yet collected; they are
 // moved into Datos.Stocks once the seed is read, so the notes are the table's own rows.
 using System.Collections.Generic;

@@ -370,7 +370,7 @@ namespace Server
         public int? IdFacturaDesglose { get; set; }
     }
 
-    /// <summary>A client's predefined order: a named set of products and quantities (E56 lists Id and Descripcion).</summary>
+    /// <summary>A client's predefined order: a named set of products and quantities (the list of a client's predefined orders gives Id and Descripcion).</summary>
     public class PedidoPredefinido
     {
         public int Id { get; set; }

@@ -1,5 +1,5 @@
 // Stand-in for the app's REST server (stubs/Server): client visits and the sales routes, seeded from datos.json —
-// the visits (E13 adds one), the routes of each worker, the clients of each route in their order and who
+// the visits (the app registers new ones), the routes of each worker, the clients of each route in their order and who
 // supervises which route. Clients are Datos.Clientes (Datos.Ventas.cs); employees are users by IdTrabajador.
 using System;
 using System.Collections.Generic;

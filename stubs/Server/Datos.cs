@@ -30,7 +30,7 @@ namespace Server
 
         public List<Usuario> Usuarios { get; set; } = new List<Usuario>();
 
-        /// <summary>Push registrations stored by PUT /api/AppRegistrosNotificaciones (E05).</summary>
+        /// <summary>Push registrations stored by PUT /api/AppRegistrosNotificaciones.</summary>
         public List<RegistroNotificacion> RegistrosNotificaciones { get; set; } = new List<RegistroNotificacion>();
 
         /// <summary>Issued tokens → session (user, expiry). Not read from datos.json.</summary>
@@ -150,7 +150,7 @@ namespace Server
         public bool? TotalAEntregar { get; set; }
         public bool? TotalComision { get; set; }
 
-        /// <summary>Server only: permission ids (IdPermiso) of this user, see ref/jobs.md §2.</summary>
+        /// <summary>Server only: permission ids (IdPermiso) of this user.</summary>
         public List<int> Permisos { get; set; } = new List<int>();
 
         /// <summary>Keys of this class that are not part of the app's UsuarioModel (left out of answers).</summary>

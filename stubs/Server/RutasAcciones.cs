@@ -1,7 +1,7 @@
-// Stand-in for the app's REST server (stubs/Server): worker actions (E16), goods receipts and transfers on the stock
-// movements (the actions list the worker picks from, the receipt and transfer pages' data): E30 Stocks/GetEntrada,
-// and the GET Stocks branches (in RutasStocks.cs) E27 the lots of a product in a warehouse and E31 the transfers of a
-// day. Receipts and transfers are stored and deleted by E21/E22 (RutasStocks.cs).
+// Stand-in for the app's REST server (stubs/Server): worker actions, goods receipts and transfers on the stock
+// movements (the actions list the worker picks from, the receipt and transfer pages' data): Stocks/GetEntrada,
+// and the GET Stocks branches (in RutasStocks.cs) the lots of a product in a warehouse and the transfers of a
+// day. Receipts and transfers are stored and deleted by POST and DELETE Stocks (RutasStocks.cs).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -14,7 +14,7 @@ namespace Server
     {
         private static void MapearAcciones(WebApplication app)
         {
-            // E16: the active actions of the worker ?id= → AccionesTrabajadorModel[]; 404 when he has none.
+            // The active actions of the worker ?id= → AccionesTrabajadorModel[]; 404 when he has none.
             app.MapGet(PrefijoApi + "/wappaccionestrabajador", (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;
@@ -27,7 +27,7 @@ namespace Server
                 }
             });
 
-            // E30: what a receipt is made of → {almacenes (the token's user's), productos (active), proveedores}; 404 when
+            // What a receipt is made of → {almacenes (the token's user's), productos (active), proveedores}; 404 when
             // there is no warehouse.
             app.MapGet(PrefijoApi + "/Stocks/GetEntrada", (HttpContext ctx) =>
             {
@@ -41,7 +41,7 @@ namespace Server
             });
         }
 
-        /// <summary>E27 (GET Stocks?idalmacen=&amp;idproducto=): the lots of a product with units in a warehouse → WStockOrigenTrazabilidadDisponibilidad[]; 404 when none.</summary>
+        /// <summary>GET Stocks?idalmacen=&amp;idproducto=: the lots of a product with units in a warehouse → WStockOrigenTrazabilidadDisponibilidad[]; 404 when none.</summary>
         private static IResult LotesDeAlmacen(Datos datos, string almacen, string producto)
         {
             int.TryParse(almacen, out int idAlmacen);
@@ -60,7 +60,7 @@ namespace Server
         }
 
         /// <summary>
-        /// E31 (GET Stocks?fecha=&amp;idEmpleado= or idTrabajador=, no tipo): a worker's transfers (flow 3 rows without a
+        /// GET Stocks?fecha=&amp;idEmpleado= or idTrabajador=, no tipo: a worker's transfers (flow 3 rows without a
         /// client) of a day (MM-dd-yyyy) with what of each is unused, the active products and the user's warehouses →
         /// TraspasosDatosModel; 200 also when there is no transfer yet.
         /// </summary>

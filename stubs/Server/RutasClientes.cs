@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (stubs/Server): clients, E10 GET wappclientes/buscar?name= (the client
+// Stand-in for the app's REST server (stubs/Server): clients, GET wappclientes/buscar?name= (the client
 // search of the clients page). The clients are Datos.Clientes (Datos.Ventas.cs).
 using System;
 using System.Linq;
@@ -11,7 +11,7 @@ namespace Server
     {
         private static void MapearClientes(WebApplication app)
         {
-            // E10: the clients whose name holds the text (the app sends it without spaces; compared without spaces
+            // The clients whose name holds the text (the app sends it without spaces; compared without spaces
             // and case; empty = all) → ClientesModel[]; 404 when none.
             app.MapGet(PrefijoApi + "/wappclientes/buscar", (HttpContext ctx) =>
             {

@@ -1,5 +1,5 @@
 // Stand-in for the app's REST server (stubs/Server): the consultations (what the consultation menu's
-// pages show): E28 sales of a day, E35 current stock, E70/E71 summaries. All are computed from the stock
+// pages show): sales of a day, current stock, summaries. All are computed from the stock
 // movements table (Datos.Stocks, Datos.Ventas.cs): a sale line is a row with a client and a ticket, a return line one
 // of IdAccion 6 (the app opens those tickets on the return page).
 using System;
@@ -15,7 +15,7 @@ namespace Server
     {
         private static void MapearConsultas(WebApplication app)
         {
-            // E28: GET Stocks?fecha=MM-dd-yyyy&idEmpleado=&tipo= → WAPPVentasTicketModel[]: the sale and return lines of
+            // GET Stocks?fecha=MM-dd-yyyy&idEmpleado=&tipo= → WAPPVentasTicketModel[]: the sale and return lines of
             // that day (their Fecha), tipo 0 those of the employee (IdTrabajadorDescarga), tipo 1 those of every
             // employee; first registered first; 404 for a bad date or tipo. GET Stocks serves other queries too, told
             // apart by their keys, so this one is answered by a middleware when all three keys are there and every
@@ -32,7 +32,7 @@ namespace Server
                 await VentasDelDia(ctx).ExecuteAsync(ctx);
             });
 
-            // E35: GET WAPPAlmacenEstadoActual → {almacenes: one row per warehouse and product with its current stock,
+            // GET WAPPAlmacenEstadoActual → {almacenes: one row per warehouse and product with its current stock,
             // productos: each product's stock in all warehouses}.
             app.MapGet(PrefijoApi + "/WAPPAlmacenEstadoActual", (HttpContext ctx) =>
             {
@@ -53,7 +53,7 @@ namespace Server
                 }
             });
 
-            // E70: GET WAPPResumen?fecha= → the summary of every worker that day; E71: &idEmpleado= → only that
+            // GET WAPPResumen?fecha= → the summary of every worker that day; &idEmpleado= → only that
             // worker's (404 for an unknown one). 404 for a bad date.
             app.MapGet(PrefijoApi + "/WAPPResumen", (HttpContext ctx) =>
             {

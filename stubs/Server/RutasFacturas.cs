@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (stubs/Server): invoices to collect, E72/E73 GET WAPPFacturasPendiente
+// Stand-in for the app's REST server (stubs/Server): invoices to collect, GET WAPPFacturasPendiente
 // (the invoices page: list and collect). The data is Datos.FacturasPendientes.
 using System;
 using System.Linq;
@@ -11,8 +11,8 @@ namespace Server
     {
         private static void MapearFacturas(WebApplication app)
         {
-            // E72: ?idempleado= → the invoices that employee has still to collect (WAPPFacturasPendientes[]).
-            // E73: ?idfactura=&idempleado=&fechaCobro=MM-dd-yyyy → that invoice is collected by him that day; 200, 404
+            // ?idempleado= → the invoices that employee has still to collect (WAPPFacturasPendientes[]).
+            // ?idfactura=&idempleado=&fechaCobro=MM-dd-yyyy → that invoice is collected by him that day; 200, 404
             // when it is not one of his or is already collected.
             app.MapGet(PrefijoApi + "/WAPPFacturasPendiente", (HttpContext ctx) =>
             {

@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (stubs/Server): expenses, E40 GET / E41 POST / E42 DELETE Gastos
+// Stand-in for the app's REST server (stubs/Server): expenses, GET / POST / DELETE Gastos
 // (the expenses page: list, add, delete). The data is Datos.TiposGasto and Datos.Gastos.
 using System;
 using System.Globalization;
@@ -12,7 +12,7 @@ namespace Server
     {
         private static void MapearGastos(WebApplication app)
         {
-            // E40: GET Gastos?IdEmpleado=&fecha=MM-dd-yyyy → {gastos, tipos}: that employee's expenses of that day
+            // GET Gastos?IdEmpleado=&fecha=MM-dd-yyyy → {gastos, tipos}: that employee's expenses of that day
             // (with the type, employee and vehicle names) and every expense type; 404 for a missing key or a bad date.
             app.MapGet(PrefijoApi + "/Gastos", (HttpContext ctx) =>
             {
@@ -44,7 +44,7 @@ namespace Server
                 }
             });
 
-            // E41: POST Gastos GastosModel → stored with a new Id; 200. 409 with a message for an unknown type,
+            // POST Gastos GastosModel → stored with a new Id; 200. 409 with a message for an unknown type,
             // 404 for an unknown vehicle (IdVehiculo that is no warehouse).
             app.MapPost(PrefijoApi + "/Gastos", async (HttpContext ctx) =>
             {
@@ -63,7 +63,7 @@ namespace Server
                 }
             });
 
-            // E42: DELETE Gastos?id= → removes that expense; 200, 404 when there is none with that id.
+            // DELETE Gastos?id= → removes that expense; 200, 404 when there is none with that id.
             app.MapDelete(PrefijoApi + "/Gastos", (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;

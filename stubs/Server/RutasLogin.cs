@@ -1,8 +1,8 @@
-// Stand-in for the app's REST server (stubs/Server): company-code directory (E00), login (E01), start from a
-// notification (E02), token check (E03) and token refresh (E04): the server address and the session
+// Stand-in for the app's REST server (stubs/Server): company-code directory, login, start from a
+// notification, token check and token refresh: the server address and the session
 // every other route asks for.
 //
-// Token rules: a login (E01/E02) or a refresh (E04) issues a new JWT-like token (HS256-signed, three base64url
+// Token rules: a login or a refresh issues a new JWT-like token (HS256-signed, three base64url
 // parts, payload with sub/id/IdTrabajador/iat/exp/jti) valid for Datos.HorasToken hours (8 by default). The
 // server only trusts its own list Datos.Sesiones: a token is valid while it is listed, not expired and its
 // user is not blocked (IdEstado 2). A refresh does NOT invalidate the old token: it stays valid until its own
@@ -24,7 +24,7 @@ namespace Server
     {
         private static void MapearDirectorio(WebApplication app)
         {
-            // E00: GET {LoginPage.server}/url?codigo=CODE → the API base URL as a JSON string; 404 for an unknown or empty code.
+            // GET {LoginPage.server}/url?codigo=CODE → the API base URL as a JSON string; 404 for an unknown or empty code.
             app.MapGet(PrefijoDirectorio + "/url", (HttpContext ctx) =>
             {
                 var datos = DatosDe(ctx);
@@ -41,7 +41,7 @@ namespace Server
 
         private static void MapearLogin(WebApplication app)
         {
-            // E01: POST login/login {"UserName","Password"} → LoginConsulta; 401 "{}" for an unknown user or a wrong password.
+            // POST login/login {"UserName","Password"} → LoginConsulta; 401 "{}" for an unknown user or a wrong password.
             app.MapPost(PrefijoApi + "/login/login", async (HttpContext ctx) =>
             {
                 var datos = DatosDe(ctx);
@@ -58,7 +58,7 @@ namespace Server
                 }
             });
 
-            // E02: POST login/loginnotification AppRegistroNotificaciones → LoginConsulta of the registration's user
+            // POST login/loginnotification AppRegistroNotificaciones → LoginConsulta of the registration's user
             // (matched by IdDispositivo + TokenAndroid); 404 when no such registration.
             app.MapPost(PrefijoApi + "/login/loginnotification", async (HttpContext ctx) =>
             {
@@ -76,7 +76,7 @@ namespace Server
                 }
             });
 
-            // E03: login/auth_test (GET and POST) → 200 "{}" for a valid token, else 401.
+            // login/auth_test (GET and POST) → 200 "{}" for a valid token, else 401.
             Func<HttpContext, Task<IResult>> pruebaToken = async ctx =>
             {
                 var datos = DatosDe(ctx);
@@ -85,7 +85,7 @@ namespace Server
             };
             app.MapMethods(PrefijoApi + "/login/auth_test", new[] { "GET", "POST" }, pruebaToken);
 
-            // E04: login/token_refresh (GET and POST) → 200 with a new token as a JSON string; 401 for an unknown/expired token.
+            // login/token_refresh (GET and POST) → 200 with a new token as a JSON string; 401 for an unknown/expired token.
             Func<HttpContext, Task<IResult>> refrescaToken = async ctx =>
             {
                 var datos = DatosDe(ctx);

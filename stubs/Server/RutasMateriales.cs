@@ -1,5 +1,5 @@
-// Stand-in for the app's REST server (stubs/Server): materials and their NFC tags, E60–E62, E64–E66
-// (the materials pages and the NFC tag reading) on Datos.Materiales.cs. E63 (PATCH Materiales) has no
+// Stand-in for the app's REST server (stubs/Server): materials and their NFC tags
+// (the materials pages and the NFC tag reading) on Datos.Materiales.cs. PATCH Materiales has no
 // caller in the app and is not served.
 using System;
 using System.Globalization;
@@ -13,8 +13,8 @@ namespace Server
     {
         private static void MapearMateriales(WebApplication app)
         {
-            // E61 GET Materiales?id=N → {material (null for 0), tipos, proveedores}; 404 for an unknown material.
-            // E60 GET Materiales (no id) → every material as WAPPMaterialesModel[]; 404 when there are none.
+            // GET Materiales?id=N → {material (null for 0), tipos, proveedores}; 404 for an unknown material.
+            // GET Materiales (no id) → every material as WAPPMaterialesModel[]; 404 when there are none.
             app.MapGet(PrefijoApi + "/Materiales", (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;
@@ -36,7 +36,7 @@ namespace Server
                 }
             });
 
-            // E62 POST Materiales (MaterialesModel) → stored with a new Id, and placed at IdClienteActual when it has one;
+            // POST Materiales (MaterialesModel) → stored with a new Id, and placed at IdClienteActual when it has one;
             // 404 for an unknown type, state, supplier or client or no serial number, 409 when a material of that type
             // already has that serial number.
             app.MapPost(PrefijoApi + "/Materiales", async (HttpContext ctx) =>
@@ -67,7 +67,7 @@ namespace Server
                 }
             });
 
-            // E64 GET WAPPMateriales?idNFC&idempleado&latitud&longitud → the material whose tag holds idNFC (the last
+            // GET WAPPMateriales?idNFC&idempleado&latitud&longitud → the material whose tag holds idNFC (the last
             // registered with it); when it is placed at a client, the reading is a visit to him (Datos.Visitas, isNFC).
             // 404 when no material has that tag.
             app.MapGet(PrefijoApi + "/WAPPMateriales", (HttpContext ctx) =>
@@ -88,7 +88,7 @@ namespace Server
                 }
             });
 
-            // E65 POST ClientesMateriales (ClientesMaterialModel) → the material is placed at the client (new row);
+            // POST ClientesMateriales (ClientesMaterialModel) → the material is placed at the client (new row);
             // 404 for an unknown client or material, 409 when the material is already at a client.
             app.MapPost(PrefijoApi + "/ClientesMateriales", async (HttpContext ctx) =>
             {
@@ -108,7 +108,7 @@ namespace Server
                 }
             });
 
-            // E66 PATCH ClientesMateriales?Id&IdEmpleado&fecha=MM-dd-yyyy → the material leaves the client (the row gets
+            // PATCH ClientesMateriales?Id&IdEmpleado&fecha=MM-dd-yyyy → the material leaves the client (the row gets
             // FechaRetiro and IdEmpleadoRetira); 404 for an unknown row or a bad date, 409 when it was already withdrawn.
             app.MapMethods(PrefijoApi + "/ClientesMateriales", new[] { "PATCH" }, (HttpContext ctx) =>
             {

@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (stubs/Server): push registrations, E05 PUT AppRegistrosNotificaciones
+// Stand-in for the app's REST server (stubs/Server): push registrations, PUT AppRegistrosNotificaciones
 // (the app registers the device after login). The stored list is Datos.RegistrosNotificaciones.
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ namespace Server
     {
         private static void MapearNotificaciones(WebApplication app)
         {
-            // E05: PUT AppRegistrosNotificaciones (Bearer) → add, or update by IdDispositivo, the device's registration;
+            // PUT AppRegistrosNotificaciones (Bearer) → add, or update by IdDispositivo, the device's registration;
             // 200 with the stored registration (Id = server row id, IdUsuario = the token's user). 401 for an unknown token, 400 for a body that is not a registration.
             app.MapPut(PrefijoApi + "/AppRegistrosNotificaciones", async (HttpContext ctx) =>
             {

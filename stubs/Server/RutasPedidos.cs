@@ -1,5 +1,5 @@
-// Stand-in for the app's REST server (stubs/Server): orders, E50-E55 on ClientesPedido (told apart by their query
-// keys) and E06 POST AppRegistrosNotificaciones, the notification sent after an order (the order pages: take, list,
+// Stand-in for the app's REST server (stubs/Server): orders on ClientesPedido (told apart by their query
+// keys) and POST AppRegistrosNotificaciones, the notification sent after an order (the order pages: take, list,
 // assign and serve orders). The orders are Datos.Pedidos (Datos.Pedidos.cs); serving one makes a delivery note on the
 // stock movements table (Datos.Ventas.cs).
 using System;
@@ -17,10 +17,10 @@ namespace Server
 
         private static void MapearPedidos(WebApplication app)
         {
-            // E51 estado=True|False: the workers not blocked | blocked → UsuariosInternosCortoModel[]; 404 when none.
-            // E52 idcliente: the order page's data → {Cliente, clientesProductos (what he buys, at his prices), empleados
+            // estado=True|False: the workers not blocked | blocked → UsuariosInternosCortoModel[]; 404 when none.
+            // idcliente: the order page's data → {Cliente, clientesProductos (what he buys, at his prices), empleados
             // (the workers not blocked)}; 404 for an unknown client.
-            // E50 no key: the pending orders → [{pedido, pedidoDesglose}]; 404 when none.
+            // No key: the pending orders → [{pedido, pedidoDesglose}]; 404 when none.
             app.MapGet(PrefijoApi + "/ClientesPedido", (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;
@@ -45,7 +45,7 @@ namespace Server
                 }
             });
 
-            // E53: stores the order (new Id, pending, ordered by the token's worker) and its lines → 200 with it;
+            // Stores the order (new Id, pending, ordered by the token's worker) and its lines → 200 with it;
             // 404 for an unknown client; 409 (text) for a line of a product the client does not buy or of no units.
             app.MapPost(PrefijoApi + "/ClientesPedido", async (HttpContext ctx) =>
             {
@@ -83,11 +83,11 @@ namespace Server
                 }
             });
 
-            // E54 (has tipo): serve a pending order → {IdCliente, IdAccion, Ticket}. tipo 1 marks it done; tipo 0 also
+            // With tipo: serve a pending order → {IdCliente, IdAccion, Ticket}. tipo 1 marks it done; tipo 0 also
             // makes its delivery note: one sale line per order line out of idalmacen, at the client's prices, paid as
             // he usually pays, on a new ticket. 404 unknown or served order; 403 no lines, a product he does not buy
             // or no stock (nothing stored); 402 over his credit.
-            // E55 (idempleado + idpedido only): assign a pending order to a worker → 200; 404 unknown or served
+            // idempleado + idpedido only: assign a pending order to a worker → 200; 404 unknown or served
             // order; 409 (text) unknown or blocked worker.
             app.MapMethods(PrefijoApi + "/ClientesPedido", new[] { "PATCH" }, (HttpContext ctx) =>
             {
@@ -122,7 +122,7 @@ namespace Server
                 }
             });
 
-            // E06: stores a notification sent by the token's user → 200 with it; 400 for a body without a title.
+            // Stores a notification sent by the token's user → 200 with it; 400 for a body without a title.
             app.MapPost(PrefijoApi + "/AppRegistrosNotificaciones", async (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out var usuario, out var error)) return error;
@@ -140,7 +140,7 @@ namespace Server
         }
 
         /// <summary>
-        /// The delivery note of an order (E54 tipo 0): its sale lines, paid as the client usually pays, are stored on a
+        /// The delivery note of an order (served with tipo 0): its sale lines, paid as the client usually pays, are stored on a
         /// new ticket, all or none. 200 and the ticket; 403 when the order has no lines, a product the client does not
         /// buy or the warehouse lacks the units; else the failing check of <see cref="Datos.ComprobarMovimiento"/>
         /// (402 over credit).
@@ -175,7 +175,7 @@ namespace Server
         }
 
         /// <summary>
-        /// A sale line the server makes (E54 tipo 0, E57): <paramref name="cantidad"/> of a product at the client's price,
+        /// A sale line the server makes (an order served with tipo 0, a predefined order sold): <paramref name="cantidad"/> of a product at the client's price,
         /// out of the request's idalmacen, by its idempleado, dated by its fechatrabajo and fechamovil, at its latitud and
         /// longitud; paid as <paramref name="estado"/> (1 COBRADO: collected by <paramref name="cobrador"/>). No ticket.
         /// </summary>

@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (stubs/Server): a client's predefined orders, E56 (list) and E57 (sell one as
+// Stand-in for the app's REST server (stubs/Server): a client's predefined orders (list them, and sell one as
 // lines of a ticket), the client page's predefined order. They work on Datos.PedidosPredefinidos and Datos.Stocks.
 using System;
 using System.Globalization;
@@ -14,7 +14,7 @@ namespace Server
         {
             const string ruta = PrefijoApi + "/ClientesPedido/clientesProductosPredefinido";
 
-            // E56: ?idCliente= → [{"Id","descripcion"}] of the client's predefined orders; 404 when he has none.
+            // ?idCliente= → [{"Id","descripcion"}] of the client's predefined orders; 404 when he has none.
             app.MapGet(ruta, (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;
@@ -27,7 +27,7 @@ namespace Server
                 }
             });
 
-            // E57: PATCH with 11 keys → the order's products sold at the client's prices out of idalmacen as lines of
+            // PATCH with 11 keys → the order's products sold at the client's prices out of idalmacen as lines of
             // ticket (a new one for "0") → {IdCliente, IdAccion, Ticket}; 404 unknown order; 403 a product lacks stock
             // (the whole ticket is deleted, as the app announces); 402 over the client's credit; 409 ticket invoiced.
             app.MapMethods(ruta, new[] { "PATCH" }, (HttpContext ctx) =>

@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (stubs/Server): pending delivery notes, E45/E46 GET and E47 PATCH
+// Stand-in for the app's REST server (stubs/Server): pending delivery notes, GET and PATCH
 // WAPPPendientes (the pending notes page: list and collect). A pending note is a ticket's sale or return lines
 // in the movements table (Datos.Stocks, Datos.Ventas.cs) that are not collected (IdEstadoAlbaran other than 1).
 using System;
@@ -12,7 +12,7 @@ namespace Server
     {
         private static void MapearPendientes(WebApplication app)
         {
-            // E45: GET WAPPPendientes → every pending line; E46: ?idcliente=&_tipo=1 → that client's.
+            // GET WAPPPendientes → every pending line; ?idcliente=&_tipo=1 → that client's.
             // WAPPPendientesModel[], first registered first; 200 (an empty array when there are none).
             app.MapGet(PrefijoApi + "/WAPPPendientes", (HttpContext ctx) =>
             {
@@ -48,7 +48,7 @@ namespace Server
                 }
             });
 
-            // E47: PATCH WAPPPendientes?ticket=&idempleado=&fecha=MM-dd-yyyy&idcliente= → the ticket's pending lines of
+            // PATCH WAPPPendientes?ticket=&idempleado=&fecha=MM-dd-yyyy&idcliente= → the ticket's pending lines of
             // that client are collected by that employee on that day (IdEstadoAlbaran 1); 200, 404 when it has none.
             app.MapMethods(PrefijoApi + "/WAPPPendientes", new[] { "PATCH" }, (HttpContext ctx) =>
             {

@@ -1,5 +1,5 @@
-// Stand-in for the app's REST server (stubs/Server): the predefined quantities, E58 GET
-// ClientesPedido/wappProductoPredefinidosCantidadesGrupos and E59 GET ClientesPedido/wappClientesProductosPredefinido
+// Stand-in for the app's REST server (stubs/Server): the predefined quantities, GET
+// ClientesPedido/wappProductoPredefinidosCantidadesGrupos and GET ClientesPedido/wappClientesProductosPredefinido
 // (the predefined consultation pages, by product and by client, and their printout). Both read the clients' predefined
 // orders, Datos.PedidosPredefinidos (Datos.Ventas.cs): the order's Descripcion is the type ("Lunes"), each line a product and quantity.
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ namespace Server
     {
         private static void MapearPredefinidos(WebApplication app)
         {
-            // E59: every line of every predefined order of a known client and product → {"predefinidosClientes":
+            // Every line of every predefined order of a known client and product → {"predefinidosClientes":
             // [{Tipo, Producto, Cantidad, Nombre (the client)}]}; 200 (an empty list when there are none).
             app.MapGet(PrefijoApi + "/ClientesPedido/wappClientesProductosPredefinido", (HttpContext ctx) =>
             {
@@ -23,7 +23,7 @@ namespace Server
                     return Json(new { predefinidosClientes = LineasPredefinidas(datos) });
             });
 
-            // E58: the same lines with the quantities summed per type and product → {"predefinidos":[{Tipo, Producto,
+            // The same lines with the quantities summed per type and product → {"predefinidos":[{Tipo, Producto,
             // Cantidad}]}; 200.
             app.MapGet(PrefijoApi + "/ClientesPedido/wappProductoPredefinidosCantidadesGrupos", (HttpContext ctx) =>
             {

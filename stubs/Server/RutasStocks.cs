@@ -1,6 +1,6 @@
 // Stand-in for the app's REST server (stubs/Server): the Stocks routes of a sale (the client and return pages):
-// E20 new ticket, E21 store a movement (a return's units go back into the van), E22 delete a line, E23 delete a ticket,
-// E24 the sale page of a ticket, E25 a client's last tickets, E26 the return page of a ticket, E29 simplified invoice.
+// a new ticket, store a movement (a return's units go back into the van), delete a line, delete a ticket,
+// the sale page of a ticket, a client's last tickets, the return page of a ticket, a simplified invoice.
 // They work on Datos.Stocks (Datos.Ventas.cs).
 using System;
 using System.Collections.Generic;
@@ -15,7 +15,7 @@ namespace Server
     {
         private static void MapearStocks(WebApplication app)
         {
-            // E20: a new ticket number as a JSON string.
+            // A new ticket number as a JSON string.
             app.MapGet(PrefijoApi + "/Stocks/generarTicket", (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;
@@ -23,7 +23,7 @@ namespace Server
                 lock (datos.Bloqueo) return Json(datos.NuevoTicket());
             });
 
-            // E21: StockModel → stored with a new Id, 200 with an empty body; 404 no stock (or unknown product),
+            // StockModel → stored with a new Id, 200 with an empty body; 404 no stock (or unknown product),
             // 402 over the client's credit, 409 "El albarán está facturado" (Datos.ComprobarMovimiento). A return line is
             // stored into the van it names (Datos.DevolverAlAlmacen).
             app.MapPost(PrefijoApi + "/Stocks", async (HttpContext ctx) =>
@@ -43,7 +43,7 @@ namespace Server
                 }
             });
 
-            // E22: DELETE Stocks?id= → the row removed (its units go back); 404 unknown, 409 invoiced or when the units it
+            // DELETE Stocks?id= → the row removed (its units go back); 404 unknown, 409 invoiced or when the units it
             // put into a warehouse are no longer all there (used).
             app.MapDelete(PrefijoApi + "/Stocks", (HttpContext ctx) =>
             {
@@ -61,7 +61,7 @@ namespace Server
                 }
             });
 
-            // E23: DELETE Stocks/borrarTicket?Ticket= → every line of the ticket removed (none is fine); 409 invoiced.
+            // DELETE Stocks/borrarTicket?Ticket= → every line of the ticket removed (none is fine); 409 invoiced.
             app.MapDelete(PrefijoApi + "/Stocks/borrarTicket", (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;
@@ -93,7 +93,7 @@ namespace Server
                 }
             });
 
-            // E26: GET Stocks/devoluciones?Ticket=&IdCliente= → the return page of a ticket, in E24's shape: what the client
+            // GET Stocks/devoluciones?Ticket=&IdCliente= → the return page of a ticket, in the sale page's shape: what the client
             // may return (his products at his prices) and the ticket's lines; 404 for an unknown client or a key missing.
             app.MapGet(PrefijoApi + "/Stocks/devoluciones", (HttpContext ctx) =>
             {
@@ -104,7 +104,7 @@ namespace Server
                 lock (datos.Bloqueo) return PaginaDeVenta(datos, ticket, idCliente);
             });
 
-            // E29: FSDatosModel → the ticket invoiced → FacturaSimplificadaModel; 404 for a client not set for simplified
+            // FSDatosModel → the ticket invoiced → FacturaSimplificadaModel; 404 for a client not set for simplified
             // invoices, a ticket without lines or already invoiced.
             app.MapPost(PrefijoApi + "/Stocks/FacturaSimplificada", async (HttpContext ctx) =>
             {
@@ -124,7 +124,7 @@ namespace Server
         }
 
         /// <summary>
-        /// E24: ClienteVentaConsultaModel — the client, what he may buy at his prices, the lines of the ticket ("0" = a
+        /// ClienteVentaConsultaModel — the client, what he may buy at his prices, the lines of the ticket ("0" = a
         /// new note, no lines) and the action of those lines; 404 for an unknown client.
         /// </summary>
         private static IResult PaginaDeVenta(Datos datos, string ticket, int idCliente)
@@ -142,7 +142,7 @@ namespace Server
             });
         }
 
-        /// <summary>E25: the lines of the client's last 10 tickets, newest ticket first; 404 when he has none.</summary>
+        /// <summary>The lines of the client's last 10 tickets, newest ticket first; 404 when he has none.</summary>
         private static IResult UltimasVentas(Datos datos, int idCliente)
         {
             var tickets = datos.Stocks.Where(s => s.IdCliente == idCliente && s.Ticket != null).GroupBy(s => s.Ticket)

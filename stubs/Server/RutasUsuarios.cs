@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (stubs/Server): the working day of a user, E07 PATCH UsuariosInternos
+// Stand-in for the app's REST server (stubs/Server): the working day of a user, PATCH UsuariosInternos
 // (the day and vehicle the user picks).
 using System;
 using System.Globalization;
@@ -13,7 +13,7 @@ namespace Server
     {
         private static void MapearUsuarios(WebApplication app)
         {
-            // E07: PATCH UsuariosInternos {"fecha","almacen"} (Bearer) → the token's user works that day with that
+            // PATCH UsuariosInternos {"fecha","almacen"} (Bearer) → the token's user works that day with that
             // warehouse (by name); 200, 404 for a warehouse or date the server doesn't know, 401 for a bad token.
             app.MapMethods(PrefijoApi + "/UsuariosInternos", new[] { "PATCH" }, async (HttpContext ctx) =>
             {

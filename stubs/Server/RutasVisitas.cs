@@ -1,5 +1,5 @@
-// Stand-in for the app's REST server (stubs/Server): visits and routes — E11 PATCH Clientes/{id}, E13/E14/E15
-// WAPPClientesvisitas, E80 wappRutas/buscar, E81 wapprutasresponsables/buscar, E82 WAPPRutaClientes
+// Stand-in for the app's REST server (stubs/Server): visits and routes — PATCH Clientes/{id},
+// WAPPClientesvisitas, wappRutas/buscar, wapprutasresponsables/buscar, WAPPRutaClientes
 // (the visits pages, a client's location and the routes map). The data is in Datos.Visitas.cs.
 using System;
 using System.Globalization;
@@ -14,7 +14,7 @@ namespace Server
     {
         private static void MapearVisitas(WebApplication app)
         {
-            // E11: PATCH Clientes/{id} {"Latitud","Longitud"} (either decimal separator) → stores the client's
+            // PATCH Clientes/{id} {"Latitud","Longitud"} (either decimal separator) → stores the client's
             // position; 200, 404 for an unknown client, 400 for a position that is not two numbers.
             app.MapMethods(PrefijoApi + "/Clientes/{id:int}", new[] { "PATCH" }, async (HttpContext ctx, int id) =>
             {
@@ -35,9 +35,9 @@ namespace Server
             });
 
             // WAPPClientesvisitas, told apart by its query keys:
-            // E15 fecha=MM-dd-yyyy → the visits of that day, every employee (200, maybe []);
-            // E13 idcliente, idempleado, latitud, longitud → registers a visit now (404: unknown client or employee);
-            // E14 idcliente → the client's visits, newest first (404 when there are none: the app fails on []).
+            // fecha=MM-dd-yyyy → the visits of that day, every employee (200, maybe []);
+            // idcliente, idempleado, latitud, longitud → registers a visit now (404: unknown client or employee);
+            // idcliente → the client's visits, newest first (404 when there are none: the app fails on []).
             app.MapGet(PrefijoApi + "/WAPPClientesvisitas", (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;
@@ -67,14 +67,14 @@ namespace Server
                 }
             });
 
-            // E80: POST wappRutas/buscar, body = a user's Id → that user's routes (RutasModel[]).
+            // POST wappRutas/buscar, body = a user's Id → that user's routes (RutasModel[]).
             MapearPorUsuario(app, "/wappRutas/buscar", (datos, usuario) => datos.Rutas.Where(r => r.IdTrabajador == usuario.IdTrabajador).Select(r => new
             {
                 r.Id, r.Nombre, r.Activo, r.IdTrabajador,
                 NombreEmpleado = usuario.Nombre, usuario.Apellidos, IdUsuarioInterno = usuario.Id,
             }));
 
-            // E81: POST wapprutasresponsables/buscar, body = a user's Id → the routes that user supervises (WAPPRutasResponsablesModel[]).
+            // POST wapprutasresponsables/buscar, body = a user's Id → the routes that user supervises (WAPPRutasResponsablesModel[]).
             MapearPorUsuario(app, "/wapprutasresponsables/buscar", (datos, usuario) => datos.RutasResponsables
                 .Where(rr => rr.IdEmpleado == usuario.IdTrabajador)
                 .Select(rr => (responsable: rr, ruta: datos.RutaPorId(rr.IdRuta))).Where(x => x.ruta != null)
@@ -85,7 +85,7 @@ namespace Server
                     Trabajador = datos.UsuarioPorTrabajador(x.ruta.IdTrabajador)?.Nombre,
                 }));
 
-            // E82: GET WAPPRutaClientes?idRuta= → the route's clients in their order (RutasClientesModel[]; [] for an unknown route).
+            // GET WAPPRutaClientes?idRuta= → the route's clients in their order (RutasClientesModel[]; [] for an unknown route).
             app.MapGet(PrefijoApi + "/WAPPRutaClientes", (HttpContext ctx) =>
             {
                 if (!Autenticar(ctx, out _, out var error)) return error;

@@ -1,6 +1,6 @@
 // Part of the stand-in for Xamarin.Forms.Platform.Android: DisplayAlert / DisplayActionSheet / DisplayPromptAsync
 // reach the platform through MessagingCenter; here they wait as pending alerts until the host answers one of
-// their buttons (ref/headless-forms.md, "Popups").
+// their buttons.
 using System;
 using System.Collections.Generic;
 using System.Linq;

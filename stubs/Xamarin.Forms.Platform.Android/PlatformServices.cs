@@ -1,6 +1,5 @@
 // Part of the stand-in for Xamarin.Forms.Platform.Android: the services Xamarin.Forms Core asks the platform for
-// (IPlatformServices, Ticker, DeviceInfo, ISystemResourcesProvider, IDeserializer), headless
-// (ref/headless-forms.md, "Member lists and the headless implementation").
+// (IPlatformServices, Ticker, DeviceInfo, ISystemResourcesProvider, IDeserializer), headless.
 using System;
 using System.Collections.Generic;
 using System.IO;

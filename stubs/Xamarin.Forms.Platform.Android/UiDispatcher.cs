@@ -1,6 +1,6 @@
 // Part of the stand-in for Xamarin.Forms.Platform.Android: the phone's "main thread". A single-thread
 // SynchronizationContext that queues posts, counts running async void handlers, pumps until idle and keeps a
-// virtual clock for Device.StartTimer (ref/headless-forms.md, "Dispatcher").
+// virtual clock for Device.StartTimer.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace PrisaRel.Tests
 {
-    /// <summary>Worker actions (J11), goods receipt (J12), transfers (J13) and transfers by lot (J13b).</summary>
+    /// <summary>Worker actions, goods receipt, transfers and transfers by lot.</summary>
     public class AccionesTests : PruebaTelefono
     {
         // Seeded warehouses: 1 Almacen Central, 2 Furgoneta 1, 3 Furgoneta 2, 4 Furgoneta 3.

@@ -7,8 +7,8 @@ using Xunit;
 namespace PrisaRel.Tests
 {
     /// <summary>
-    /// Consultations (J25–J28, J30). Each test sells on a day of its own (the class shares one server), as the sale
-    /// page posts its lines (E21); workers 101 = vendedor (Juan), 105 = jefe (Maria).
+    /// Consultations. Each test sells on a day of its own (the class shares one server), as the sale
+    /// page posts its lines; workers 101 = vendedor (Juan), 105 = jefe (Maria).
     /// </summary>
     public class ConsultasTests : PruebaTelefono
     {

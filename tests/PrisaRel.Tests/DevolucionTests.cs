@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PrisaRel.Tests
 {
-    /// <summary>A client's return (J14): from the return action (IdAccion 6) or reopened from the pending notes.</summary>
+    /// <summary>A client's return: from the return action (IdAccion 6) or reopened from the pending notes.</summary>
     public class DevolucionTests : PruebaTelefono
     {
         public DevolucionTests(ServidorPrueba servidor) : base(servidor) { }

@@ -123,7 +123,7 @@ namespace PrisaRel.Paginas.Clientes
             }
         }
 
-        /// <summary>The sale page of the ticket (E24); a client set for them may turn it into a simplified invoice.</summary>
+        /// <summary>The sale page of the ticket; a client set for them may turn it into a simplified invoice.</summary>
         void inicializar()
         {
             if (cargarAlbaran(this, PeticionClientesVentasTicket.getListaClientesVentasTicket(ticket, idcliente, LoginPage.usuario.Token)))

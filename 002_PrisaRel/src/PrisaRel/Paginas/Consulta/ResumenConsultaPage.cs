@@ -6,7 +6,7 @@ namespace PrisaRel.Paginas.Consulta
 {
     /// <summary>
     /// Daily summary of the logged-in worker: the page of the total summary (same header, date search and
-    /// totals), filled with this worker's summary only (E71).
+    /// totals), filled with this worker's summary only.
     /// </summary>
     public class ResumenConsultaPage : ResumenTotalConsultaPage
     {

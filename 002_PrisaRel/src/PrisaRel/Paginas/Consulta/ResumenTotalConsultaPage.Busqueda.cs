@@ -11,7 +11,7 @@ namespace PrisaRel.Paginas.Consulta
         List<ResumenConsultaModel> datos;
 
         /// <summary>
-        /// The summaries of every worker (E70); ResumenConsultaPage asks only for the logged-in worker's.
+        /// The summaries of every worker; ResumenConsultaPage asks only for the logged-in worker's.
         /// </summary>
         protected virtual System.Net.Http.HttpResponseMessage peticionResumen(DateTime fecha)
         {

@@ -44,7 +44,7 @@ namespace PrisaRel.Paginas.Devolucion
             ClientePage.prepararAlbaran(this);
         }
 
-        /// <summary>The return page of the ticket (E26): what the client may return and the lines returned.</summary>
+        /// <summary>The return page of the ticket: what the client may return and the lines returned.</summary>
         public void inicializar()
         {
             ClientePage.cargarAlbaran(this, PeticionClientesVentasTicket.getListaClientesDevolucionTicket(ticket, idcliente, LoginPage.usuario.Token));
