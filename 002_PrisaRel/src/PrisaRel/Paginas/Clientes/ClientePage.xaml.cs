@@ -432,7 +432,7 @@ namespace PrisaRel.Paginas.Clientes
                     apiStock.RecargoEquivalencia = producto.TipoRecargo;
                     // Example: a precioSinRecargo of 2.50 and a quantity of 4 give a
                     // TotalLineaSinRecargo of 10.00.
-                    apiStock.TotalLineaSinRecargo = producto.precioSinRecargo * (decimal)apiStock.Cantidad;
+                    apiStock.TotalLineaSinRecargo = producto.precioSinRecargo * apiStock.Cantidad;
 
                     // Action 9 records the movement with a line total of 0 and keeps the unit
                     // price.

@@ -109,19 +109,19 @@ namespace PrisaRel.Paginas.Pendientes
                     {
                         // idAccion 6 is the return type everywhere on this page. Each line adds to
                         // the sale or return pending total by its own idAccion.
-                        _lblTotalPendienteDevolucion = (decimal)venta.TotalLinea + _lblTotalPendienteDevolucion;                      
+                        _lblTotalPendienteDevolucion = venta.TotalLinea + _lblTotalPendienteDevolucion;                      
                         // tipoOperacion is set line by line, so a ticket with mixed lines keeps
                         // the type of its last line.
                         item.tipoOperacion = "DEVOLUCION";
                     } else
                     {
-                        _lblTotalPendiente = (decimal)venta.TotalLinea + _lblTotalPendiente;                       
+                        _lblTotalPendiente = venta.TotalLinea + _lblTotalPendiente;                       
                         item.tipoOperacion = "VENTA";
                     }
                         
                     // The item total is the sum of all its lines. For example, lines of 10.50 and
                     // 4.25 give 14.75.
-                    item.total = (decimal)venta.TotalLinea + item.total;
+                    item.total = venta.TotalLinea + item.total;
                     //añadimos la linea de venta
                     item.ventas.Add(new ItemVenta { Id = venta.Id, VentaProducto = venta.Producto, VentaPrecio = venta.PrecioCompraUnidad.ToString(), VentaCantidad = venta.Cantidad.ToString(), VentaTotal = venta.TotalLinea.ToString() });
                 }
