@@ -234,11 +234,11 @@ namespace PrisaRel.Paginas.Clientes
             // 08:00 gives a reference of 06:00, so at 14:30 the elapsed time is 8.5 hours.
             if (pagina.ticket == "0")
             {
-                tiempoTranscurrido = DateTime.Now.Subtract(Convert.ToDateTime(LoginPage.usuario.FechaTrabajo.AddHours(-2)));
+                tiempoTranscurrido = DateTime.Now.Subtract(LoginPage.usuario.FechaTrabajo.AddHours(-2));
             }
             else if (pagina.items.Count == 0)
             {
-                tiempoTranscurrido = DateTime.Now.Subtract(Convert.ToDateTime(LoginPage.usuario.FechaTrabajo.AddHours(-2)));
+                tiempoTranscurrido = DateTime.Now.Subtract(LoginPage.usuario.FechaTrabajo.AddHours(-2));
             }
             else
             {
@@ -556,11 +556,11 @@ namespace PrisaRel.Paginas.Clientes
             // matching ShowLoading in this method.
             if (ticket == "0")
             {
-                tiempoTranscurrido = DateTime.Now.Subtract(Convert.ToDateTime(LoginPage.usuario.FechaTrabajo.AddHours(-2)));
+                tiempoTranscurrido = DateTime.Now.Subtract(LoginPage.usuario.FechaTrabajo.AddHours(-2));
             }
             else if (items.Count == 0)
             {
-                tiempoTranscurrido = DateTime.Now.Subtract(Convert.ToDateTime(LoginPage.usuario.FechaTrabajo.AddHours(-2)));
+                tiempoTranscurrido = DateTime.Now.Subtract(LoginPage.usuario.FechaTrabajo.AddHours(-2));
             }
             else
             {
