@@ -234,11 +234,11 @@ namespace PrisaRel.Paginas.Clientes
             // 08:00 gives a reference of 06:00, so at 14:30 the elapsed time is 8.5 hours.
             if (pagina.ticket == "0")
             {
-                tiempoTranscurrido = DateTime.Now.Subtract(Convert.ToDateTime(LoginPage.usuario.FechaTrabajo.AddHours(-2)));
+                tiempoTranscurrido = DateTime.Now.Subtract(LoginPage.usuario.FechaTrabajo.AddHours(-2));
             }
             else if (pagina.items.Count == 0)
             {
-                tiempoTranscurrido = DateTime.Now.Subtract(Convert.ToDateTime(LoginPage.usuario.FechaTrabajo.AddHours(-2)));
+                tiempoTranscurrido = DateTime.Now.Subtract(LoginPage.usuario.FechaTrabajo.AddHours(-2));
             }
             else
             {
@@ -432,7 +432,7 @@ namespace PrisaRel.Paginas.Clientes
                     apiStock.RecargoEquivalencia = producto.TipoRecargo;
                     // Example: a precioSinRecargo of 2.50 and a quantity of 4 give a
                     // TotalLineaSinRecargo of 10.00.
-                    apiStock.TotalLineaSinRecargo = producto.precioSinRecargo * (decimal)apiStock.Cantidad;
+                    apiStock.TotalLineaSinRecargo = producto.precioSinRecargo * apiStock.Cantidad;
 
                     // Action 9 records the movement with a line total of 0 and keeps the unit
                     // price.
@@ -556,11 +556,11 @@ namespace PrisaRel.Paginas.Clientes
             // matching ShowLoading in this method.
             if (ticket == "0")
             {
-                tiempoTranscurrido = DateTime.Now.Subtract(Convert.ToDateTime(LoginPage.usuario.FechaTrabajo.AddHours(-2)));
+                tiempoTranscurrido = DateTime.Now.Subtract(LoginPage.usuario.FechaTrabajo.AddHours(-2));
             }
             else if (items.Count == 0)
             {
-                tiempoTranscurrido = DateTime.Now.Subtract(Convert.ToDateTime(LoginPage.usuario.FechaTrabajo.AddHours(-2)));
+                tiempoTranscurrido = DateTime.Now.Subtract(LoginPage.usuario.FechaTrabajo.AddHours(-2));
             }
             else
             {
