@@ -111,7 +111,7 @@ namespace PrisaRel.Paginas.Inicio
         {
             // Cancel closes only if the date already stored in the session still passes
             // fechavalida. Otherwise the pop-up stays open so a stale working date cannot be kept.
-            if (fechavalida(Convert.ToDateTime(LoginPage.usuario.FechaTrabajo)))
+            if (fechavalida(LoginPage.usuario.FechaTrabajo))
             {
                 await PopupNavigation.Instance.PopAsync();
             }
