@@ -232,7 +232,7 @@ namespace PrisaRel.Paginas.Entrada
             // items are added in the same order as its backing list.
             stock.IdProducto = itemsTipoProducto[PickerProducto.SelectedIndex].Id;
             stock.IdAlmacen = itemsAlmacen[PickerAlmacen.SelectedIndex].Id;
-            stock.PrecioCompraUnidad = Convert.ToDecimal(entryPrecio.Text);
+            stock.PrecioCompraUnidad = precio;
             // The line total is quantity times unit price. For example, 3 units at 2.50 give 7.50.
             stock.TotalLinea = stock.Cantidad * stock.PrecioCompraUnidad;
             stock.IdProveedor = itemsProveedor[PickerProveedor.SelectedIndex].Id;

@@ -278,7 +278,7 @@ namespace PrisaRel.Paginas.Pedidos
             }
             ItemProductoRegistro itemActual = new ItemProductoRegistro();
             itemActual.idProducto = itemsProductos[PickerProducto.SelectedIndex].Id;
-            itemActual.cantidad = Convert.ToInt32(entryCantidad.Text);
+            itemActual.cantidad = cantidad;
             itemActual.nombre = itemsProductos[PickerProducto.SelectedIndex].producto;
             itemsProductoRegistro.Add(itemActual);
             productoRegistradoLabel.Text = "Productos registrados:" + itemsProductoRegistro.Count().ToString();
