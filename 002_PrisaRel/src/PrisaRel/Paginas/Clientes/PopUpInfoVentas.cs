@@ -21,10 +21,10 @@ namespace PrisaRel.Paginas.Clientes
         /// </summary>
         public PopUpInfoVentas(List<PrisaRel.Paginas.Clientes.Item> datosVentas)
         {
-            // Index kept in step with the foreach, so datosVentas[variable2] is always the same
+            // Index kept in step with the foreach, so datosVentas[indiceVenta] is always the same
             // element as item. It must be incremented exactly once per pass, at the end of the
             // loop body.
-            Int32 variable2 = 0;
+            Int32 indiceVenta = 0;
             InitializeComponent();
             foreach (PrisaRel.Paginas.Clientes.Item item in datosVentas)
             {
@@ -56,7 +56,7 @@ namespace PrisaRel.Paginas.Clientes
                 };
                 Label lblventa = new Label()
                 {
-                    Text = (datosVentas[variable2].ticket),
+                    Text = (datosVentas[indiceVenta].ticket),
                     BackgroundColor = Color.White,
                     TextColor = Color.FromHex("#1f8aca"),
                     VerticalTextAlignment = TextAlignment.Center,
@@ -65,7 +65,7 @@ namespace PrisaRel.Paginas.Clientes
                 };
                 Label lblfecha = new Label()
                 {
-                    Text = (datosVentas[variable2].fecha),
+                    Text = (datosVentas[indiceVenta].fecha),
                     BackgroundColor = Color.White,
                     TextColor = Color.FromHex("#1f8aca"),
                     VerticalTextAlignment = TextAlignment.Center,
@@ -81,7 +81,7 @@ namespace PrisaRel.Paginas.Clientes
                 Ventas.Children.Add(grid);
                 // A null ventas collection on a sale throws here; an empty one shows just the
                 // header and separator.
-                foreach (ItemVentaConsulta venta in datosVentas[variable2].ventas)
+                foreach (ItemVentaConsulta venta in datosVentas[indiceVenta].ventas)
                 {
                     // Product row: the name gets the star column, quantity 40 units and total 60
                     // units, so long quantity or total text wraps instead of widening the row.
@@ -141,7 +141,7 @@ namespace PrisaRel.Paginas.Clientes
                     Ventas.Children.Add(grid2);
                 }
                 Ventas.Children.Add(stackLayoutHorizontalTicket);
-                variable2 += 1;
+                indiceVenta += 1;
             }
 
         }
