@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Plugin.Fingerprint;
 using Xunit;
@@ -93,6 +94,7 @@ namespace PrisaRel.Tests
             Entrar("vendedor");
             Hacer("menu", "row menuList 2", "tap btnHuella");
             Assert.Contains("Button btnHuella: [Desactivar]", Hacer("finger ok"));
+            Assert.DoesNotContain(">1234<", File.ReadAllText(Path.Combine(datos, Xamarin.Forms.Platform.Android.Headless.PropertiesFileName)));
             Hacer("menu", "row menuList 3", "answer Si");
 
             Assert.Contains("Huella no reconocida", Hacer("tap btnFinger", "finger fail"));

@@ -215,7 +215,7 @@ namespace PrisaRel
             if (result.Authenticated)
             {
                 var user = Application.Current.Properties["userAssociated"].ToString();
-                var clave = Application.Current.Properties["claveAssociated"].ToString();
+                var clave = await SecureStorage.GetAsync("claveAssociated");
                 nombreUsuarioEntry.Text = user.ToString();
                 claveEntry.Text = clave.ToString();
                 LogginButtonClicked(sender, e);
@@ -244,7 +244,7 @@ namespace PrisaRel
             object user = "";
             object clave = "";
             Application.Current.Properties.TryGetValue("userAssociated", out user);
-            Application.Current.Properties.TryGetValue("claveAssociated", out clave);
+            clave = await SecureStorage.GetAsync("claveAssociated");
 
             btnFinger.IsVisible = (user != null && !string.IsNullOrWhiteSpace(user.ToString()) && clave != null && !string.IsNullOrWhiteSpace(clave.ToString()));
         }

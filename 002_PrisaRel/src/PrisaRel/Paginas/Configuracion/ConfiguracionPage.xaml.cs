@@ -3,6 +3,7 @@ using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using Rg.Plugins.Popup.Services;
 using System;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -75,7 +76,7 @@ namespace PrisaRel.Paginas.Configuracion
                 return;
             }
             user = Application.Current.Properties["userAssociated"].ToString();
-            clave = Application.Current.Properties["claveAssociated"].ToString();
+            clave = SecureStorage.GetAsync("claveAssociated").Result;
         }
         private async void ToogleHuella(object sender, EventArgs e)
         {
@@ -83,7 +84,7 @@ namespace PrisaRel.Paginas.Configuracion
             if (this.enabled)
             {
                 Application.Current.Properties["userAssociated"] = "";
-                Application.Current.Properties["claveAssociated"] = "";
+                await SecureStorage.SetAsync("claveAssociated", "");
                 this.enabled = false;
                 updateScree();
             }
@@ -97,7 +98,7 @@ namespace PrisaRel.Paginas.Configuracion
                 {
 
                     Application.Current.Properties["userAssociated"] = _usuario.NombreAcceso;
-                    Application.Current.Properties["claveAssociated"] = _usuario.Clave;
+                    await SecureStorage.SetAsync("claveAssociated", _usuario.Clave);
                     this.enabled = true;
                     updateScree();
                 }
