@@ -142,9 +142,9 @@ namespace PrisaRel.Tests
         {
             Entrar("vendedor");
 
-            Assert.Contains("(HomePage)", Hacer("menu", "row menuList 3", "answer No"));
-            Assert.Contains("(ConfiguracionPage)", Hacer("menu", "row menuList 2"));
-            Assert.Contains("(LoginPage)", Hacer("menu", "row menuList 3", "answer Si"));
+            Hacer("menu", "row menuList 2");
+            Assert.Contains("(ConfiguracionPage)", Hacer("menu", "row menuList 3", "answer No"));
+            Assert.Contains("(LoginPage)", Hacer("menu", "row menuList 1", "menu", "row menuList 3", "answer Si"));
         }
 
         [Fact]

@@ -38,9 +38,8 @@ namespace PrisaRel.Paginas.Inicio
 
 
 
-            // Id 0 is the logout entry. The confirmation runs asynchronously, so execution
-            // continues past this block and falls through to the shared code at the end, which
-            // loads the entry's TargetPage (HomePage) before the user answers.
+            // Id 0 is the logout entry. The confirmation runs asynchronously and the method returns,
+            // so the current page stays until the user answers.
             if (item.Id == 0)
             {
                 Device.BeginInvokeOnMainThread(async () => {
@@ -53,7 +52,7 @@ namespace PrisaRel.Paginas.Inicio
                         IsPresented = false;
                     }
                 });
-                
+                return;
             }
 
             if(item.Id == 1)
@@ -71,8 +70,8 @@ namespace PrisaRel.Paginas.Inicio
                 return;
             }
 
-            // Reached for Id 0 and Id 1; Id 1 therefore builds its page twice, the second
-            // replacing the first. Only Id 2 returns early.
+            // Reached for Id 1 only; it therefore builds its page twice, the second replacing the
+            // first. Id 0 and Id 2 return early.
             Type page2 = item.TargetPage;
             Detail = new NavigationPage((Page)Activator.CreateInstance(page2));
             IsPresented = false;
