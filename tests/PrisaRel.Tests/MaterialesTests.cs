@@ -53,7 +53,9 @@ namespace PrisaRel.Tests
 
             Assert.Contains("Seleccione el tipo de material", Hacer("tap Regitrar material"));
             Assert.Contains("Introduzca el número de serie", Hacer("answer Ok", "pick PickerMaterial Botellero", "tap Regitrar material"));
-            Assert.Contains("El material no tiene cliente asignado", Hacer("answer Ok", "type entryNSerie BT-2001", "tap Regitrar material"));
+            // A search that finds nobody empties the client picker, so the earlier pick is gone.
+            Hacer("answer Ok", "type entryNSerie BT-2001", "type remolqueSBar Hotel", "pick PickerCliente Hotel Sol", "type remolqueSBar Nadie");
+            Assert.Contains("El material no tiene cliente asignado", Hacer("answer Ok", "tap Regitrar material"));
             int materiales = servidor.Datos.Materiales.Count;
             Hacer("answer No");
             Assert.Equal(materiales, servidor.Datos.Materiales.Count);

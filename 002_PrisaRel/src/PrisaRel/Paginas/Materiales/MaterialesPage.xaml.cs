@@ -417,10 +417,11 @@ namespace PrisaRel.Paginas.Materiales
                 if (peticionAcceso.StatusCode == HttpStatusCode.NotFound)
                 {
                     DisplayAlert("Información", "No hay clientes para esa busqueda", "Ok");
-                    // NotFound empties both lists, so a later client index cannot point at results
-                    // from an earlier search.
+                    // NotFound empties both lists and the picker, so a later client index cannot
+                    // point at results from an earlier search.
                     clientes = new List<ClientesModel>();
                     items = new List<ItemCliente>();
+                    PickerCliente.Items.Clear();
                 }
                 else if (peticionAcceso.StatusCode == HttpStatusCode.OK)
                 {
@@ -454,6 +455,7 @@ namespace PrisaRel.Paginas.Materiales
             {
                 clientes = new List<ClientesModel>();
                 items = new List<ItemCliente>();
+                PickerCliente.Items.Clear();
                 DisplayAlert("Información", "Error en la busqueda", "OK");
             }
         }
