@@ -130,5 +130,23 @@ namespace PrisaRel.Tests
             Assert.Contains("Carga de furgoneta por lotes | Hielo picado 5kg | Furgoneta 3 | 8 | 8", pantalla);
             Assert.Equal((central - 8, furgoneta3 + 8), (Existencias(1, 2, "L2601"), Existencias(4, 2, "L2601")));
         }
+
+        [Fact]
+        public void BuscarLotesSinAlmacenDeOrigenLoPide()
+        {
+            var carga = servidor.Datos.Acciones.Single(a => a.IdAccion == 5);
+            carga.IdTipoOperacionTraspaso = 4; // from the vans: three origins, none chosen
+            try
+            {
+                Entrar("vendedor");
+                Hacer("tap Acciones", "row expedientesListView 4", "pick PickerProducto HIELO PICADO 5KG");
+                Assert.Contains("ALERT \"ERROR\": Selecciona el almacen de origen", Hacer("tap btnFinger"));
+                Assert.Contains("ListView productosListView: 1 row", Hacer("answer Ok", "pick PickerAlmacenOrigen Furgoneta 1", "tap btnFinger"));
+            }
+            finally
+            {
+                carga.IdTipoOperacionTraspaso = 2;
+            }
+        }
     }
 }

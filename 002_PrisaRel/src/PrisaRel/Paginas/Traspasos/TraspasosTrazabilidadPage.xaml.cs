@@ -515,12 +515,16 @@ namespace PrisaRel.Paginas.Traspasos
 
 
         /// <summary>
-        /// Looks up the available lots of the selected product in the origin warehouse. The lookup
-        /// by name and the SelectedItem access run outside the try block, so if no origin warehouse
-        /// or no product is selected, the exception is not caught here.
+        /// Looks up the available lots of the selected product in the origin warehouse, which must
+        /// be selected first.
         /// </summary>
         private void BtnFinger_Clicked(object sender, EventArgs e)
         {
+            if (PickerAlmacenOrigen.SelectedItem == null)
+            {
+                DisplayAlert("ERROR", "Selecciona el almacen de origen", "Ok");
+                return;
+            }
             WAPPAlmacenModel almacenOrigen = ventas.almacenes.FirstOrDefault(x => x.Nombre == PickerAlmacenOrigen.SelectedItem.ToString());
 
             try
