@@ -152,8 +152,8 @@
             //Conociendo el codigo del producto y la cantidad empezamos el registro del producto en la BD.
 
             var iv = new EldarixVariables();
-            // The picker position (index) is stored, not the product Id.
-            iv.int_productos_model.Add(itemProducto.index);
+            // The product's Id is stored, as idProductos sends it.
+            iv.int_productos_model.Add(itemProducto.Id);
             iv.int_cantidad = Convert.ToInt32(stringCantidad);
 
             productoRegistradoLabel.TextColor = Color.Gray;
@@ -215,7 +215,7 @@
                 fechaExpediente = FechaPedido,
                 horaExpediente = HoraPedido,
                 ampoExpediente = pedido,
-                idTrabajador = Convert.ToInt32(itemEmpleado.IdTrabajador),
+                idTrabajador = Convert.ToInt32(itemEmpleado?.IdTrabajador),
                 idProductos = iv.int_productos_model.ToArray(),
                 cantidad = iv.int_cantidad,
                 observaciones = Observaciones,
