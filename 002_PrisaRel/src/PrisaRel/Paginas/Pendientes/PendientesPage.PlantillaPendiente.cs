@@ -134,8 +134,8 @@ namespace PrisaRel.Paginas.Pendientes
                 BorderWidth = 2,
                 Text = "Ver"
             };
-            // BtnVer_Clicked casts CommandParameter to int. If this button gets no parameter, the
-            // cast throws in the handler.
+            // BtnVer_Clicked opens the note at the carousel's position; the button carries no
+            // parameter.
             btnVer.Clicked += BtnVer_Clicked;
             gridCliente.Children.Add(btnVer, 2, 0);
             // The view button spans both client rows so it stays square next to the two text
